@@ -1,0 +1,7 @@
+namespace Printery.Model
+{
+    /// <summary>
+    /// The string returned describes the problem with the part's open size.
+    /// </summary>
+    public delegate string PartOpenSizeValidate(Part part);
+}

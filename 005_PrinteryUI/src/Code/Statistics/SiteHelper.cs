@@ -1,0 +1,9 @@
+namespace Printery.UI.Code.Statistics
+{
+    /// <summary>
+    /// Declares no members, so instances carry no state or behaviour.
+    /// </summary>
+    public class SiteHelper
+    {
+    }
+}
