@@ -1,6 +1,5 @@
 using System.Web;
 using Torravio.Common.Validate;
-using Torravio.Common.Validate.Check;
 using System.Web.UI;
 
 namespace Torravio.Common.Web

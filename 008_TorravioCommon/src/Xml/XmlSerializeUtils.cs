@@ -7,7 +7,7 @@ using System.Collections.Generic;
  
 namespace Torravio.Common.Xml
 {
-    public class XmlSerializeUtils
+    public static class XmlSerializeUtils
     {
         #region 序列化对象到Xml文件，以及从Xml文件反序列化对象，加载对象等静态方法
         private static Dictionary<int, XmlSerializer> serializer_dict = new Dictionary<int, XmlSerializer>();
@@ -85,7 +85,7 @@ namespace Torravio.Common.Xml
         /// 序列化对象为Xml字符串
         /// </summary>
         /// <param name="obj">要序列化的对象</param>
-        public static string Serialize(object obj)
+        public static string Serialize(this object obj)
         {
             #region
             string result = "";
@@ -123,7 +123,7 @@ namespace Torravio.Common.Xml
         /// </summary>
         /// <typeparam name="T">要反序列化的类型</typeparam>
         /// <param name="s">Xml字符串</param>
-        public static T DeSerialize<T>(string s)
+        public static T DeSerialize<T>(this string s)
         {
             Type t = typeof(T);
             byte[] bytes = Encoding.UTF8.GetBytes(s);

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Text;
 using System.IO;
 
-namespace ObraRen.Common.IO
+namespace Torravio.Common.IO
 {
     /// <summary>
     /// Thin static wrappers over System.IO. Most helpers treat a missing path as empty: they return
@@ -211,7 +211,7 @@ namespace ObraRen.Common.IO
         }
 
         /// <summary>
-        /// 合并路径，使用“\”作为分隔符
+        /// 合并路径，使用Path.DirectorySeparatorChar（Windows上为“\”）作为分隔符
         /// </summary>
         /// <param name="paths"></param>
         /// <returns></returns>
@@ -220,22 +220,23 @@ namespace ObraRen.Common.IO
             // Null or no parts gives "".
             if (paths == null || paths.Length == 0)
                 return "";
+            char sep = Path.DirectorySeparatorChar;
             StringBuilder sb = new StringBuilder();
             bool isFirst=true;
             foreach(string path in paths)
             {
-                // Forward slashes become backslashes first, so mixed input ends up with one kind
+                // Both slashes become the separator first, so mixed input ends up with one kind
                 // of separator.
-                string s = path.Replace('/', '\\');
-                // Exactly one backslash goes between parts: ("a\\", "\\b") and ("a", "b") both
-                // give "a\\b". A leading backslash on the first part is kept.
-                if (sb.Length > 0 && sb[sb.Length - 1] == '\\')
+                string s = path.Replace('/', sep).Replace('\\', sep);
+                // Exactly one separator goes between parts: ("a\\", "\\b") and ("a", "b") both
+                // give "a\\b". A leading separator on the first part is kept.
+                if (sb.Length > 0 && sb[sb.Length - 1] == sep)
                 {
-                    s = s.TrimStart('\\');
+                    s = s.TrimStart(sep);
                 }
-                else if (!isFirst && !s.StartsWith("\\"))
+                else if (!isFirst && !s.StartsWith(sep.ToString()))
                 {
-                    s = '\\' + s;
+                    s = sep + s;
                 }
                 sb.Append(s);
                 isFirst = false;
