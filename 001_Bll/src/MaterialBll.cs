@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using Printery.Bll;
 using Printery.Model;
 using Printery.IDal;
-using Printery.Common.Utilities;
 using Printery.Common.Exceptions;
-using Torravio.Common.Logging;
 using Torravio.Common.Data.Transaction;
 
 namespace Bll
@@ -23,16 +21,16 @@ namespace Bll
             material.LockedStock = 0;
             material.Stock = 0;
 
-            // Roll materials take their height and width from the chosen spec: 双全张 gives 889 by
+            // Paper materials take their height and width from the chosen spec: Big (大度) gives 889 by
             // 1194 and 正度 gives 787 by 1092. Any other spec keeps the caller's size.
-            if (material.Type == MaterialType.卷材)
+            if (material.Type == MaterialType.Paper)
             {
-                if (material.Spec == OpenSizeSpec.双全张)
+                if (material.Spec == OpenSizeSpec.Big)
                 {
                     material.Height = 889;
                     material.Width = 1194;
                 }
-                else if (material.Spec == OpenSizeSpec.正度)
+                else if (material.Spec == OpenSizeSpec.Normal)
                 {
                     material.Height = 787;
                     material.Width = 1092;
@@ -75,14 +73,14 @@ namespace Bll
         /// </summary>
         public void UpdateMaterial(Material material)
         {
-            if (material.Type == MaterialType.卷材)
+            if (material.Type == MaterialType.Paper)
             {
-                if (material.Spec == OpenSizeSpec.双全张)
+                if (material.Spec == OpenSizeSpec.Big)
                 {
                     material.Height = 889;
                     material.Width = 1194;
                 }
-                else if (material.Spec == OpenSizeSpec.正度)
+                else if (material.Spec == OpenSizeSpec.Normal)
                 {
                     material.Height = 787;
                     material.Width = 1092;

@@ -41,8 +41,8 @@ namespace Bll
 
         public void AddOpenSize(OpenSize openSize)
         {
-            // The 未知 placeholder spec is rejected, and the message shows its enum name.
-            if (openSize.Spec == OpenSizeSpec.未知)
+            // The Special (zero, unset) spec is rejected, and the message shows its enum name.
+            if (openSize.Spec == OpenSizeSpec.Special)
                 throw new BllException("您不能选择“" + EnumUtils.GetName(openSize.Spec) + "”");
 
             // This duplicate check runs against the cache before the insert, so the cache must be
@@ -78,7 +78,7 @@ namespace Bll
 
         public void UpdateOpenSize(OpenSize openSize)
         {
-            if (openSize.Spec == OpenSizeSpec.未知)
+            if (openSize.Spec == OpenSizeSpec.Special)
                 throw new BllException("您不能选择“" + EnumUtils.GetName(openSize.Spec) + "”");
 
             OpenSize o = GetOpenSize(openSize.Spec, openSize.Papers);

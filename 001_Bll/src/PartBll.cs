@@ -15,7 +15,7 @@ namespace Bll
 
         /// <summary>
         /// Runs once per process. It adds an open-size check to Part's static validator: a part
-        /// with no material passes; an unknown material fails; a material whose spec is not 无 needs
+        /// with no material passes; an unknown material fails; a material whose spec is not Special needs
         /// a nonzero OpenSize.
         /// </summary>
         static PartBll()
@@ -29,7 +29,7 @@ namespace Bll
                 Material material = materialBll.GetMaterial(p.Material);
                 if (material == null) return "选择的材料无效";
 
-                if (material.Spec != OpenSizeSpec.无 && p.OpenSize == 0) return "请选择开度尺寸";
+                if (material.Spec != OpenSizeSpec.Special && p.OpenSize == 0) return "请选择开度尺寸";
 
                 return null;
             }

@@ -25,7 +25,7 @@ namespace Bll
             {
                 postDal.AddPostProcess(post);
             }
-            catch (System.Exception ex)
+            catch (global::System.Exception ex)
             {
                 throw HandleException(ex, "添加后加工失败");
             }
@@ -47,7 +47,7 @@ namespace Bll
                     throw new BllException("删除后加工失败");
                 }
             }
-            catch (System.Exception ex)
+            catch (global::System.Exception ex)
             {
                 throw HandleException(ex, "删除后加工失败");
             }
@@ -68,7 +68,7 @@ namespace Bll
                     throw new BllException("修改后加工失败");
                 }
             }
-            catch (System.Exception ex)
+            catch (global::System.Exception ex)
             {
                 throw HandleException(ex, "修改后加工失败");
             }
@@ -123,7 +123,7 @@ namespace Bll
             {
                 return postDal.GetPostProcess(postID);
             }
-            catch (System.Exception ex)
+            catch (global::System.Exception ex)
             {
                 throw HandleException(ex, "获取后加工失败");
             }
@@ -140,7 +140,7 @@ namespace Bll
             {
                 return postDal.GetPostProcessByProcessing(processingID);
             }
-            catch (System.Exception ex)
+            catch (global::System.Exception ex)
             {
                 throw HandleException(ex, "根据报价单获取后加工列表失败");
             }

@@ -31,7 +31,7 @@ namespace Bll
                 {
                     cache = typeDal.GetAllPostProcessType();
                 }
-                catch (System.Exception ex)
+                catch (global::System.Exception ex)
                 {
                     throw HandleException(ex, "初始化后加工类型缓存失败");
                 }

@@ -4,7 +4,6 @@ using System.Linq;
 using Printery.Bll;
 using Printery.Model;
 using Printery.IDal;
-using Printery.Common.Utilities;
 using Printery.Common.Exceptions;
 
 namespace Bll

@@ -35,7 +35,7 @@ namespace Bll
                 p.OrderTime = DateTime.Now;
                 p.OperateTime = DateTime.Now;
                 p.IsPrinted = false;
-                p.Status = ProcessingStatus.NotProcessed;
+                p.Status = ProcessingStatus.Created;
 
                 // Only jobs get a number; orders and templates are stored with an empty code.
                 if (p.Type == ProcessingType.Processing)
@@ -423,7 +423,7 @@ namespace Bll
 
         public int GetNotProcessCount()
         {
-            return GetProcessingCount(ProcessingType.Processing, ProcessingStatus.NotProcessed, null, null, false);
+            return GetProcessingCount(ProcessingType.Processing, ProcessingStatus.Created, null, null, false);
         }
 
         public int GetNotDelivedCount()
@@ -498,7 +498,7 @@ namespace Bll
             {
                 // A job delivered straight from not processed is first marked processed, so it
                 // also gets a finish record.
-                if (processing.Status == ProcessingStatus.NotProcessed)
+                if (processing.Status == ProcessingStatus.Created)
                 {
                     if (processingDal.Processed(processingID, operato, DateTime.Now) <= 0)
                         throw new BllException("设置报价单为已完工失败");
@@ -507,7 +507,7 @@ namespace Bll
                 if (processingDal.FactConsign(processingID, operato, DateTime.Now) <= 0)
                     throw new BllException("设置报价单为已交货失败");
 
-                if (processing.Status == ProcessingStatus.NotProcessed)
+                if (processing.Status == ProcessingStatus.Created)
                 {
                     PartBll partBll = BllFactory.GetBll<PartBll>();
                     partBll.GetPartByProcessing(processingID);

@@ -338,11 +338,11 @@ namespace Dal
                                                     sum(case when p.IsCustomerMaterial=1 and p.IsBorrow=1 then p.Amount else 0 end) BorrowAmount
                                                     from Part p join Processing p2 on p.Processing=p2.ProcessingID 
                                                     where p2.[Type]=@Type and p2.[Status]!=@StatusCancell");
-            // Only quotes of type PrintOut count, and cancelled quotes are left out whatever the
+            // Only quotes of type Processing count, and cancelled quotes are left out whatever the
             // other filters say.
             List<DbParameter> paramList = new List<DbParameter>();
-            paramList.Add(CreateParameter("@Type", DbType.Int32, Printery.Model.ProcessingType.PrintOut));
-            paramList.Add(CreateParameter("@StatusCancell", DbType.Int32, Printery.Model.ProcessingStatus.Cancell));
+            paramList.Add(CreateParameter("@Type", DbType.Int32, Printery.Model.ProcessingType.Processing));
+            paramList.Add(CreateParameter("@StatusCancell", DbType.Int32, Printery.Model.ProcessingStatus.Cancelled));
             // Each filter is optional; a null value adds neither a condition nor a parameter. With
             // all three null, every customer and every order date is included.
             if (customer != null)

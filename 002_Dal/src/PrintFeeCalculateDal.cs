@@ -5,7 +5,6 @@ using System.Text;
 using System.Data.Common;
 using Printery.Dal;
 using System.Data;
-using Printery.CommonLibrary;
 using Torravio.Common.Data;
 using Printery.Model;
 

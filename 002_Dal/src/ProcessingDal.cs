@@ -44,64 +44,64 @@ namespace Dal
             // a null parameter.
             DbParameter[] pm =
             {
-                CreateParameter("@ProcessingID", System.Data.DbType.Int32 ,id),
-                CreateParameter("@ProcessingCode", System.Data.DbType.String ,p.ProcessingCode),
-                CreateParameter("@AddinTo", System.Data.DbType.Int32 ,p.AddinTo),
-                CreateParameter("@IsPrinted", System.Data.DbType.Int16 ,p.IsPrinted),
-                CreateParameter("@Customer", System.Data.DbType.Int32 ,p.Customer),
-                CreateParameter("@Type", System.Data.DbType.Int32 ,p.Type),
-                CreateParameter("@Status", System.Data.DbType.Int32 ,p.Status),
-                CreateParameter("@Name", System.Data.DbType.String ,p.Name),
-                CreateParameter("@Tel", System.Data.DbType.String ,p.Tel),
-                CreateParameter("@Linkman", System.Data.DbType.String ,p.Linkman),
-                CreateParameter("@Amount", System.Data.DbType.Int32 ,p.Amount),
-                CreateParameter("@Unit", System.Data.DbType.String ,p.Unit),
-                CreateParameter("@Width", System.Data.DbType.Int32 ,p.Width),
-                CreateParameter("@Height", System.Data.DbType.Int32 ,p.Height),
-                CreateParameter("@Remark", System.Data.DbType.String ,p.Remark),
-                CreateParameter("@ConsignMode", System.Data.DbType.Int32 ,p.ConsignMode),
-                CreateParameter("@ConsignTime", System.Data.DbType.Int64, p.ConsignTime == null ? (long?)null : p.ConsignTime.Value.Ticks),
-                CreateParameter("@OrderTime", System.Data.DbType.Int64, p.OrderTime.Ticks),
-                CreateParameter("@Consignee", System.Data.DbType.String ,p.Consignee),
-                CreateParameter("@ConsignAddress", System.Data.DbType.String ,p.ConsignAddress),
-                CreateParameter("@Operator", System.Data.DbType.Int32 ,p.Operator),
-                CreateParameter("@OperateTime", System.Data.DbType.Int64, p.OperateTime.Ticks),
-                CreateParameter("@MaterialsFee", System.Data.DbType.Decimal ,p.MaterialsFee),
-                CreateParameter("@MaterialsDiscount", System.Data.DbType.Double ,p.MaterialsDiscount),
-                CreateParameter("@MaterialsRemark", System.Data.DbType.String ,p.MaterialsRemark),
-                CreateParameter("@FinalMaterialsFee", System.Data.DbType.Decimal ,p.FinalMaterialsFee),               
-                CreateParameter("@TempletFee", System.Data.DbType.Decimal ,p.TempletFee),
-                CreateParameter("@TempletDiscount", System.Data.DbType.Double ,p.TempletDiscount),
-                CreateParameter("@TempletRemark", System.Data.DbType.String ,p.TempletRemark),
-                CreateParameter("@FinalTempletFee", System.Data.DbType.Decimal ,p.FinalTempletFee),
-                CreateParameter("@PrintFee", System.Data.DbType.Decimal ,p.PrintFee),
-                CreateParameter("@PrintDiscount", System.Data.DbType.Double ,p.PrintDiscount),
-                CreateParameter("@PrintRemark", System.Data.DbType.String ,p.PrintRemark),
-                CreateParameter("@FinalPrintFee", System.Data.DbType.Decimal ,p.FinalPrintFee),
+                CreateParameter("@ProcessingID", global::System.Data.DbType.Int32 ,id),
+                CreateParameter("@ProcessingCode", global::System.Data.DbType.String ,p.ProcessingCode),
+                CreateParameter("@AddinTo", global::System.Data.DbType.Int32 ,p.AddinTo),
+                CreateParameter("@IsPrinted", global::System.Data.DbType.Int16 ,p.IsPrinted),
+                CreateParameter("@Customer", global::System.Data.DbType.Int32 ,p.Customer),
+                CreateParameter("@Type", global::System.Data.DbType.Int32 ,p.Type),
+                CreateParameter("@Status", global::System.Data.DbType.Int32 ,p.Status),
+                CreateParameter("@Name", global::System.Data.DbType.String ,p.Name),
+                CreateParameter("@Tel", global::System.Data.DbType.String ,p.Tel),
+                CreateParameter("@Linkman", global::System.Data.DbType.String ,p.Linkman),
+                CreateParameter("@Amount", global::System.Data.DbType.Int32 ,p.Amount),
+                CreateParameter("@Unit", global::System.Data.DbType.String ,p.Unit),
+                CreateParameter("@Width", global::System.Data.DbType.Int32 ,p.Width),
+                CreateParameter("@Height", global::System.Data.DbType.Int32 ,p.Height),
+                CreateParameter("@Remark", global::System.Data.DbType.String ,p.Remark),
+                CreateParameter("@ConsignMode", global::System.Data.DbType.Int32 ,p.ConsignMode),
+                CreateParameter("@ConsignTime", global::System.Data.DbType.Int64, p.ConsignTime == null ? (long?)null : p.ConsignTime.Value.Ticks),
+                CreateParameter("@OrderTime", global::System.Data.DbType.Int64, p.OrderTime.Ticks),
+                CreateParameter("@Consignee", global::System.Data.DbType.String ,p.Consignee),
+                CreateParameter("@ConsignAddress", global::System.Data.DbType.String ,p.ConsignAddress),
+                CreateParameter("@Operator", global::System.Data.DbType.Int32 ,p.Operator),
+                CreateParameter("@OperateTime", global::System.Data.DbType.Int64, p.OperateTime.Ticks),
+                CreateParameter("@MaterialsFee", global::System.Data.DbType.Decimal ,p.MaterialsFee),
+                CreateParameter("@MaterialsDiscount", global::System.Data.DbType.Double ,p.MaterialsDiscount),
+                CreateParameter("@MaterialsRemark", global::System.Data.DbType.String ,p.MaterialsRemark),
+                CreateParameter("@FinalMaterialsFee", global::System.Data.DbType.Decimal ,p.FinalMaterialsFee),               
+                CreateParameter("@TempletFee", global::System.Data.DbType.Decimal ,p.TempletFee),
+                CreateParameter("@TempletDiscount", global::System.Data.DbType.Double ,p.TempletDiscount),
+                CreateParameter("@TempletRemark", global::System.Data.DbType.String ,p.TempletRemark),
+                CreateParameter("@FinalTempletFee", global::System.Data.DbType.Decimal ,p.FinalTempletFee),
+                CreateParameter("@PrintFee", global::System.Data.DbType.Decimal ,p.PrintFee),
+                CreateParameter("@PrintDiscount", global::System.Data.DbType.Double ,p.PrintDiscount),
+                CreateParameter("@PrintRemark", global::System.Data.DbType.String ,p.PrintRemark),
+                CreateParameter("@FinalPrintFee", global::System.Data.DbType.Decimal ,p.FinalPrintFee),
                 
-                CreateParameter("@PostProcessFee", System.Data.DbType.Decimal ,p.PostProcessFee),
-                CreateParameter("@PostProcessDiscount", System.Data.DbType.Double ,p.PostProcessDiscount),
-                CreateParameter("@PostProcessRemark", System.Data.DbType.String ,p.PostProcessRemark),
-                CreateParameter("@FinalPostProcessFee", System.Data.DbType.Decimal ,p.FinalPostProcessFee),
-                CreateParameter("@Fee", System.Data.DbType.Decimal ,p.Fee),               
-                CreateParameter("@FinalFee", System.Data.DbType.Decimal ,p.FinalFee),
-                CreateParameter("@PreFee", System.Data.DbType.Decimal ,p.PreFee),
-                CreateParameter("@TempletsRemark", System.Data.DbType.String ,p.TempletsRemark),
-                CreateParameter("@PostProcessesRemark", System.Data.DbType.String ,p.PostProcessesRemark),
-                CreateParameter("@ArtFee", System.Data.DbType.Decimal ,p.ArtFee),
-                CreateParameter("@FinalArtFee", System.Data.DbType.Decimal ,p.FinalArtFee),
-                CreateParameter("@OpenSize", System.Data.DbType.Int32 ,p.OpenSize),
-                CreateParameter("@ConsignFee", System.Data.DbType.Decimal ,p.ConsignFee),
-                CreateParameter("@ProductMode", System.Data.DbType.Int32 ,p.ProductMode),
-                CreateParameter("@FinishTime", System.Data.DbType.Int64, p.FinishTime == null ? (long?)null : p.FinishTime.Value.Ticks),
-                CreateParameter("@FinishOperator", System.Data.DbType.Int32 ,p.FinishOperator),
-                CreateParameter("@FactConsignTime", System.Data.DbType.Int64, p.FactConsignTime == null ? (long?)null : p.FactConsignTime.Value.Ticks),
-                CreateParameter("@FactConsignOperator", System.Data.DbType.Int32 ,p.FactConsignOperator),
-                CreateParameter("@CancellTime", System.Data.DbType.Int64,p.CancellTime==null?(long?)null:p.CancellTime.Value.Ticks),
-                CreateParameter("@CancellOperator", System.Data.DbType.Int32 ,p.CancellOperator),
-                CreateParameter("@BargainFee", System.Data.DbType.Decimal ,p.BargainFee),
-                CreateParameter("@PSID", System.Data.DbType.Int32,p.PSID),
-                CreateParameter("@PSAmount", System.Data.DbType.Int32, p.PSAmount),
+                CreateParameter("@PostProcessFee", global::System.Data.DbType.Decimal ,p.PostProcessFee),
+                CreateParameter("@PostProcessDiscount", global::System.Data.DbType.Double ,p.PostProcessDiscount),
+                CreateParameter("@PostProcessRemark", global::System.Data.DbType.String ,p.PostProcessRemark),
+                CreateParameter("@FinalPostProcessFee", global::System.Data.DbType.Decimal ,p.FinalPostProcessFee),
+                CreateParameter("@Fee", global::System.Data.DbType.Decimal ,p.Fee),               
+                CreateParameter("@FinalFee", global::System.Data.DbType.Decimal ,p.FinalFee),
+                CreateParameter("@PreFee", global::System.Data.DbType.Decimal ,p.PreFee),
+                CreateParameter("@TempletsRemark", global::System.Data.DbType.String ,p.TempletsRemark),
+                CreateParameter("@PostProcessesRemark", global::System.Data.DbType.String ,p.PostProcessesRemark),
+                CreateParameter("@ArtFee", global::System.Data.DbType.Decimal ,p.ArtFee),
+                CreateParameter("@FinalArtFee", global::System.Data.DbType.Decimal ,p.FinalArtFee),
+                CreateParameter("@OpenSize", global::System.Data.DbType.Int32 ,p.OpenSize),
+                CreateParameter("@ConsignFee", global::System.Data.DbType.Decimal ,p.ConsignFee),
+                CreateParameter("@ProductMode", global::System.Data.DbType.Int32 ,p.ProductMode),
+                CreateParameter("@FinishTime", global::System.Data.DbType.Int64, p.FinishTime == null ? (long?)null : p.FinishTime.Value.Ticks),
+                CreateParameter("@FinishOperator", global::System.Data.DbType.Int32 ,p.FinishOperator),
+                CreateParameter("@FactConsignTime", global::System.Data.DbType.Int64, p.FactConsignTime == null ? (long?)null : p.FactConsignTime.Value.Ticks),
+                CreateParameter("@FactConsignOperator", global::System.Data.DbType.Int32 ,p.FactConsignOperator),
+                CreateParameter("@CancellTime", global::System.Data.DbType.Int64,p.CancellTime==null?(long?)null:p.CancellTime.Value.Ticks),
+                CreateParameter("@CancellOperator", global::System.Data.DbType.Int32 ,p.CancellOperator),
+                CreateParameter("@BargainFee", global::System.Data.DbType.Decimal ,p.BargainFee),
+                CreateParameter("@PSID", global::System.Data.DbType.Int32,p.PSID),
+                CreateParameter("@PSAmount", global::System.Data.DbType.Int32, p.PSAmount),
             };
             try
             {
@@ -126,7 +126,7 @@ namespace Dal
                 @"delete from Processing where ProcessingID=@ProcessingID";
             DbParameter[] pm =
             {
-                CreateParameter("@ProcessingID", System.Data.DbType.Int32 ,processingID),
+                CreateParameter("@ProcessingID", global::System.Data.DbType.Int32 ,processingID),
             };
             try
             {
@@ -158,52 +158,52 @@ namespace Dal
 
             DbParameter[] pm =
             {
-                CreateParameter("@ProcessingID", System.Data.DbType.Int32 ,p.ProcessingID),
-                CreateParameter("@Customer", System.Data.DbType.Int32 ,p.Customer),
-                CreateParameter("@Name", System.Data.DbType.String ,p.Name),
-                CreateParameter("@Tel", System.Data.DbType.String ,p.Tel),
-                CreateParameter("@Linkman", System.Data.DbType.String ,p.Linkman),
-                CreateParameter("@Amount", System.Data.DbType.Int32 ,p.Amount),
-                CreateParameter("@Unit", System.Data.DbType.String ,p.Unit),
-                CreateParameter("@Width", System.Data.DbType.Int32 ,p.Width),
-                CreateParameter("@Height", System.Data.DbType.Int32 ,p.Height),
-                CreateParameter("@Remark", System.Data.DbType.String ,p.Remark),
-                CreateParameter("@ConsignMode", System.Data.DbType.Int32 ,p.ConsignMode),
-                CreateParameter("@ConsignTime", System.Data.DbType.Int64, p.ConsignTime == null ? (long?)null : p.ConsignTime.Value.Ticks),
-                CreateParameter("@Consignee", System.Data.DbType.String ,p.Consignee),
-                CreateParameter("@ConsignAddress", System.Data.DbType.String ,p.ConsignAddress),
-                CreateParameter("@OrderTime", System.Data.DbType.Int64, p.OrderTime.Ticks),
-                CreateParameter("@Operator", System.Data.DbType.Int32 ,p.Operator),
-                CreateParameter("@OperateTime", System.Data.DbType.Int64, p.OperateTime.Ticks),
-                CreateParameter("@MaterialsFee", System.Data.DbType.Decimal ,p.MaterialsFee),
-                CreateParameter("@MaterialsDiscount", System.Data.DbType.Double ,p.MaterialsDiscount),
-                CreateParameter("@MaterialsRemark", System.Data.DbType.String ,p.MaterialsRemark),
-                CreateParameter("@FinalMaterialsFee", System.Data.DbType.Decimal ,p.FinalMaterialsFee),               
-                CreateParameter("@TempletFee", System.Data.DbType.Decimal ,p.TempletFee),
-                CreateParameter("@TempletDiscount", System.Data.DbType.Double ,p.TempletDiscount),
-                CreateParameter("@TempletRemark", System.Data.DbType.String ,p.TempletRemark),
-                CreateParameter("@FinalTempletFee", System.Data.DbType.Decimal ,p.FinalTempletFee),
-                CreateParameter("@PrintFee", System.Data.DbType.Decimal ,p.PrintFee),
-                CreateParameter("@PrintDiscount", System.Data.DbType.Double ,p.PrintDiscount),
-                CreateParameter("@PrintRemark", System.Data.DbType.String ,p.PrintRemark),
-                CreateParameter("@FinalPrintFee", System.Data.DbType.Decimal ,p.FinalPrintFee),
-                CreateParameter("@PostProcessFee", System.Data.DbType.Decimal ,p.PostProcessFee),
-                CreateParameter("@PostProcessDiscount", System.Data.DbType.Double ,p.PostProcessDiscount),
-                CreateParameter("@PostProcessRemark", System.Data.DbType.String ,p.PostProcessRemark),
-                CreateParameter("@FinalPostProcessFee", System.Data.DbType.Decimal ,p.FinalPostProcessFee),
-                CreateParameter("@Fee", System.Data.DbType.Decimal ,p.Fee),               
-                CreateParameter("@FinalFee", System.Data.DbType.Decimal ,p.FinalFee),
-                CreateParameter("@PreFee", System.Data.DbType.Decimal ,p.PreFee),
-                CreateParameter("@TempletsRemark", System.Data.DbType.String ,p.TempletsRemark),
-                CreateParameter("@PostProcessesRemark", System.Data.DbType.String ,p.PostProcessesRemark),
-                CreateParameter("@ArtFee", System.Data.DbType.Decimal ,p.ArtFee),
-                CreateParameter("@FinalArtFee", System.Data.DbType.Decimal ,p.FinalArtFee),
-                CreateParameter("@OpenSize", System.Data.DbType.Int32 ,p.OpenSize),
-                CreateParameter("@ConsignFee", System.Data.DbType.Decimal ,p.ConsignFee),
-                CreateParameter("@ProductMode", System.Data.DbType.Int32 ,p.ProductMode),
-                CreateParameter("@BargainFee", System.Data.DbType.Decimal ,p.BargainFee),  
-                CreateParameter("@PSID", System.Data.DbType.Int32 ,p.PSID),  
-                CreateParameter("@PSAmount", System.Data.DbType.Int32 ,p.PSAmount),  
+                CreateParameter("@ProcessingID", global::System.Data.DbType.Int32 ,p.ProcessingID),
+                CreateParameter("@Customer", global::System.Data.DbType.Int32 ,p.Customer),
+                CreateParameter("@Name", global::System.Data.DbType.String ,p.Name),
+                CreateParameter("@Tel", global::System.Data.DbType.String ,p.Tel),
+                CreateParameter("@Linkman", global::System.Data.DbType.String ,p.Linkman),
+                CreateParameter("@Amount", global::System.Data.DbType.Int32 ,p.Amount),
+                CreateParameter("@Unit", global::System.Data.DbType.String ,p.Unit),
+                CreateParameter("@Width", global::System.Data.DbType.Int32 ,p.Width),
+                CreateParameter("@Height", global::System.Data.DbType.Int32 ,p.Height),
+                CreateParameter("@Remark", global::System.Data.DbType.String ,p.Remark),
+                CreateParameter("@ConsignMode", global::System.Data.DbType.Int32 ,p.ConsignMode),
+                CreateParameter("@ConsignTime", global::System.Data.DbType.Int64, p.ConsignTime == null ? (long?)null : p.ConsignTime.Value.Ticks),
+                CreateParameter("@Consignee", global::System.Data.DbType.String ,p.Consignee),
+                CreateParameter("@ConsignAddress", global::System.Data.DbType.String ,p.ConsignAddress),
+                CreateParameter("@OrderTime", global::System.Data.DbType.Int64, p.OrderTime.Ticks),
+                CreateParameter("@Operator", global::System.Data.DbType.Int32 ,p.Operator),
+                CreateParameter("@OperateTime", global::System.Data.DbType.Int64, p.OperateTime.Ticks),
+                CreateParameter("@MaterialsFee", global::System.Data.DbType.Decimal ,p.MaterialsFee),
+                CreateParameter("@MaterialsDiscount", global::System.Data.DbType.Double ,p.MaterialsDiscount),
+                CreateParameter("@MaterialsRemark", global::System.Data.DbType.String ,p.MaterialsRemark),
+                CreateParameter("@FinalMaterialsFee", global::System.Data.DbType.Decimal ,p.FinalMaterialsFee),               
+                CreateParameter("@TempletFee", global::System.Data.DbType.Decimal ,p.TempletFee),
+                CreateParameter("@TempletDiscount", global::System.Data.DbType.Double ,p.TempletDiscount),
+                CreateParameter("@TempletRemark", global::System.Data.DbType.String ,p.TempletRemark),
+                CreateParameter("@FinalTempletFee", global::System.Data.DbType.Decimal ,p.FinalTempletFee),
+                CreateParameter("@PrintFee", global::System.Data.DbType.Decimal ,p.PrintFee),
+                CreateParameter("@PrintDiscount", global::System.Data.DbType.Double ,p.PrintDiscount),
+                CreateParameter("@PrintRemark", global::System.Data.DbType.String ,p.PrintRemark),
+                CreateParameter("@FinalPrintFee", global::System.Data.DbType.Decimal ,p.FinalPrintFee),
+                CreateParameter("@PostProcessFee", global::System.Data.DbType.Decimal ,p.PostProcessFee),
+                CreateParameter("@PostProcessDiscount", global::System.Data.DbType.Double ,p.PostProcessDiscount),
+                CreateParameter("@PostProcessRemark", global::System.Data.DbType.String ,p.PostProcessRemark),
+                CreateParameter("@FinalPostProcessFee", global::System.Data.DbType.Decimal ,p.FinalPostProcessFee),
+                CreateParameter("@Fee", global::System.Data.DbType.Decimal ,p.Fee),               
+                CreateParameter("@FinalFee", global::System.Data.DbType.Decimal ,p.FinalFee),
+                CreateParameter("@PreFee", global::System.Data.DbType.Decimal ,p.PreFee),
+                CreateParameter("@TempletsRemark", global::System.Data.DbType.String ,p.TempletsRemark),
+                CreateParameter("@PostProcessesRemark", global::System.Data.DbType.String ,p.PostProcessesRemark),
+                CreateParameter("@ArtFee", global::System.Data.DbType.Decimal ,p.ArtFee),
+                CreateParameter("@FinalArtFee", global::System.Data.DbType.Decimal ,p.FinalArtFee),
+                CreateParameter("@OpenSize", global::System.Data.DbType.Int32 ,p.OpenSize),
+                CreateParameter("@ConsignFee", global::System.Data.DbType.Decimal ,p.ConsignFee),
+                CreateParameter("@ProductMode", global::System.Data.DbType.Int32 ,p.ProductMode),
+                CreateParameter("@BargainFee", global::System.Data.DbType.Decimal ,p.BargainFee),  
+                CreateParameter("@PSID", global::System.Data.DbType.Int32 ,p.PSID),  
+                CreateParameter("@PSAmount", global::System.Data.DbType.Int32 ,p.PSAmount),  
             };
             try
             {
@@ -226,8 +226,8 @@ namespace Dal
 
             DbParameter[] pm =
             {
-                CreateParameter("@ProcessingID", System.Data.DbType.Int32 ,processingID),
-                CreateParameter("@ProcessingCode", System.Data.DbType.String ,processingCode),
+                CreateParameter("@ProcessingID", global::System.Data.DbType.Int32 ,processingID),
+                CreateParameter("@ProcessingCode", global::System.Data.DbType.String ,processingCode),
             };
             try
             {
@@ -247,7 +247,7 @@ namespace Dal
                 @"select * from Processing where ProcessingID=@ProcessingID";
             DbParameter[] pm =
             {
-                CreateParameter("@ProcessingID", System.Data.DbType.Int32 ,processingID),
+                CreateParameter("@ProcessingID", global::System.Data.DbType.Int32 ,processingID),
             };
             Printery.Model.Processing p = null;
             try
@@ -273,7 +273,7 @@ namespace Dal
         }
 
         /// <summary>
-        /// The lookup is limited to the Printery type, so an order of another type with the same
+        /// The lookup is limited to the Processing type, so an order of another type with the same
         /// code is never returned. Only the first match is read, and null means no match.
         /// </summary>
         public Printery.Model.Processing GetProcessingByCode(string processingCode)
@@ -282,8 +282,8 @@ namespace Dal
                 @"select * from Processing where Type=@Type and ProcessingCode=@ProcessingCode";
             DbParameter[] pm =
             {
-                 CreateParameter("@Type", System.Data.DbType.Int32 ,Printery.Model.ProcessingType.Printery),
-                CreateParameter("@ProcessingCode", System.Data.DbType.String ,processingCode),
+                 CreateParameter("@Type", global::System.Data.DbType.Int32 ,Printery.Model.ProcessingType.Processing),
+                CreateParameter("@ProcessingCode", global::System.Data.DbType.String ,processingCode),
             };
             Printery.Model.Processing p = null;
             try
@@ -376,8 +376,8 @@ namespace Dal
 
             DbParameter[] pm =
             {
-                CreateParameter("@ProcessingID", System.Data.DbType.Int32 ,processingID),
-                CreateParameter("@IsPrinted", System.Data.DbType.Int16 ,isPrinted),
+                CreateParameter("@ProcessingID", global::System.Data.DbType.Int32 ,processingID),
+                CreateParameter("@IsPrinted", global::System.Data.DbType.Int16 ,isPrinted),
             };
             try
             {
@@ -406,7 +406,7 @@ namespace Dal
 
             DbParameter[] pm =
             {
-                CreateParameter("@ProcessingID", System.Data.DbType.Int32 ,processingID),
+                CreateParameter("@ProcessingID", global::System.Data.DbType.Int32 ,processingID),
             };
             try
             {
@@ -430,7 +430,7 @@ namespace Dal
 
             DbParameter[] pm =
             {
-                CreateParameter("@Processing", System.Data.DbType.Int32 ,processingID),
+                CreateParameter("@Processing", global::System.Data.DbType.Int32 ,processingID),
             };
             List<Printery.Model.Processing> list = new List<Printery.Model.Processing>();
             try
@@ -468,7 +468,7 @@ namespace Dal
             if (type != null)
             {
                 sb.Append(" and p.Type=@Type");
-                pms.Add(CreateParameter("@Type", System.Data.DbType.Int32, type));
+                pms.Add(CreateParameter("@Type", global::System.Data.DbType.Int32, type));
             }
             // The status may combine several values. The clause starts from "1=2" so that each
             // value can be added with " or". For example, two values give "(1=2 or Status=@StatusA
@@ -484,19 +484,19 @@ namespace Dal
                     // distinct parameter.
                     string n = "@Status" + s.ToString();
                     sb.Append(" or p.[Status]=" + n);
-                    pms.Add(CreateParameter(n, System.Data.DbType.Int32, s));
+                    pms.Add(CreateParameter(n, global::System.Data.DbType.Int32, s));
                 }
                 sb.Append(")");
             }
             if (customer != null)
             {
                 sb.Append(" and p.Customer=@Customer");
-                pms.Add(CreateParameter("@Customer", System.Data.DbType.Int32, customer));
+                pms.Add(CreateParameter("@Customer", global::System.Data.DbType.Int32, customer));
             }
             if (isPrinted != null)
             {
                 sb.Append(" and p.IsPrinted=@IsPrinted");
-                pms.Add(CreateParameter("@IsPrinted", System.Data.DbType.Int16, isPrinted));
+                pms.Add(CreateParameter("@IsPrinted", global::System.Data.DbType.Int16, isPrinted));
             }
             // true keeps only sub-orders (AddinTo > 0), false keeps only top-level orders (AddinTo
             // = 0), and null keeps both.
@@ -516,7 +516,7 @@ namespace Dal
             if (!string.IsNullOrEmpty(name))
             {
                 sb.Append(" and p.\"Name\" like @Name");
-                pms.Add(CreateParameter("@Name", System.Data.DbType.String, "%" + name.Trim() + "%"));
+                pms.Add(CreateParameter("@Name", global::System.Data.DbType.String, "%" + name.Trim() + "%"));
             }
             sb.Append(" order by ProcessingID desc");
             List<Printery.Model.Processing> list = new List<Printery.Model.Processing>();
@@ -541,7 +541,7 @@ namespace Dal
             return list;
         }
         /// <summary>
-        /// Used for statistics. It always keeps only the Printery type and leaves out cancelled
+        /// Used for statistics. It always keeps only the Processing type and leaves out cancelled
         /// orders, whatever the other filters are.
         /// </summary>
         public List<Printery.Model.Processing> GetProcessingListForStat(
@@ -551,17 +551,17 @@ namespace Dal
         {
             StringBuilder sb = new StringBuilder("select * from Processing p where p.Type=@Type and p.[Status]!=@StatusCancell");
             List<DbParameter> pms = new List<DbParameter>();
-            pms.Add(CreateParameter("@Type", System.Data.DbType.Int32, Printery.Model.ProcessingType.Printery)); 
-            pms.Add(CreateParameter("@StatusCancell", System.Data.DbType.Int32, Printery.Model.ProcessingStatus.Cancell));            
+            pms.Add(CreateParameter("@Type", global::System.Data.DbType.Int32, Printery.Model.ProcessingType.Processing)); 
+            pms.Add(CreateParameter("@StatusCancell", global::System.Data.DbType.Int32, Printery.Model.ProcessingStatus.Cancelled));            
             if (customer != null)
             {
                 sb.Append(" and p.Customer=@Customer");
-                pms.Add(CreateParameter("@Customer", System.Data.DbType.Int32, customer));
+                pms.Add(CreateParameter("@Customer", global::System.Data.DbType.Int32, customer));
             }
             if (beginOrderDate != null)
             {
                 sb.Append(" and p.OrderTime>=@BeginOrderDate");
-                pms.Add(CreateParameter("@BeginOrderDate", System.Data.DbType.DateTime, beginOrderDate.Value.Date)); ;
+                pms.Add(CreateParameter("@BeginOrderDate", global::System.Data.DbType.DateTime, beginOrderDate.Value.Date)); ;
             }
             // The end bound is exclusive at midnight after the given day, so the whole end day is
             // included whatever its time part. For example, an end of the 5th at 15:30 becomes
@@ -569,7 +569,7 @@ namespace Dal
             if (endOrderDate != null)
             {
                 sb.Append(" and p.OrderTime<@EndOrderDate");
-                pms.Add(CreateParameter("@EndOrderDate", System.Data.DbType.DateTime, endOrderDate.Value.Date.AddDays(1)));
+                pms.Add(CreateParameter("@EndOrderDate", global::System.Data.DbType.DateTime, endOrderDate.Value.Date.AddDays(1)));
             }
            
             sb.Append(" order by ProcessingID desc");
@@ -610,7 +610,7 @@ namespace Dal
             if (type != null)
             {
                 sb.Append(" and p.Type=@Type");
-                pms.Add(CreateParameter("@Type", System.Data.DbType.Int32, type));
+                pms.Add(CreateParameter("@Type", global::System.Data.DbType.Int32, type));
             }
             if (status != null)
             {
@@ -620,19 +620,19 @@ namespace Dal
                 {
                     string n = "@Status" + s.ToString();
                     sb.Append(" or p.[Status]=" + n);
-                    pms.Add(CreateParameter(n, System.Data.DbType.Int32, s));
+                    pms.Add(CreateParameter(n, global::System.Data.DbType.Int32, s));
                 }
                 sb.Append(")");
             }
             if (customer != null)
             {
                 sb.Append(" and p.Customer=@Customer");
-                pms.Add(CreateParameter("@Customer", System.Data.DbType.Int32, customer));
+                pms.Add(CreateParameter("@Customer", global::System.Data.DbType.Int32, customer));
             }
             if (isPrinted != null)
             {
                 sb.Append(" and p.IsPrinted=@IsPrinted");
-                pms.Add(CreateParameter("@IsPrinted", System.Data.DbType.Int16, isPrinted));
+                pms.Add(CreateParameter("@IsPrinted", global::System.Data.DbType.Int16, isPrinted));
             }
             if (isAddin != null)
             {
@@ -665,7 +665,7 @@ namespace Dal
             return count;
         }
         /// <summary>
-        /// Returns one row per customer, holding the sums of each fee column over the Printery-type
+        /// Returns one row per customer, holding the sums of each fee column over the Processing-type
         /// orders that are not cancelled, within the date range. Orders outside the filters add
         /// nothing. A customer with no matching orders has no row. Rows come in no set order.
         /// </summary>
@@ -679,22 +679,22 @@ namespace Dal
                                 sum(p.PostProcessFee) PostProcessFee,sum(p.FinalPostProcessFee) FinalPostProcessFee,sum(p.Fee) Fee,sum(p.FinalFee) FinalFee,sum(p.BargainFee) BargainFee,sum(p.PreFee) PreFee
                                 from Processing p where p.Type=@Type and p.[Status]!=@StatusCancell");
             List<DbParameter> pms = new List<DbParameter>();
-            pms.Add(CreateParameter("@Type", System.Data.DbType.Int32, Printery.Model.ProcessingType.Printery));
-            pms.Add(CreateParameter("@StatusCancell", System.Data.DbType.Int32, Printery.Model.ProcessingStatus.Cancell));
+            pms.Add(CreateParameter("@Type", global::System.Data.DbType.Int32, Printery.Model.ProcessingType.Processing));
+            pms.Add(CreateParameter("@StatusCancell", global::System.Data.DbType.Int32, Printery.Model.ProcessingStatus.Cancelled));
             if (customer != null)
             {
                 sb.Append(" and p.Customer=@Customer");
-                pms.Add(CreateParameter("@Customer", System.Data.DbType.Int32, customer));
+                pms.Add(CreateParameter("@Customer", global::System.Data.DbType.Int32, customer));
             }
             if (beginOrderDate != null)
             {
                 sb.Append(" and p.OrderTime>=@BeginOrderDate");
-                pms.Add(CreateParameter("@BeginOrderDate", System.Data.DbType.DateTime, beginOrderDate.Value.Date)); ;
+                pms.Add(CreateParameter("@BeginOrderDate", global::System.Data.DbType.DateTime, beginOrderDate.Value.Date)); ;
             }
             if (endOrderDate != null)
             {
                 sb.Append(" and p.OrderTime<@EndOrderDate");
-                pms.Add(CreateParameter("@EndOrderDate", System.Data.DbType.DateTime, endOrderDate.Value.Date.AddDays(1)));
+                pms.Add(CreateParameter("@EndOrderDate", global::System.Data.DbType.DateTime, endOrderDate.Value.Date.AddDays(1)));
             }
 
             // Every non-aggregated select column must be in the group by. Adding a plain column to
@@ -754,7 +754,7 @@ namespace Dal
             if (type != null)
             {
                 sb.Append(" and p.Type=@Type");
-                pms.Add(CreateParameter("@Type", System.Data.DbType.Int32, type));
+                pms.Add(CreateParameter("@Type", global::System.Data.DbType.Int32, type));
             }
             if (status != null)
             {
@@ -764,19 +764,19 @@ namespace Dal
                 {
                     string n = "@Status" + s.ToString();
                     sb.Append(" or p.[Status]=" + n);
-                    pms.Add(CreateParameter(n, System.Data.DbType.Int32, s));
+                    pms.Add(CreateParameter(n, global::System.Data.DbType.Int32, s));
                 }
                 sb.Append(")");
             }
             if (customer != null)
             {
                 sb.Append(" and p.Customer=@Customer");
-                pms.Add(CreateParameter("@Customer", System.Data.DbType.Int32, customer));
+                pms.Add(CreateParameter("@Customer", global::System.Data.DbType.Int32, customer));
             }
             if (isPrinted != null)
             {
                 sb.Append(" and p.IsPrinted=@IsPrinted");
-                pms.Add(CreateParameter("@IsPrinted", System.Data.DbType.Int16, isPrinted));
+                pms.Add(CreateParameter("@IsPrinted", global::System.Data.DbType.Int16, isPrinted));
             }
             if (isAddin != null)
             {
@@ -796,29 +796,29 @@ namespace Dal
                 sb.Append(" and( p.\"Name\" like @Keyword or p.Tel like @Keyword or p.Linkman like @Keyword "
                     + " or p.Remark like @Keyword "
                     + ")");
-                pms.Add(CreateParameter("@Keyword", System.Data.DbType.String, "%" + keyword.Trim() + "%"));
+                pms.Add(CreateParameter("@Keyword", global::System.Data.DbType.String, "%" + keyword.Trim() + "%"));
             }
             if (beginOrderDate != null)
             {
                 sb.Append(" and p.OrderTime>=@BeginOrderDate");
-                pms.Add(CreateParameter("@BeginOrderDate", System.Data.DbType.DateTime, beginOrderDate.Value.Date));
+                pms.Add(CreateParameter("@BeginOrderDate", global::System.Data.DbType.DateTime, beginOrderDate.Value.Date));
             }
             if (endOrderDate != null)
             {
                 sb.Append(" and p.OrderTime<@EndOrderDate");
-                pms.Add(CreateParameter("@EndOrderDate", System.Data.DbType.DateTime, endOrderDate.Value.Date.AddDays(1)));
+                pms.Add(CreateParameter("@EndOrderDate", global::System.Data.DbType.DateTime, endOrderDate.Value.Date.AddDays(1)));
             }
             // Consign dates use the same rule as order dates: the begin is the start of its day,
             // and the end is exclusive at the next midnight.
             if (beginConsignDate != null)
             {
                 sb.Append(" and p.ConsignTime>=@BeginConsignTime");
-                pms.Add(CreateParameter("@BeginConsignTime", System.Data.DbType.DateTime, beginConsignDate.Value.Date));
+                pms.Add(CreateParameter("@BeginConsignTime", global::System.Data.DbType.DateTime, beginConsignDate.Value.Date));
             }
             if (endCosignDate != null)
             {
                 sb.Append(" and p.ConsignTime<@EndConsignTime");
-                pms.Add(CreateParameter("@EndConsignTime", System.Data.DbType.DateTime, endCosignDate.Value.Date.AddDays(1)));
+                pms.Add(CreateParameter("@EndConsignTime", global::System.Data.DbType.DateTime, endCosignDate.Value.Date.AddDays(1)));
             }
             PageList<Printery.Model.Processing> list = new PageList<Printery.Model.Processing>(pageIndex, pageSize);
             try
@@ -842,7 +842,7 @@ namespace Dal
             return list;
         }
         /// <summary>
-        /// Looks up pages of Printery-type orders by a partial code. A null or empty code returns
+        /// Looks up pages of Processing-type orders by a partial code. A null or empty code returns
         /// every order of that type, newest first.
         /// </summary>
         public PageList<Printery.Model.Processing> GetProcessingList(int pageIndex, int pageSize, string processCode)
@@ -850,11 +850,11 @@ namespace Dal
             int total = 0;
             StringBuilder sb = new StringBuilder("from Processing p where p.Type=@Type");
             List<DbParameter> pms = new List<DbParameter>();
-            pms.Add(CreateParameter("@Type", System.Data.DbType.Int32, Printery.Model.ProcessingType.Printery));
+            pms.Add(CreateParameter("@Type", global::System.Data.DbType.Int32, Printery.Model.ProcessingType.Processing));
             if (!string.IsNullOrEmpty(processCode))
             {
                 sb.Append(" and p.ProcessingCode like @ProcessingCode");
-                pms.Add(CreateParameter("@ProcessingCode", System.Data.DbType.String, "%" + processCode.Trim() + "%"));
+                pms.Add(CreateParameter("@ProcessingCode", global::System.Data.DbType.String, "%" + processCode.Trim() + "%"));
             }
            
             PageList<Printery.Model.Processing> list = new PageList<Printery.Model.Processing>(pageIndex, pageSize);
@@ -892,10 +892,10 @@ namespace Dal
 
             DbParameter[] pm =
             {
-                CreateParameter("@ProcessingID", System.Data.DbType.Int32 ,processingID),
-                CreateParameter("@Status", System.Data.DbType.Int32 ,Printery.Model.ProcessingStatus.Processed),
-                CreateParameter("@FinishOperator", System.Data.DbType.Int32 ,operato),
-                CreateParameter("@FinishTime", System.Data.DbType.Int64 ,processTime),
+                CreateParameter("@ProcessingID", global::System.Data.DbType.Int32 ,processingID),
+                CreateParameter("@Status", global::System.Data.DbType.Int32 ,Printery.Model.ProcessingStatus.Processed),
+                CreateParameter("@FinishOperator", global::System.Data.DbType.Int32 ,operato),
+                CreateParameter("@FinishTime", global::System.Data.DbType.Int64 ,processTime),
             };
             try
             {
@@ -921,10 +921,10 @@ namespace Dal
 
             DbParameter[] pm =
             {
-                CreateParameter("@ProcessingID", System.Data.DbType.Int32 ,processingID),
-                CreateParameter("@Status", System.Data.DbType.Int32 ,Printery.Model.ProcessingStatus.Delived),
-                CreateParameter("@FactConsignOperator", System.Data.DbType.Int32 ,operato),
-                CreateParameter("@FactConsignTime", System.Data.DbType.Int64 ,processTime),
+                CreateParameter("@ProcessingID", global::System.Data.DbType.Int32 ,processingID),
+                CreateParameter("@Status", global::System.Data.DbType.Int32 ,Printery.Model.ProcessingStatus.Delived),
+                CreateParameter("@FactConsignOperator", global::System.Data.DbType.Int32 ,operato),
+                CreateParameter("@FactConsignTime", global::System.Data.DbType.Int64 ,processTime),
             };
             try
             {
@@ -952,10 +952,10 @@ namespace Dal
 
             DbParameter[] pm =
             {
-                CreateParameter("@ProcessingID", System.Data.DbType.Int32 ,processingID),
-                CreateParameter("@Status", System.Data.DbType.Int32 ,Printery.Model.ProcessingStatus.Cancell),
-                CreateParameter("@CancellOperator", System.Data.DbType.Int32 ,operato),
-                CreateParameter("@CancellTime", System.Data.DbType.Int64 ,processTime),
+                CreateParameter("@ProcessingID", global::System.Data.DbType.Int32 ,processingID),
+                CreateParameter("@Status", global::System.Data.DbType.Int32 ,Printery.Model.ProcessingStatus.Cancelled),
+                CreateParameter("@CancellOperator", global::System.Data.DbType.Int32 ,operato),
+                CreateParameter("@CancellTime", global::System.Data.DbType.Int64 ,processTime),
             };
             try
             {
@@ -974,8 +974,8 @@ namespace Dal
 
             DbParameter[] pm =
             {
-                CreateParameter("@ProcessingID", System.Data.DbType.Int32 ,processingID),
-                CreateParameter("@Type", System.Data.DbType.Int32 ,type),
+                CreateParameter("@ProcessingID", global::System.Data.DbType.Int32 ,processingID),
+                CreateParameter("@Type", global::System.Data.DbType.Int32 ,type),
             };
             try
             {
@@ -999,7 +999,7 @@ namespace Dal
 
             DbParameter[] pm =
             {
-                 CreateParameter("@Type", System.Data.DbType.Int32 ,Printery.Model.ProcessingType.Printery),
+                 CreateParameter("@Type", global::System.Data.DbType.Int32 ,Printery.Model.ProcessingType.Processing),
             };
             int code =0;
             try
@@ -1032,7 +1032,7 @@ namespace Dal
 
             DbParameter[] pm =
             {
-                CreateParameter("@ProcessingID", System.Data.DbType.Int32 ,processingID),
+                CreateParameter("@ProcessingID", global::System.Data.DbType.Int32 ,processingID),
             };
             string code = null;
             try
@@ -1067,17 +1067,17 @@ namespace Dal
                                                 convert(varchar,datepart(year,p.OrderTime))+'-'+convert(varchar,datepart(month,p.OrderTime))+'-'+convert(varchar,datepart(day,p.OrderTime)) OperateDay
                                                 from Processing p where p.Type=@ProcessingType and p.[Status]!=@ProcessingStatusCancelled");
             List<DbParameter> pms = new List<DbParameter>();
-            pms.Add(CreateParameter("@ProcessingType", System.Data.DbType.Int32,Printery.Model.ProcessingType.Printery));
-            pms.Add(CreateParameter("@ProcessingStatusCancelled", System.Data.DbType.Int32,Printery.Model.ProcessingStatus.Cancell));
+            pms.Add(CreateParameter("@ProcessingType", global::System.Data.DbType.Int32,Printery.Model.ProcessingType.Processing));
+            pms.Add(CreateParameter("@ProcessingStatusCancelled", global::System.Data.DbType.Int32,Printery.Model.ProcessingStatus.Cancelled));
             if (beginDate != null)
             {
                 sb.Append(" and p.OrderTime>=@BeinDate");
-                pms.Add(CreateParameter("@BeinDate", System.Data.DbType.DateTime,beginDate.Value.Date));
+                pms.Add(CreateParameter("@BeinDate", global::System.Data.DbType.DateTime,beginDate.Value.Date));
             }
             if (endDate != null)
             {
                 sb.Append(" and p.OrderTime<@EndDate");
-                pms.Add(CreateParameter("@EndDate", System.Data.DbType.DateTime, endDate.Value.Date.AddDays(1)));
+                pms.Add(CreateParameter("@EndDate", global::System.Data.DbType.DateTime, endDate.Value.Date.AddDays(1)));
             }
             // The group expression must match the OperateDay expression in the select character
             // for character, or the query is rejected.
@@ -1117,18 +1117,18 @@ namespace Dal
                                                 convert(varchar,datepart(year,p.FinishTime))+'-'+convert(varchar,datepart(month,p.FinishTime))+'-'+convert(varchar,datepart(day,p.FinishTime)) OperateDay
                                                 from Processing p where p.Type=@ProcessingType and (p.[Status]=@StatusProcessed or p.[Status]=@StatusDelived)");
             List<DbParameter> pms = new List<DbParameter>();
-            pms.Add(CreateParameter("@ProcessingType", System.Data.DbType.Int32, Printery.Model.ProcessingType.Printery));
-            pms.Add(CreateParameter("@StatusProcessed", System.Data.DbType.Int32, Printery.Model.ProcessingStatus.Processed));
-            pms.Add(CreateParameter("@StatusDelived", System.Data.DbType.Int32, Printery.Model.ProcessingStatus.Delived));
+            pms.Add(CreateParameter("@ProcessingType", global::System.Data.DbType.Int32, Printery.Model.ProcessingType.Processing));
+            pms.Add(CreateParameter("@StatusProcessed", global::System.Data.DbType.Int32, Printery.Model.ProcessingStatus.Processed));
+            pms.Add(CreateParameter("@StatusDelived", global::System.Data.DbType.Int32, Printery.Model.ProcessingStatus.Delived));
             if (beginDate != null)
             {
                 sb.Append(" and p.FinishTime>=@BeinDate");
-                pms.Add(CreateParameter("@BeinDate", System.Data.DbType.DateTime, beginDate.Value.Date));
+                pms.Add(CreateParameter("@BeinDate", global::System.Data.DbType.DateTime, beginDate.Value.Date));
             }
             if (endDate != null)
             {
                 sb.Append(" and p.FinishTime<@EndDate");
-                pms.Add(CreateParameter("@EndDate", System.Data.DbType.DateTime, endDate.Value.Date.AddDays(1)));
+                pms.Add(CreateParameter("@EndDate", global::System.Data.DbType.DateTime, endDate.Value.Date.AddDays(1)));
             }
             sb.Append(" group by convert(varchar,datepart(year,p.FinishTime))+'-'+convert(varchar,datepart(month,p.FinishTime))+'-'+convert(varchar,datepart(day,p.FinishTime))");
             List<Printery.Model.ProcessingDaySortedStat> list = new List<Printery.Model.ProcessingDaySortedStat>();
@@ -1166,17 +1166,17 @@ namespace Dal
                                                 convert(varchar,datepart(year,p.FactConsignTime))+'-'+convert(varchar,datepart(month,p.FactConsignTime))+'-'+convert(varchar,datepart(day,p.FactConsignTime)) OperateDay
                                                 from Processing p where p.Type=@ProcessingType and p.[Status]=@StatusDelived");
             List<DbParameter> pms = new List<DbParameter>();
-            pms.Add(CreateParameter("@ProcessingType", System.Data.DbType.Int32, Printery.Model.ProcessingType.Printery));  
-            pms.Add(CreateParameter("@StatusDelived", System.Data.DbType.Int32, Printery.Model.ProcessingStatus.Delived));
+            pms.Add(CreateParameter("@ProcessingType", global::System.Data.DbType.Int32, Printery.Model.ProcessingType.Processing));  
+            pms.Add(CreateParameter("@StatusDelived", global::System.Data.DbType.Int32, Printery.Model.ProcessingStatus.Delived));
             if (beginDate != null)
             {
                 sb.Append(" and p.FactConsignTime>=@BeinDate");
-                pms.Add(CreateParameter("@BeinDate", System.Data.DbType.DateTime, beginDate.Value.Date));
+                pms.Add(CreateParameter("@BeinDate", global::System.Data.DbType.DateTime, beginDate.Value.Date));
             }
             if (endDate != null)
             {
                 sb.Append(" and p.FactConsignTime<@EndDate");
-                pms.Add(CreateParameter("@EndDate", System.Data.DbType.DateTime, endDate.Value.Date.AddDays(1)));
+                pms.Add(CreateParameter("@EndDate", global::System.Data.DbType.DateTime, endDate.Value.Date.AddDays(1)));
             }
             sb.Append(" group by convert(varchar,datepart(year,p.FactConsignTime))+'-'+convert(varchar,datepart(month,p.FactConsignTime))+'-'+convert(varchar,datepart(day,p.FactConsignTime))");
             List<Printery.Model.ProcessingDaySortedStat> list = new List<Printery.Model.ProcessingDaySortedStat>();
@@ -1216,17 +1216,17 @@ namespace Dal
                                                 convert(varchar,datepart(year,p.OrderTime))+'-'+convert(varchar,datepart(month,p.OrderTime))+'-1' OperateDay
                                                 from Processing p where p.Type=@ProcessingType and p.[Status]!=@ProcessingStatusCancelled");
             List<DbParameter> pms = new List<DbParameter>();
-            pms.Add(CreateParameter("@ProcessingType", System.Data.DbType.Int32, Printery.Model.ProcessingType.Printery));
-            pms.Add(CreateParameter("@ProcessingStatusCancelled", System.Data.DbType.Int32, Printery.Model.ProcessingStatus.Cancell));
+            pms.Add(CreateParameter("@ProcessingType", global::System.Data.DbType.Int32, Printery.Model.ProcessingType.Processing));
+            pms.Add(CreateParameter("@ProcessingStatusCancelled", global::System.Data.DbType.Int32, Printery.Model.ProcessingStatus.Cancelled));
             if (beginDate != null)
             {
                 sb.Append(" and p.OrderTime>=@BeinDate");
-                pms.Add(CreateParameter("@BeinDate", System.Data.DbType.DateTime, beginDate.Value.Date));
+                pms.Add(CreateParameter("@BeinDate", global::System.Data.DbType.DateTime, beginDate.Value.Date));
             }
             if (endDate != null)
             {
                 sb.Append(" and p.OrderTime<@EndDate");
-                pms.Add(CreateParameter("@EndDate", System.Data.DbType.DateTime, endDate.Value.Date.AddDays(1)));
+                pms.Add(CreateParameter("@EndDate", global::System.Data.DbType.DateTime, endDate.Value.Date.AddDays(1)));
             }
             sb.Append(" group by convert(varchar,datepart(year,p.OrderTime))+'-'+convert(varchar,datepart(month,p.OrderTime))+'-1'");
             List<Printery.Model.ProcessingDaySortedStat> list = new List<Printery.Model.ProcessingDaySortedStat>();

@@ -188,12 +188,12 @@ namespace Dal
 
         public PageList<Templet> GetTempletList(int pageIndex, int pageSize, int? factory, DateTime? beginDate, DateTime? endDate)
         {
-            // Only non-customer templets whose processing is a produce order are listed. The join
+            // Only non-customer templets whose processing is a job (Processing type) are listed. The join
             // means templets without a matching processing are excluded.
             StringBuilder condition = new StringBuilder("from Templet t join Processing p on t.Processing=p.ProcessingID where p.[Type]=@ProcessType and t.IsCustomer=0");
             List<DbParameter> parameters = new List<DbParameter>();
 
-            parameters.Add(CreateParameter("@ProcessType", DbType.Int32, ProcessingType.ProduceOrder));
+            parameters.Add(CreateParameter("@ProcessType", DbType.Int32, ProcessingType.Processing));
 
             int totalCount = 0;
             if (factory.HasValue)

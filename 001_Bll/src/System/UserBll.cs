@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Printery.Model.System;
 using Printery.IDal;
 using Printery.Common.Exceptions;
-using Printery.Common.Utilities;
 using Printery.Bll;
 
 namespace Bll.System
