@@ -235,7 +235,8 @@ namespace Printery.Configuration
 
         public static string UpdateUrl
         {
-            get { return "http://update.vendor.example/update/free"; }
+            get { return config.UpdateUrl ?? "http://update.vendor.example/update/free"; }
+            set { config.UpdateUrl = value; }
         }
 
         private static void OnConfigChanged()

@@ -141,5 +141,7 @@ namespace Printery.Configuration
 				_DefaultWasteRatio = value;
 			}
 		}
+
+		public string UpdateUrl { get; set; }
 	}
 }

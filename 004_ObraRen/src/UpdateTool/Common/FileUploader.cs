@@ -315,13 +315,13 @@ namespace UpdateTool.Common
         }
         private string GetMac()
         {
-            if (!string.IsNullOrEmpty(AppContext.Mac))
-                return AppContext.Mac;
+            if (!string.IsNullOrEmpty(Update.AppContext.Mac))
+                return Update.AppContext.Mac;
 
             try{
-                AppContext.Mac = new SysInfoReader().GetMac();
+                Update.AppContext.Mac = new SysInfoReader().GetMac();
             }catch(Exception){}
-            return AppContext.Mac;
+            return Update.AppContext.Mac;
         }
         private void FinishDownload()
         {

@@ -1,0 +1,7 @@
+namespace Update
+{
+    public static class AppContext
+    {
+        public static string Mac { get; set; }
+    }
+}
