@@ -124,6 +124,7 @@ CREATE GENERATOR GEN_NEW_USERS_ID;
 COMMIT;
 
 /* settings; the admin's first password is "admin" (MD5 of the password followed by PASSWORD_MD5KEY, Base64) */
+INSERT INTO "Environment" VALUES ('MD5KEY', 'Printery#2010', 'MD5密钥');
 INSERT INTO "Environment" VALUES ('PASSWORD_MD5KEY', 'Printery#2010', '登录密码的MD5密钥');
 INSERT INTO "Environment" VALUES ('COMPANY_NAME', '示例印务', '公司简称');
 INSERT INTO "Environment" VALUES ('COMPANY_FULLNAME', '示例印务有限公司', '公司全称');

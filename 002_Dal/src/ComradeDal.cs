@@ -183,9 +183,7 @@ namespace Dal
             }
             if (type != null)
             {
-                // This condition is written differently from the other queries, which use c.Type;
-                // FormatSql receives it as written.
-                sb.Append(" and c.[Type]=@Type");
+                sb.Append(" and c.Type=@Type");
                 parameters.Add(CreateParameter("@Type", DbType.Int32, type));
             }
             try
@@ -227,7 +225,7 @@ namespace Dal
                     " or c.Address like @Keyword" +
                     " or c.Linkman like @Keyword" +
                     " or c.Tel like @Keyword" +
-                    " or c.Otherlink like @Keyword" +
+                    " or c.OtherLink like @Keyword" +
                     " or c.Email like @Keyword)");
                 // A single parameter is used for all six LIKE tests, so a keyword matches if any
                 // one of those columns contains it.

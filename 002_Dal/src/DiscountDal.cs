@@ -31,7 +31,7 @@ namespace Dal
                                             CreateParameter("@Workshop",DbType.Int32,discount.Workshop),
                                             CreateParameter("@PostProcess",DbType.Int32,discount.PostProcess),
                                             CreateParameter("@Operator",DbType.Int32,discount.Operator),
-                                            CreateParameter("@OperateTime",DbType.Int64,discount.OperateTime),
+                                            CreateParameter("@OperateTime",DbType.Int64,discount.OperateTime.Ticks),
                                         };
 
             try
@@ -95,7 +95,7 @@ namespace Dal
                                             CreateParameter("@Workshop",DbType.Int32,discount.Workshop),
                                             CreateParameter("@PostProcess",DbType.Int32,discount.PostProcess),
                                             CreateParameter("@Operator",DbType.Int32,discount.Operator),
-                                            CreateParameter("@OperateTime",DbType.Int64,discount.OperateTime),
+                                            CreateParameter("@OperateTime",DbType.Int64,discount.OperateTime.Ticks),
                                         };
 
             try

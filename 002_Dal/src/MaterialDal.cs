@@ -231,25 +231,23 @@ namespace Dal
             StringBuilder builder = new StringBuilder(@"select m.MaterialID,m.""Name"",m.Unit,m.ProcessPrice,ms.InAmount-ms.OutAmount Stock,ms.LockedAmount LockedStock,m.Spec,m.GM,m.TPrice,m.Width,m.Height,m.Type
                                                       from Material m join (
                                                     select mi.MaterialID,
-                                                    isnull(sum(case when ""Type""=0 then Amount else 0 end),0) InAmount,
-                                                    isnull(sum(case when ""Type""=1 and [status]=2 then Amount else 0 end),0) OutAmount,
-                                                    isnull(sum(case when ""Type""=1 and [status]=1 then Amount else 0 end),0) LockedAmount
+                                                    coalesce(sum(case when ""Type""=0 then Amount else 0 end),0) InAmount,
+                                                    coalesce(sum(case when ""Type""=1 and Status=2 then Amount else 0 end),0) OutAmount,
+                                                    coalesce(sum(case when ""Type""=1 and Status=1 then Amount else 0 end),0) LockedAmount
                                                     from MaterialInOut mi
                                                     where mi.Customer=@Customer");
             List<DbParameter> parms = new List<DbParameter>();
             parms.Add(CreateParameter("@Customer",DbType.Int32,customer));
 
+            // Closes the subquery, so the optional keyword condition below joins the on clause,
+            // where the alias m is in scope.
+            builder.Append("  group by mi.MaterialID) ms on m.MaterialID=ms.MaterialID");
+
             if (!string.IsNullOrEmpty(keyword))
             {
-                // This condition lands inside the subquery, before its group by, so the alias m it
-                // refers to must be resolvable there.
                 builder.Append(" and m.Name like @Keyword");
                 parms.Add(CreateParameter("@Keyword", DbType.String, "%" + keyword.Trim() + "%"));
             }
-
-            // Closes the subquery; it has to be appended after the optional keyword condition so
-            // that condition stays inside the subquery's where clause.
-            builder.Append("  group by mi.MaterialID) ms on m.MaterialID=ms.MaterialID");
 
             try
             {

@@ -337,7 +337,7 @@ namespace Dal
                                                     sum(case when p.IsCustomerMaterial=1 then p.Amount else 0 end) CustomerAmount,
                                                     sum(case when p.IsCustomerMaterial=1 and p.IsBorrow=1 then p.Amount else 0 end) BorrowAmount
                                                     from Part p join Processing p2 on p.Processing=p2.ProcessingID 
-                                                    where p2.[Type]=@Type and p2.[Status]!=@StatusCancell");
+                                                    where p2.Type=@Type and p2.Status!=@StatusCancell");
             // Only quotes of type Processing count, and cancelled quotes are left out whatever the
             // other filters say.
             List<DbParameter> paramList = new List<DbParameter>();
@@ -356,7 +356,7 @@ namespace Dal
             if (beginOrderDate != null)
             {
                 sb.Append(" and p2.OrderTime>=@BeginOrderDate");
-                paramList.Add(CreateParameter("@BeginOrderDate", DbType.DateTime, beginOrderDate.Value.Date));
+                paramList.Add(CreateParameter("@BeginOrderDate", DbType.DateTime, beginOrderDate.Value.Date.Ticks));
             }
 
             // The end bound is exclusive and set to midnight after the end date, so the whole end
@@ -365,7 +365,7 @@ namespace Dal
             if (endOrderDate != null)
             {
                 sb.Append(" and p2.OrderTime<@EndOrderDate");
-                paramList.Add(CreateParameter("@EndOrderDate", DbType.DateTime, endOrderDate.Value.Date.AddDays(1)));
+                paramList.Add(CreateParameter("@EndOrderDate", DbType.DateTime, endOrderDate.Value.Date.AddDays(1).Ticks));
             }
             // The group by is appended after all optional conditions, so new filters must be added
             // above this line. Each result row holds one material for one customer.
@@ -412,6 +412,7 @@ namespace Dal
             part.P = reader.GetInt("P");
             part.Width = reader.GetInt("Width");
             part.Height = reader.GetInt("Height");
+            part.Amount = reader.GetInt("Amount");
             part.JustAmount = reader.GetInt("JustAmount");
             part.WasteAmount = reader.GetInt("WasteAmount");
             // Flag columns are written as Int16 and read as booleans here, so each stored flag

@@ -19,7 +19,7 @@ namespace Dal
         {
             // The ID comes from the caller and is sent as a 16-bit value, so IDs above 32767
             // cannot be sent.
-            string sql = @"insert into PostProcessType(PostProcessTypeID,Name,Calculator,[Group])
+            string sql = @"insert into PostProcessType(PostProcessTypeID,Name,Calculator,""Group"")
                             values(@PostProcessTypeID,@Name,@Calculator,@Group);
                             ";
             DbParameter[] ps = new DbParameter[4]{

@@ -25,7 +25,7 @@ namespace Dal
             // row and the caller's object share the same key without a read-back.
             int id = GetGenterateID("PrintMachine");
             // Name is quoted because it is a reserved word in Firebird; the quotes make it case
-            // sensitive, so the column must exist as upper-case NAME.
+            // sensitive, so the column must exist as Name in exactly that case.
             string sql = @"insert into PrintMachine(PrintMachineID,""Name"",BuyDate,Describe)
                             values(@PrintMachineID,@Name,@BuyDate,@Describe);
                              ";

@@ -24,8 +24,7 @@ namespace Dal
             // unused.
             int id = GetGenterateID("Processing");
 
-            // The Addin column is named in this statement but no @Addin parameter is added below.
-            // Sub-order counts are maintained by RefreshAddin.
+            // Sub-order counts in Addin are maintained by RefreshAddin.
             string sql =
                 @"insert into Processing(ProcessingID,ProcessingCode,Addin,AddinTo,IsPrinted,Customer,Type,Status,Name,Tel,Linkman,Amount,Unit,Width,Height,Remark,
                     ConsignMode,ConsignTime,Consignee,ConsignAddress,OrderTime,Operator,OperateTime,MaterialsFee,FinalMaterialsFee,MaterialsDiscount,MaterialsRemark,
@@ -46,6 +45,7 @@ namespace Dal
             {
                 CreateParameter("@ProcessingID", global::System.Data.DbType.Int32 ,id),
                 CreateParameter("@ProcessingCode", global::System.Data.DbType.String ,p.ProcessingCode),
+                CreateParameter("@Addin", global::System.Data.DbType.Int32 ,p.Addin),
                 CreateParameter("@AddinTo", global::System.Data.DbType.Int32 ,p.AddinTo),
                 CreateParameter("@IsPrinted", global::System.Data.DbType.Int16 ,p.IsPrinted),
                 CreateParameter("@Customer", global::System.Data.DbType.Int32 ,p.Customer),
@@ -398,11 +398,10 @@ namespace Dal
         public int RefreshAddin(int processingID)
         {
             string sql =
-                @"update Processing set Addin = pc.c 
-                            from 
+                @"update Processing set Addin = 
                             (
 	                            select count(*) c from Processing p where p.AddinTo=@ProcessingID
-                            ) pc where Processing.ProcessingID=@ProcessingID";
+                            ) where Processing.ProcessingID=@ProcessingID";
 
             DbParameter[] pm =
             {
@@ -483,7 +482,7 @@ namespace Dal
                     // The parameter name is built from the enum name, so each value gets its own
                     // distinct parameter.
                     string n = "@Status" + s.ToString();
-                    sb.Append(" or p.[Status]=" + n);
+                    sb.Append(" or p.Status=" + n);
                     pms.Add(CreateParameter(n, global::System.Data.DbType.Int32, s));
                 }
                 sb.Append(")");
@@ -549,7 +548,7 @@ namespace Dal
              DateTime? beginOrderDate,
             DateTime? endOrderDate)
         {
-            StringBuilder sb = new StringBuilder("select * from Processing p where p.Type=@Type and p.[Status]!=@StatusCancell");
+            StringBuilder sb = new StringBuilder("select * from Processing p where p.Type=@Type and p.Status!=@StatusCancell");
             List<DbParameter> pms = new List<DbParameter>();
             pms.Add(CreateParameter("@Type", global::System.Data.DbType.Int32, Printery.Model.ProcessingType.Processing)); 
             pms.Add(CreateParameter("@StatusCancell", global::System.Data.DbType.Int32, Printery.Model.ProcessingStatus.Cancelled));            
@@ -561,7 +560,7 @@ namespace Dal
             if (beginOrderDate != null)
             {
                 sb.Append(" and p.OrderTime>=@BeginOrderDate");
-                pms.Add(CreateParameter("@BeginOrderDate", global::System.Data.DbType.DateTime, beginOrderDate.Value.Date)); ;
+                pms.Add(CreateParameter("@BeginOrderDate", global::System.Data.DbType.DateTime, beginOrderDate.Value.Date.Ticks)); ;
             }
             // The end bound is exclusive at midnight after the given day, so the whole end day is
             // included whatever its time part. For example, an end of the 5th at 15:30 becomes
@@ -569,7 +568,7 @@ namespace Dal
             if (endOrderDate != null)
             {
                 sb.Append(" and p.OrderTime<@EndOrderDate");
-                pms.Add(CreateParameter("@EndOrderDate", global::System.Data.DbType.DateTime, endOrderDate.Value.Date.AddDays(1)));
+                pms.Add(CreateParameter("@EndOrderDate", global::System.Data.DbType.DateTime, endOrderDate.Value.Date.AddDays(1).Ticks));
             }
            
             sb.Append(" order by ProcessingID desc");
@@ -619,7 +618,7 @@ namespace Dal
                 foreach (Printery.Model.ProcessingStatus s in ss)
                 {
                     string n = "@Status" + s.ToString();
-                    sb.Append(" or p.[Status]=" + n);
+                    sb.Append(" or p.Status=" + n);
                     pms.Add(CreateParameter(n, global::System.Data.DbType.Int32, s));
                 }
                 sb.Append(")");
@@ -677,7 +676,7 @@ namespace Dal
             StringBuilder sb = new StringBuilder(@"select p.Customer,sum(p.ConsignFee) ConsignFee,sum(p.MaterialsFee) MaterialsFee,sum(p.FinalMaterialsFee) FinalMaterialsFee,
                                 sum(p.TempletFee) TempletFee,sum(p.FinalTempletFee) FinalTempletFee,sum(p.PrintFee) PrintFee,sum(p.FinalPrintFee) FinalPrintFee,sum(p.ArtFee) ArtFee,sum(p.FinalArtFee) FinalArtFee,
                                 sum(p.PostProcessFee) PostProcessFee,sum(p.FinalPostProcessFee) FinalPostProcessFee,sum(p.Fee) Fee,sum(p.FinalFee) FinalFee,sum(p.BargainFee) BargainFee,sum(p.PreFee) PreFee
-                                from Processing p where p.Type=@Type and p.[Status]!=@StatusCancell");
+                                from Processing p where p.Type=@Type and p.Status!=@StatusCancell");
             List<DbParameter> pms = new List<DbParameter>();
             pms.Add(CreateParameter("@Type", global::System.Data.DbType.Int32, Printery.Model.ProcessingType.Processing));
             pms.Add(CreateParameter("@StatusCancell", global::System.Data.DbType.Int32, Printery.Model.ProcessingStatus.Cancelled));
@@ -689,12 +688,12 @@ namespace Dal
             if (beginOrderDate != null)
             {
                 sb.Append(" and p.OrderTime>=@BeginOrderDate");
-                pms.Add(CreateParameter("@BeginOrderDate", global::System.Data.DbType.DateTime, beginOrderDate.Value.Date)); ;
+                pms.Add(CreateParameter("@BeginOrderDate", global::System.Data.DbType.DateTime, beginOrderDate.Value.Date.Ticks)); ;
             }
             if (endOrderDate != null)
             {
                 sb.Append(" and p.OrderTime<@EndOrderDate");
-                pms.Add(CreateParameter("@EndOrderDate", global::System.Data.DbType.DateTime, endOrderDate.Value.Date.AddDays(1)));
+                pms.Add(CreateParameter("@EndOrderDate", global::System.Data.DbType.DateTime, endOrderDate.Value.Date.AddDays(1).Ticks));
             }
 
             // Every non-aggregated select column must be in the group by. Adding a plain column to
@@ -763,7 +762,7 @@ namespace Dal
                 foreach (Printery.Model.ProcessingStatus s in ss)
                 {
                     string n = "@Status" + s.ToString();
-                    sb.Append(" or p.[Status]=" + n);
+                    sb.Append(" or p.Status=" + n);
                     pms.Add(CreateParameter(n, global::System.Data.DbType.Int32, s));
                 }
                 sb.Append(")");
@@ -801,24 +800,24 @@ namespace Dal
             if (beginOrderDate != null)
             {
                 sb.Append(" and p.OrderTime>=@BeginOrderDate");
-                pms.Add(CreateParameter("@BeginOrderDate", global::System.Data.DbType.DateTime, beginOrderDate.Value.Date));
+                pms.Add(CreateParameter("@BeginOrderDate", global::System.Data.DbType.DateTime, beginOrderDate.Value.Date.Ticks));
             }
             if (endOrderDate != null)
             {
                 sb.Append(" and p.OrderTime<@EndOrderDate");
-                pms.Add(CreateParameter("@EndOrderDate", global::System.Data.DbType.DateTime, endOrderDate.Value.Date.AddDays(1)));
+                pms.Add(CreateParameter("@EndOrderDate", global::System.Data.DbType.DateTime, endOrderDate.Value.Date.AddDays(1).Ticks));
             }
             // Consign dates use the same rule as order dates: the begin is the start of its day,
             // and the end is exclusive at the next midnight.
             if (beginConsignDate != null)
             {
                 sb.Append(" and p.ConsignTime>=@BeginConsignTime");
-                pms.Add(CreateParameter("@BeginConsignTime", global::System.Data.DbType.DateTime, beginConsignDate.Value.Date));
+                pms.Add(CreateParameter("@BeginConsignTime", global::System.Data.DbType.DateTime, beginConsignDate.Value.Date.Ticks));
             }
             if (endCosignDate != null)
             {
                 sb.Append(" and p.ConsignTime<@EndConsignTime");
-                pms.Add(CreateParameter("@EndConsignTime", global::System.Data.DbType.DateTime, endCosignDate.Value.Date.AddDays(1)));
+                pms.Add(CreateParameter("@EndConsignTime", global::System.Data.DbType.DateTime, endCosignDate.Value.Date.AddDays(1).Ticks));
             }
             PageList<Printery.Model.Processing> list = new PageList<Printery.Model.Processing>(pageIndex, pageSize);
             try
@@ -895,7 +894,7 @@ namespace Dal
                 CreateParameter("@ProcessingID", global::System.Data.DbType.Int32 ,processingID),
                 CreateParameter("@Status", global::System.Data.DbType.Int32 ,Printery.Model.ProcessingStatus.Processed),
                 CreateParameter("@FinishOperator", global::System.Data.DbType.Int32 ,operato),
-                CreateParameter("@FinishTime", global::System.Data.DbType.Int64 ,processTime),
+                CreateParameter("@FinishTime", global::System.Data.DbType.Int64 ,processTime.Ticks),
             };
             try
             {
@@ -924,7 +923,7 @@ namespace Dal
                 CreateParameter("@ProcessingID", global::System.Data.DbType.Int32 ,processingID),
                 CreateParameter("@Status", global::System.Data.DbType.Int32 ,Printery.Model.ProcessingStatus.Delived),
                 CreateParameter("@FactConsignOperator", global::System.Data.DbType.Int32 ,operato),
-                CreateParameter("@FactConsignTime", global::System.Data.DbType.Int64 ,processTime),
+                CreateParameter("@FactConsignTime", global::System.Data.DbType.Int64 ,processTime.Ticks),
             };
             try
             {
@@ -955,7 +954,7 @@ namespace Dal
                 CreateParameter("@ProcessingID", global::System.Data.DbType.Int32 ,processingID),
                 CreateParameter("@Status", global::System.Data.DbType.Int32 ,Printery.Model.ProcessingStatus.Cancelled),
                 CreateParameter("@CancellOperator", global::System.Data.DbType.Int32 ,operato),
-                CreateParameter("@CancellTime", global::System.Data.DbType.Int64 ,processTime),
+                CreateParameter("@CancellTime", global::System.Data.DbType.Int64 ,processTime.Ticks),
             };
             try
             {
@@ -989,13 +988,13 @@ namespace Dal
         }
         /// <summary>
         /// Returns the highest numeric code among top-level Printery orders, or 0 when there are
-        /// none because of isnull. Each such code has to convert to int for the query to run.
+        /// none because of coalesce. Each such code has to convert to int for the query to run.
         /// Sub-order codes are skipped through AddinTo = 0.
         /// </summary>
         public int GetMaxCode()
         {
             string sql =
-                @"select isnull( max(convert(int,p.ProcessingCode)),0) MaxCode from Processing p where p.AddinTo=0 and p.Type=@Type";
+                @"select coalesce( max(cast(p.ProcessingCode as int)),0) MaxCode from Processing p where p.AddinTo=0 and p.Type=@Type";
 
             DbParameter[] pm =
             {
@@ -1061,27 +1060,27 @@ namespace Dal
         public List<Printery.Model.ProcessingDaySortedStat> GetOrderTimeDayStat( 
             DateTime? beginDate, DateTime? endDate)
         {
-            // The day key is built as year-month-day without zero padding, for example "2024-3-5".
-            // It is turned back into a DateTime with DateTime.Parse.
+            // The day key is the date of the stored ticks (864000000000 a day), for example
+            // "2024-03-05". It is turned back into a DateTime with DateTime.Parse.
             StringBuilder sb = new StringBuilder(@"select sum(p.FinalFee) Fee,sum(p.BargainFee) BargainFee,count(*) Amount ,
-                                                convert(varchar,datepart(year,p.OrderTime))+'-'+convert(varchar,datepart(month,p.OrderTime))+'-'+convert(varchar,datepart(day,p.OrderTime)) OperateDay
-                                                from Processing p where p.Type=@ProcessingType and p.[Status]!=@ProcessingStatusCancelled");
+                                                cast(date '0001-01-01'+p.OrderTime/864000000000 as varchar(10)) OperateDay
+                                                from Processing p where p.Type=@ProcessingType and p.Status!=@ProcessingStatusCancelled");
             List<DbParameter> pms = new List<DbParameter>();
             pms.Add(CreateParameter("@ProcessingType", global::System.Data.DbType.Int32,Printery.Model.ProcessingType.Processing));
             pms.Add(CreateParameter("@ProcessingStatusCancelled", global::System.Data.DbType.Int32,Printery.Model.ProcessingStatus.Cancelled));
             if (beginDate != null)
             {
                 sb.Append(" and p.OrderTime>=@BeinDate");
-                pms.Add(CreateParameter("@BeinDate", global::System.Data.DbType.DateTime,beginDate.Value.Date));
+                pms.Add(CreateParameter("@BeinDate", global::System.Data.DbType.DateTime,beginDate.Value.Date.Ticks));
             }
             if (endDate != null)
             {
                 sb.Append(" and p.OrderTime<@EndDate");
-                pms.Add(CreateParameter("@EndDate", global::System.Data.DbType.DateTime, endDate.Value.Date.AddDays(1)));
+                pms.Add(CreateParameter("@EndDate", global::System.Data.DbType.DateTime, endDate.Value.Date.AddDays(1).Ticks));
             }
             // The group expression must match the OperateDay expression in the select character
             // for character, or the query is rejected.
-            sb.Append(" group by convert(varchar,datepart(year,p.OrderTime))+'-'+convert(varchar,datepart(month,p.OrderTime))+'-'+convert(varchar,datepart(day,p.OrderTime))");
+            sb.Append(" group by cast(date '0001-01-01'+p.OrderTime/864000000000 as varchar(10))");
             List<Printery.Model.ProcessingDaySortedStat> list = new List<Printery.Model.ProcessingDaySortedStat>();
             try
             {
@@ -1114,8 +1113,8 @@ namespace Dal
           DateTime? beginDate, DateTime? endDate)
         {
             StringBuilder sb = new StringBuilder(@"select sum(p.FinalFee) Fee,sum(p.BargainFee) BargainFee,count(*) Amount ,
-                                                convert(varchar,datepart(year,p.FinishTime))+'-'+convert(varchar,datepart(month,p.FinishTime))+'-'+convert(varchar,datepart(day,p.FinishTime)) OperateDay
-                                                from Processing p where p.Type=@ProcessingType and (p.[Status]=@StatusProcessed or p.[Status]=@StatusDelived)");
+                                                cast(date '0001-01-01'+p.FinishTime/864000000000 as varchar(10)) OperateDay
+                                                from Processing p where p.Type=@ProcessingType and (p.Status=@StatusProcessed or p.Status=@StatusDelived)");
             List<DbParameter> pms = new List<DbParameter>();
             pms.Add(CreateParameter("@ProcessingType", global::System.Data.DbType.Int32, Printery.Model.ProcessingType.Processing));
             pms.Add(CreateParameter("@StatusProcessed", global::System.Data.DbType.Int32, Printery.Model.ProcessingStatus.Processed));
@@ -1123,14 +1122,14 @@ namespace Dal
             if (beginDate != null)
             {
                 sb.Append(" and p.FinishTime>=@BeinDate");
-                pms.Add(CreateParameter("@BeinDate", global::System.Data.DbType.DateTime, beginDate.Value.Date));
+                pms.Add(CreateParameter("@BeinDate", global::System.Data.DbType.DateTime, beginDate.Value.Date.Ticks));
             }
             if (endDate != null)
             {
                 sb.Append(" and p.FinishTime<@EndDate");
-                pms.Add(CreateParameter("@EndDate", global::System.Data.DbType.DateTime, endDate.Value.Date.AddDays(1)));
+                pms.Add(CreateParameter("@EndDate", global::System.Data.DbType.DateTime, endDate.Value.Date.AddDays(1).Ticks));
             }
-            sb.Append(" group by convert(varchar,datepart(year,p.FinishTime))+'-'+convert(varchar,datepart(month,p.FinishTime))+'-'+convert(varchar,datepart(day,p.FinishTime))");
+            sb.Append(" group by cast(date '0001-01-01'+p.FinishTime/864000000000 as varchar(10))");
             List<Printery.Model.ProcessingDaySortedStat> list = new List<Printery.Model.ProcessingDaySortedStat>();
             try
             {
@@ -1163,22 +1162,22 @@ namespace Dal
          DateTime? beginDate, DateTime? endDate)
         {
             StringBuilder sb = new StringBuilder(@"select sum(p.FinalFee) Fee,sum(p.BargainFee) BargainFee,count(*) Amount ,
-                                                convert(varchar,datepart(year,p.FactConsignTime))+'-'+convert(varchar,datepart(month,p.FactConsignTime))+'-'+convert(varchar,datepart(day,p.FactConsignTime)) OperateDay
-                                                from Processing p where p.Type=@ProcessingType and p.[Status]=@StatusDelived");
+                                                cast(date '0001-01-01'+p.FactConsignTime/864000000000 as varchar(10)) OperateDay
+                                                from Processing p where p.Type=@ProcessingType and p.Status=@StatusDelived");
             List<DbParameter> pms = new List<DbParameter>();
             pms.Add(CreateParameter("@ProcessingType", global::System.Data.DbType.Int32, Printery.Model.ProcessingType.Processing));  
             pms.Add(CreateParameter("@StatusDelived", global::System.Data.DbType.Int32, Printery.Model.ProcessingStatus.Delived));
             if (beginDate != null)
             {
                 sb.Append(" and p.FactConsignTime>=@BeinDate");
-                pms.Add(CreateParameter("@BeinDate", global::System.Data.DbType.DateTime, beginDate.Value.Date));
+                pms.Add(CreateParameter("@BeinDate", global::System.Data.DbType.DateTime, beginDate.Value.Date.Ticks));
             }
             if (endDate != null)
             {
                 sb.Append(" and p.FactConsignTime<@EndDate");
-                pms.Add(CreateParameter("@EndDate", global::System.Data.DbType.DateTime, endDate.Value.Date.AddDays(1)));
+                pms.Add(CreateParameter("@EndDate", global::System.Data.DbType.DateTime, endDate.Value.Date.AddDays(1).Ticks));
             }
-            sb.Append(" group by convert(varchar,datepart(year,p.FactConsignTime))+'-'+convert(varchar,datepart(month,p.FactConsignTime))+'-'+convert(varchar,datepart(day,p.FactConsignTime))");
+            sb.Append(" group by cast(date '0001-01-01'+p.FactConsignTime/864000000000 as varchar(10))");
             List<Printery.Model.ProcessingDaySortedStat> list = new List<Printery.Model.ProcessingDaySortedStat>();
             try
             {
@@ -1213,22 +1212,22 @@ namespace Dal
     DateTime? beginDate, DateTime? endDate)
         {
             StringBuilder sb = new StringBuilder(@"select sum(p.FinalFee) Fee,sum(p.BargainFee) BargainFee,count(*) Amount ,
-                                                convert(varchar,datepart(year,p.OrderTime))+'-'+convert(varchar,datepart(month,p.OrderTime))+'-1' OperateDay
-                                                from Processing p where p.Type=@ProcessingType and p.[Status]!=@ProcessingStatusCancelled");
+                                                extract(year from date '0001-01-01'+p.OrderTime/864000000000)||'-'||extract(month from date '0001-01-01'+p.OrderTime/864000000000)||'-1' OperateDay
+                                                from Processing p where p.Type=@ProcessingType and p.Status!=@ProcessingStatusCancelled");
             List<DbParameter> pms = new List<DbParameter>();
             pms.Add(CreateParameter("@ProcessingType", global::System.Data.DbType.Int32, Printery.Model.ProcessingType.Processing));
             pms.Add(CreateParameter("@ProcessingStatusCancelled", global::System.Data.DbType.Int32, Printery.Model.ProcessingStatus.Cancelled));
             if (beginDate != null)
             {
                 sb.Append(" and p.OrderTime>=@BeinDate");
-                pms.Add(CreateParameter("@BeinDate", global::System.Data.DbType.DateTime, beginDate.Value.Date));
+                pms.Add(CreateParameter("@BeinDate", global::System.Data.DbType.DateTime, beginDate.Value.Date.Ticks));
             }
             if (endDate != null)
             {
                 sb.Append(" and p.OrderTime<@EndDate");
-                pms.Add(CreateParameter("@EndDate", global::System.Data.DbType.DateTime, endDate.Value.Date.AddDays(1)));
+                pms.Add(CreateParameter("@EndDate", global::System.Data.DbType.DateTime, endDate.Value.Date.AddDays(1).Ticks));
             }
-            sb.Append(" group by convert(varchar,datepart(year,p.OrderTime))+'-'+convert(varchar,datepart(month,p.OrderTime))+'-1'");
+            sb.Append(" group by extract(year from date '0001-01-01'+p.OrderTime/864000000000)||'-'||extract(month from date '0001-01-01'+p.OrderTime/864000000000)||'-1'");
             List<Printery.Model.ProcessingDaySortedStat> list = new List<Printery.Model.ProcessingDaySortedStat>();
             try
             {

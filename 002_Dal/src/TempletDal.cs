@@ -190,7 +190,7 @@ namespace Dal
         {
             // Only non-customer templets whose processing is a job (Processing type) are listed. The join
             // means templets without a matching processing are excluded.
-            StringBuilder condition = new StringBuilder("from Templet t join Processing p on t.Processing=p.ProcessingID where p.[Type]=@ProcessType and t.IsCustomer=0");
+            StringBuilder condition = new StringBuilder("from Templet t join Processing p on t.Processing=p.ProcessingID where p.Type=@ProcessType and t.IsCustomer=0");
             List<DbParameter> parameters = new List<DbParameter>();
 
             parameters.Add(CreateParameter("@ProcessType", DbType.Int32, ProcessingType.Processing));
@@ -205,14 +205,14 @@ namespace Dal
             {
                 condition.Append(" and p.OrderTime>=@BeginDate");
                 // The start is cut to midnight, so the whole begin day is included.
-                parameters.Add(CreateParameter("@BeginDate", DbType.DateTime, beginDate.Value.Date));
+                parameters.Add(CreateParameter("@BeginDate", DbType.DateTime, beginDate.Value.Date.Ticks));
             }
             if (endDate.HasValue)
             {
                 condition.Append(" and p.OrderTime<@EndDate");
                 // Midnight of the following day with "<" includes the whole end day, whatever its
                 // time part.
-                parameters.Add(CreateParameter("@EndDate", DbType.DateTime, endDate.Value.Date.AddDays(1)));
+                parameters.Add(CreateParameter("@EndDate", DbType.DateTime, endDate.Value.Date.AddDays(1).Ticks));
             }
             PageList<Templet> list = new PageList<Templet>(pageIndex, pageSize);
             try
@@ -226,7 +226,7 @@ namespace Dal
                         Fill(reader, templet);
                         list.Add(templet);
                     }
-                }, "t.*", FormatSql(condition.ToString()), FormatSql(" order by TempletID desc"), ref totalCount, pageIndex, pageSize, parameters.ToArray());
+                }, "\"t\".*", FormatSql(condition.ToString()), FormatSql(" order by TempletID desc"), ref totalCount, pageIndex, pageSize, parameters.ToArray());
 
             }
             catch (Exception ex)

@@ -212,7 +212,7 @@ namespace Dal.System
                 // Bit test: a user matches when all bits of the requested type are set in its
                 // Type, so a user with several type flags is found by any single one of them. For
                 // example Type 3 matches a request for 1 or 2.
-                sb.Append(" and [Type]&@Type=@Type");
+                sb.Append(" and bin_and(Type,@Type)=@Type");
                 ps.Add(CreateParameter("@Type", DbType.Int32, type));
             }
 

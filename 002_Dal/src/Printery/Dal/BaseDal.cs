@@ -183,10 +183,10 @@ namespace Printery.Dal
         #region 格式化sql
         private static string[] SQL_KEYWORDS = new[] { "select", "update", "delete", "insert", "into", "values", "set",
         "*", "from", "where", "like", "in", "and", "or", "order", "by", "group", "top", "join", "on", "distinct",
-        "having", "to", "group", "asc", "desc", "count", "max", "min", "avg", "sum", "limit","rows", "case", "when","then","else","end","rows","cast","substring","rows"
+        "having", "to", "group", "asc", "desc", "count", "max", "min", "avg", "sum", "limit","rows", "case", "when","then","else","end","rows","cast","substring","rows","coalesce","bin_and","as","int","date","varchar","extract","year","month"
         };
 
-        private static Regex splitRegex = new Regex(@"[\s.=(),*;<>!&|+\-/]", RegexOptions.IgnoreCase | RegexOptions.Compiled);
+        private static Regex splitRegex = new Regex(@"'[^']*'|[\s.=(),*;<>!&|+\-/]", RegexOptions.IgnoreCase | RegexOptions.Compiled);
 
         /// <summary>
         /// 格局化sql
