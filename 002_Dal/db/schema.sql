@@ -147,8 +147,15 @@ INSERT INTO "PrintArts" VALUES (1, '烫金', 'Printery.UI.Code.Calculate.TangJin
 INSERT INTO "PrintArts" VALUES (2, '套号', 'Printery.UI.Code.Calculate.TaoHaoCalculator', 0, 0);
 INSERT INTO "PrintArts" VALUES (3, '压纹', 'Printery.UI.Code.Calculate.YaWenCalculator', 1, 1);
 INSERT INTO "PrintArts" VALUES (4, '不干胶', 'Printery.UI.Code.Calculate.BuGanJiaoCalculator', 0, 0);
+INSERT INTO "PrintArts" VALUES (5, '覆膜', 'Printery.UI.Code.Calculate.FuMoCalculator', 1, 1);
+INSERT INTO "PrintArts" VALUES (6, '压痕', 'Printery.UI.Code.Calculate.YaHenCalculator', 0, 0);
+INSERT INTO "PrintArts" VALUES (7, '凹凸', 'Printery.UI.Code.Calculate.AoTuCalculator', 1, 0);
 INSERT INTO "PostProcessType" VALUES (1, '折页', 'Printery.UI.Code.Calculate.ZheYeCalculator', 1);
 INSERT INTO "PostProcessType" VALUES (2, '刚刀版', 'Printery.UI.Code.Calculate.GangDaoBanCalculator', 2);
+INSERT INTO "PostProcessType" VALUES (3, '粘袋', 'Printery.UI.Code.Calculate.ZhanDaiCalculator', 2);
+INSERT INTO "PostProcessType" VALUES (4, '信封', 'Printery.UI.Code.Calculate.XinFengCalculator', 2);
+INSERT INTO "PostProcessType" VALUES (5, '信板', 'Printery.UI.Code.Calculate.XinBanCalculator', 2);
+INSERT INTO "PostProcessType" VALUES (6, '手提袋', 'Printery.UI.Code.Calculate.ShouTiDaiCalculator', 2);
 INSERT INTO "OpenSize" VALUES (GEN_ID(GEN_NEW_OPENSIZE_ID, 1), 8, 1, 39, 27);
 INSERT INTO "OpenSize" VALUES (GEN_ID(GEN_NEW_OPENSIZE_ID, 1), 16, 1, 27, 19);
 INSERT INTO "OpenSize" VALUES (GEN_ID(GEN_NEW_OPENSIZE_ID, 1), 8, 2, 42, 29);

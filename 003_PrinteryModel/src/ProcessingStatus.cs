@@ -28,6 +28,21 @@ namespace Printery.Model
         /// 已撤消
         /// </summary>
         [Enum("已撤消")]
-        Cancelled = 0x0008
+        Cancelled = 0x0008,
+        /// <summary>
+        /// 已接单
+        /// </summary>
+        [Enum("已接单")]
+        Accepted = 0x0010,
+        /// <summary>
+        /// 制作中
+        /// </summary>
+        [Enum("制作中")]
+        Producing = 0x0020,
+        /// <summary>
+        /// 其他
+        /// </summary>
+        [Enum("其他")]
+        Other = 0x0040
     }
 }

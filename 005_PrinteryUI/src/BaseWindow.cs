@@ -113,7 +113,7 @@ namespace Printery.UI
         /// </summary>
         public int CurrentUserID
         {
-            get { return Printery.UI.Code.AppContext.CurrentUserID; }
+            get { return AppContext.CurrentUserID; }
         }
 
         /// <summary>

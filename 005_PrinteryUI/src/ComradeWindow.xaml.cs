@@ -87,19 +87,18 @@ namespace Printery.UI
             // Must come after InitializeComponent. The change callback uses the rows, the tabs and
             // ucType by name.
             CurrentComrade = new Comrade() { Type = ComradeType.Customer };
+            Templet = new List<TempletData>();
+            Templet.Add(new TempletData() { TempletType = TempletType.Film, Name = EnumUtils.GetName(TempletType.Film) });
+            Templet.Add(new TempletData() { TempletType = TempletType.PrintPlate, Name = EnumUtils.GetName(TempletType.PrintPlate) });
             this.DataContext = this;
             global::Bll.PrintMachineBll bll = BllFactory.GetBll<global::Bll.PrintMachineBll>();
             List<PrintMachine> list = bll.GetAllPrintMachine();
             cbbMachine.ItemsSource = list;
-            // With no machines, Machine stays 0 and the fee sub-tabs stay collapsed.
+            // Collapsed until a machine is selected. With no machines, Machine stays 0 and the fee
+            // sub-tabs stay collapsed.
+            tabConfig.Visibility = Visibility.Collapsed;
             if (list.Count > 0)
                 cbbMachine.SelectedIndex = 0;
-            // Runs after the first machine is selected. The inner config tabs therefore start
-            // collapsed even if that selection already showed them.
-            tabConfig.Visibility = Visibility.Collapsed;
-            Templet = new List<TempletData>();
-            Templet.Add(new TempletData() { TempletType = TempletType.Negative, Name = EnumUtils.GetName(TempletType.Negative) });
-            Templet.Add(new TempletData() { TempletType = TempletType.PS, Name = EnumUtils.GetName(TempletType.PS) });
         }
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
@@ -107,7 +106,7 @@ namespace Printery.UI
             CustomerStatistics.AddFunctionUsage(FunctionIDList.COMRADE_MANAGE);
             // IsEnabled = false keeps the tab unusable even when CurrentComradeChnaged later makes
             // it visible for a customer.
-            if (!AppContext.HasPermission(Permissions.MANAGE_OPTIONS))
+            if (!AppContext.HasPermission(Permissions.FeeConfig))
             {
                 tbiFeeConfig.IsEnabled = false;
                 tbiFeeConfig.Visibility = Visibility.Hidden;
@@ -270,7 +269,7 @@ namespace Printery.UI
         /// </summary>
         private void btnDeleteClick(object sender, RoutedEventArgs e)
         {
-            if (!CheckPermission(Permissions.MANAGE_COMRADE))
+            if (!CheckPermission(Permissions.ComradeManager))
                 return;
             // The button's Tag is the row's Comrade.
             Comrade comrade = (Comrade)((Button)e.Source).Tag;
@@ -298,7 +297,7 @@ namespace Printery.UI
         /// </summary>
         private void btnSaveBase_Click(object sender, RoutedEventArgs e)
         {
-            if (!CheckPermission(Permissions.MANAGE_COMRADE))
+            if (!CheckPermission(Permissions.ComradeManager))
                 return;
             // Catches binding validation errors anywhere in the base-info grid.
             if (GetHasError(grdCurrentComrade))
@@ -372,9 +371,9 @@ namespace Printery.UI
 
         public void LoadCalculateConfig()
         {
-            // Without MANAGE_OPTIONS nothing is loaded, even though machine and customer changes
+            // Without FeeConfig nothing is loaded, even though machine and customer changes
             // call this method.
-            if (!AppContext.HasPermission(Permissions.MANAGE_OPTIONS))
+            if (!AppContext.HasPermission(Permissions.FeeConfig))
                 return;
             int machine = Machine;
             int comrade = CurrentComrade.ComradeID;
@@ -432,7 +431,7 @@ namespace Printery.UI
                         aCalculateBll.DeletePrintArtsCalculate(e.Config.PrintArtsCalculateID);
                         PrintArtsCalculatorConfigControl c = (PrintArtsCalculatorConfigControl)s;
                         // An ID of 0 in the replacement sends the next Save down the add path.
-                        c.Config = new PrintArtsCalculate() { PrintArts = pa.PrintArtsID };
+                        c.Config = new PrintArtsCalculate() { PrintArts = pa.PrintArtsID, PrintMachine = machine, Customer = comrade };
                     }
                     catch (Exception ex)
                     {
@@ -488,7 +487,7 @@ namespace Printery.UI
                     {
                         pCalBll.DeletePostProcessCalculate(e.Config.PostProcessCalculateID);
                         PostProcessCalculatorConfigControl c = (PostProcessCalculatorConfigControl)s;
-                        c.Config = new PostProcessCalculate() { PostProcessType = pp.PostProcessTypeID };
+                        c.Config = new PostProcessCalculate() { PostProcessType = pp.PostProcessTypeID, Customer = comrade };
                     }
                     catch (Exception ex)
                     {
@@ -601,7 +600,7 @@ namespace Printery.UI
                 {
                     PrintFeeCalculateBll bll = BllFactory.GetBll<PrintFeeCalculateBll>();
                     bll.DeletePrintFeeCalculate(e.Config.PrintFeeCalculateID);
-                    calPrintFee.Calculate = new Printery.Model.PrintFeeCalculate() { PrintMachine = 0, Customer = 0 };
+                    calPrintFee.Calculate = new Printery.Model.PrintFeeCalculate() { PrintMachine = Machine, Customer = CurrentComrade.ComradeID };
                     calPrintFee.LoadCalculate();
                 }
                 catch (Exception ex)

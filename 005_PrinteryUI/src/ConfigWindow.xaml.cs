@@ -12,8 +12,8 @@ namespace Printery.UI {
 		public ConfigWindow() {
 			InitializeComponent();
 
-			// The ratio fields appear only with CONFIG_SYSTEM; the XAML disables them otherwise.
-			if (Code.AppContext.HasPermission(Model.System.Permissions.CONFIG_SYSTEM)) {
+			// The ratio fields appear only with SystemConfig; the XAML disables them otherwise.
+			if (AppContext.HasPermission(Model.System.Permissions.SystemConfig)) {
 				hasConfigPermission = true;
 			}
 

@@ -39,8 +39,8 @@ namespace Printery.UI
             // There are always exactly two rows, one per template type. A type with no stored rule
             // keeps ID 0 and both prices at 0 until saved.
             Templet = new List<TempletData>();
-            Templet.Add(new TempletData { TempletType = TempletType.Customer, Name = EnumUtils.GetName(TempletType.Customer) });
-            Templet.Add(new TempletData { TempletType = TempletType.Machine, Name = EnumUtils.GetName(TempletType.Machine) });
+            Templet.Add(new TempletData { TempletType = TempletType.Film, Name = EnumUtils.GetName(TempletType.Film) });
+            Templet.Add(new TempletData { TempletType = TempletType.PrintPlate, Name = EnumUtils.GetName(TempletType.PrintPlate) });
 
             TempletCalculateBll tcBll = BllFactory.GetBll<TempletCalculateBll>();
             foreach (TempletData tData in Templet)
@@ -327,7 +327,7 @@ namespace Printery.UI
         {
             // All data is already loaded in the constructor before this check runs. Close does not
             // leave this method, so usage is still recorded after it.
-            if (!CheckPermission(Permissions.PRINT_EXPRESSION_VIEW))
+            if (!CheckPermission(Permissions.FeeConfig))
                 Close();
 
             CustomerStatistics.AddFunctionUsage(FunctionIDList.FEE_CONFIG);

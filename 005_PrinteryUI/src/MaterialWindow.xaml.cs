@@ -43,7 +43,7 @@ namespace Printery.UI
             List<Material> lstMaterial = mb.GetMaterialList("", null, null);
             lstMaterial.Insert(0, null);
             ComradeBll cb = Printery.Bll.BllFactory.GetBll<ComradeBll>();
-            List<Comrade> lstComrade = cb.GetComradeList(ComradeType.Material);
+            List<Comrade> lstComrade = cb.GetComradeList(ComradeType.Supplier);
             lstComrade.Insert(0, null);
             CurrentMaterial = new Material();
             // The detail form binds through CurrentMaterial.* paths, so its DataContext is the
@@ -109,11 +109,11 @@ namespace Printery.UI
                     Material m = ss as Material;
                     // ProcessPrice is recomputed from TPrice and GM, overwriting any price typed
                     // in. The arithmetic runs in double. Example: TPrice 5000, GM 100, not
-                    // Self_GM: 5000 / 2327 * 100 / 500 ≈ 0.4297; with Self_GM: 5000 / 1884.3 * 100
+                    // Big: 5000 / 2327 * 100 / 500 ≈ 0.4297; with Big: 5000 / 1884.3 * 100
                     // / 500 ≈ 0.5307.
                     if (ee.PropertyName == "Spec" || ee.PropertyName == "GM" || ee.PropertyName=="TPrice")
                     {
-                        if (m.Spec == OpenSizeSpec.Self_GM)
+                        if (m.Spec == OpenSizeSpec.Big)
                         {
                             CurrentMaterial.ProcessPrice = (decimal)((double)m.TPrice / 1884.3 * m.GM / 500);
                         }
@@ -124,7 +124,7 @@ namespace Printery.UI
                     }
                     if (ee.PropertyName == "Spec")
                     {
-                        if (m.Spec == OpenSizeSpec.Size)
+                        if (m.Spec == OpenSizeSpec.Special)
                         {
                             spSize.Visibility = System.Windows.Visibility.Visible;
                             spGM.Visibility = System.Windows.Visibility.Collapsed;
@@ -139,9 +139,9 @@ namespace Printery.UI
                     }
                     else if (ee.PropertyName == "Type")
                     {
-                        // Choosing CUT shows the price, ton-price, spec and size rows at 27px and
+                        // Choosing Paper shows the price, ton-price, spec and size rows at 27px and
                         // sets the unit to 张. Other types collapse those rows to height 0.
-                        if (m.Type == MaterialType.CUT)
+                        if (m.Type == MaterialType.Paper)
                         {
                             rowPrice.Height = new GridLength(27);
                             rowTPrice.Height = new GridLength(27);
@@ -159,7 +159,7 @@ namespace Printery.UI
                     }
                     // After any property change, the layout is re-applied from the material's
                     // current state.
-                    if (CurrentMaterial.Spec == OpenSizeSpec.Size)
+                    if (CurrentMaterial.Spec == OpenSizeSpec.Special)
                     {
                         spSize.Visibility = System.Windows.Visibility.Visible;
                         spGM.Visibility = System.Windows.Visibility.Collapsed;
@@ -171,7 +171,7 @@ namespace Printery.UI
                         spGM.Visibility = System.Windows.Visibility.Visible;
                         lbSpecName.Content = "克重";
                     }
-                    if (CurrentMaterial.Type == MaterialType.CUT)
+                    if (CurrentMaterial.Type == MaterialType.Paper)
                     {
                         rowPrice.Height = new GridLength(27);
                         rowTPrice.Height = new GridLength(27);
@@ -188,7 +188,7 @@ namespace Printery.UI
                 };
                 // Sets the layout for the newly current material, because the handler above reacts
                 // only to later changes.
-                if (CurrentMaterial.Spec == OpenSizeSpec.Size)
+                if (CurrentMaterial.Spec == OpenSizeSpec.Special)
                 {
                     spSize.Visibility = System.Windows.Visibility.Visible;
                     spGM.Visibility = System.Windows.Visibility.Collapsed;
@@ -200,7 +200,7 @@ namespace Printery.UI
                     spGM.Visibility = System.Windows.Visibility.Visible;
                     lbSpecName.Content = "克重";
                 }
-                if (CurrentMaterial.Type == MaterialType.CUT)
+                if (CurrentMaterial.Type == MaterialType.Paper)
                 {
                     rowPrice.Height = new GridLength(27);
                     rowTPrice.Height = new GridLength(27);
@@ -233,9 +233,9 @@ namespace Printery.UI
                 {
                     mb.AddMaterial(CurrentMaterial);
                 }
-                // After a successful save, the form starts a new CUT material with GM spec. The
+                // After a successful save, the form starts a new Paper material with Normal spec. The
                 // list is rebound only on success, because the catch block returns.
-                CurrentMaterial = new Material() { Type = MaterialType.CUT, Spec = OpenSizeSpec.GM };
+                CurrentMaterial = new Material() { Type = MaterialType.Paper, Spec = OpenSizeSpec.Normal };
             }
             catch (Exception ee)
             {
@@ -290,7 +290,7 @@ namespace Printery.UI
 
         private void WindowLoaded(object sender, RoutedEventArgs e)
         {
-            if (!CheckPermission(Permissions.Material_Manager))
+            if (!CheckPermission(Permissions.Materials))
                 Close();
             // Paired with FinishCurrentFunctionUsage in WindowClosing.
             CustomerStatistics.AddFunctionUsage(FunctionIDList.MATERIAL_MANAGE);

@@ -46,7 +46,7 @@ namespace Printery.UI
 
         private void WindowLoad(object sender, RoutedEventArgs e)
         {
-            CurrentOpenSize = new OpenSize() { Spec = OpenSizeSpec.StandardSize };
+            CurrentOpenSize = new OpenSize() { Spec = OpenSizeSpec.Normal };
             // The info panel bindings use paths such as CurrentOpenSize.FullName, so the panel's
             // data context is the window itself.
             grdInfo.DataContext = this;
@@ -178,7 +178,7 @@ namespace Printery.UI
 
                 // Reset after a successful save so the next click adds a new record and the
                 // caption returns to add.
-                this.CurrentOpenSize = new OpenSize() { Spec = OpenSizeSpec.StandardSize };
+                this.CurrentOpenSize = new OpenSize() { Spec = OpenSizeSpec.Normal };
             }
             catch (Exception ex)
             {
@@ -192,7 +192,7 @@ namespace Printery.UI
 
         private void btnCancell_Click(object sender, RoutedEventArgs e)
         {
-            this.CurrentOpenSize = new OpenSize() { Spec = OpenSizeSpec.StandardSize };
+            this.CurrentOpenSize = new OpenSize() { Spec = OpenSizeSpec.Normal };
         }
 
         private void WindowClosing(object sender, CancelEventArgs e)

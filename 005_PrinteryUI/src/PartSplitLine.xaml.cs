@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
-using Printery.Model.OpenSheet;
 using System.Windows.Media.Media3D;
 
 namespace Printery.UI

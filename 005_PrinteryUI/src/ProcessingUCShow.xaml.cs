@@ -5,7 +5,6 @@ using Printery.Bll;
 using Torravio.Common;
 using System.Windows;
 using Torravio.Common.Xml;
-using Torravio.Common.TorravioMessageBox;
 using System.Windows.Media.Animation;
 using System.Windows.Controls.Primitives;
 

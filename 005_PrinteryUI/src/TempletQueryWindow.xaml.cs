@@ -35,8 +35,8 @@ namespace Printery.UI
             {
                 // The editing window gets a clone, not the template object held by the grid.
                 Processing newProcessing = (Processing)processing.Clone();
-                processing.Customer = 0;//取消原来模版的客户
-                processing.ConsignTime = null;
+                newProcessing.Customer = 0;//取消原来模版的客户
+                newProcessing.ConsignTime = null;
                 ProcessingWindow pw = new ProcessingWindow(newProcessing);
                 pw.ShowDialog(this);
             }

@@ -4,7 +4,6 @@ using Dal;
 using Printery.Bll;
 using Printery.IDal;
 using Printery.Model;
-using Printery.UI.Code.Calculate;
 using Xunit;
 
 namespace Printery.Tests.Database
@@ -33,8 +32,10 @@ namespace Printery.Tests.Database
         public void LookupsReadTheSeededRows()
         {
             Assert.Equal("烫金", BllFactory.GetBll<PrintArtsBll>().GetArtsName(1));
-            Assert.All(BllFactory.GetBll<PrintArtsBll>().GetAllPrintArts(), a => Assert.NotNull(Calculator.CreateCalculator(a.Calculator)));
-            Assert.All(BllFactory.GetBll<PostProcessTypeBll>().GetAllPostProcessType(), t => Assert.NotNull(Calculator.CreateCalculator(t.Calculator)));
+            // each seeded Calculator names a calculator class of the program (not created here: Mono has no WPF)
+            var ui = typeof(Printery.UI.Code.Calculate.Calculator).Assembly;
+            Assert.All(BllFactory.GetBll<PrintArtsBll>().GetAllPrintArts(), a => Assert.NotNull(ui.GetType(a.Calculator)));
+            Assert.All(BllFactory.GetBll<PostProcessTypeBll>().GetAllPostProcessType(), t => Assert.NotNull(ui.GetType(t.Calculator)));
             Assert.All(BllFactory.GetBll<PrintArtsBll>().GetPrintArtsList(true), a => Assert.True(a.IsDouble));
             Assert.Equal(2, BllFactory.GetBll<PrintArtsBll>().GetPrintArts(1).Group);
             Assert.Equal("烫印", BllFactory.GetBll<PrintArtsGroupBll>().GetArtGroupName(2));

@@ -52,8 +52,11 @@ namespace Printery.UI.UIControls
         // 根据条件启用菜单项
         private void SelectMouseDown(object sender, MouseButtonEventArgs e)
         {
-            // Enabled state is copied at open time, so a later change to CanSaveAsTemplet shows
+            // Enabled state is copied at open time, so a later change to a Can* flag shows
             // only on the next press.
+            menSaveOrder.IsEnabled = CanSaveOrder;
+            menSaveAsOrder.IsEnabled = CanSaveAsOrder;
+            menSaveTemplate.IsEnabled = CanSaveTemplet;
             menSaveAsTemplate.IsEnabled = CanSaveAsTemplet;
             // Both the preview and the bubbling mouse-down run this handler, so one press can run
             // it twice; setting IsOpen to true again leaves the menu open.

@@ -89,10 +89,10 @@ namespace Printery.UI.UIControls
             MaterialBll materialBll = BllFactory.GetBll<MaterialBll>();
             OpenSizeBll openSizeBll = BllFactory.GetBll<OpenSizeBll>();
 
-            var noablematerial = materialBll.GetMaterialList("", null, MaterialType.Normal);
-            // Only X-spec materials with zero stock are dropped. Other specs stay even at zero
+            var noablematerial = materialBll.GetMaterialList("", null, MaterialType.Paper);
+            // Only Special-spec materials with zero stock are dropped. Other specs stay even at zero
             // stock.
-            noablematerial.RemoveAll(m => m.Spec == OpenSizeSpec.X && m.Stock == 0);
+            noablematerial.RemoveAll(m => m.Spec == OpenSizeSpec.Special && m.Stock == 0);
             cbMaterial.ItemsSource = noablematerial;
             // The list starts from a null spec and is later narrowed to the chosen material's
             // Spec.
@@ -165,7 +165,7 @@ namespace Printery.UI.UIControls
                 {
                     // Double-sided printing starts with the back marked the same as the front, and
                     // any separate back colours and arts are dropped.
-                    if (Part.PrintMode == PrintMode.SurfaceAndBackPrint)
+                    if (Part.PrintMode == PrintMode.FaceBack)
                     {
                         chkIsSameOfBack.Visibility = Visibility.Visible;
                         Part.IsSameOfBack = true;
@@ -311,7 +311,7 @@ namespace Printery.UI.UIControls
             // This brings the view in line with the newly assigned Part, since the handler above
             // only reacts to later changes. Unlike the handler, it keeps the stored IsSameOfBack.
             // An unchecked back is shown as stored, without copying the front.
-            if (Part.PrintMode == PrintMode.SurfaceAndBackPrint)
+            if (Part.PrintMode == PrintMode.FaceBack)
             {
                 chkIsSameOfBack.Visibility = Visibility.Visible;
 
@@ -572,11 +572,11 @@ namespace Printery.UI.UIControls
                 int? openSpec = null;
                 if (openSizeSearchKeys[0] == 'Z')
                 {
-                    openSpec = (int)OpenSizeSpec.Z;
+                    openSpec = (int)OpenSizeSpec.Normal;
                 }
                 else if (openSizeSearchKeys[0] == 'D')
                 {
-                    openSpec = (int)OpenSizeSpec.D;
+                    openSpec = (int)OpenSizeSpec.Big;
                 }
 
                 int n = 0;

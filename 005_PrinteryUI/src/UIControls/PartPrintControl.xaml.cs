@@ -80,7 +80,7 @@ namespace Printery.UI.UIControls
             var artBll = BllFactory.GetBll<PrintArtsBll>();
             StringBuilder sbArt = new StringBuilder();
             // The same-back note only applies to double-sided printing.
-            if (part.PrintMode == PrintMode.双面印刷 && part.IsSameOfBack)
+            if (part.PrintMode == PrintMode.FaceBack && part.IsSameOfBack)
             {
                 sbArt.Append("(正反面相同)");
             }
@@ -147,7 +147,7 @@ namespace Printery.UI.UIControls
 
             // The back row is only filled for double-sided parts whose back differs. Otherwise the
             // row is shrunk to zero height so the empty lbBackPrintArts takes no space.
-            if (part.PrintMode == PrintMode.双面印刷 && !part.IsSameOfBack)
+            if (part.PrintMode == PrintMode.FaceBack && !part.IsSameOfBack)
             {
                 StringBuilder sbArtBack = new StringBuilder();
                 if (part.BackIsOtherColor)

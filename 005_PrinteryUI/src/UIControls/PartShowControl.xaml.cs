@@ -78,7 +78,7 @@ namespace Printery.UI.UIControls
             {
                 chkIsBorrow.Visibility = System.Windows.Visibility.Collapsed;
             }
-            if (Part.PrintMode == PrintMode.DoubleSide)
+            if (Part.PrintMode == PrintMode.FaceBack)
             {
                 chkIsSameOfBack.Visibility = System.Windows.Visibility.Visible;
                 if (!Part.IsSameOfBack)
@@ -104,7 +104,7 @@ namespace Printery.UI.UIControls
             PrintArtsBll bll = BllFactory.GetBll<PrintArtsBll>();
             StringBuilder artInfo = new StringBuilder();
             // These flags come first in the label, before the list of arts.
-            if(Part.PrintMode==PrintMode.DoubleSide&&Part.IsSameOfBack)
+            if(Part.PrintMode==PrintMode.FaceBack&&Part.IsSameOfBack)
             {
                 artInfo.Append("(正反面相同)");
             }
@@ -133,7 +133,7 @@ namespace Printery.UI.UIControls
 
             // This sets grdBackPrint visibility again and overrides the earlier branch. The back
             // panel is shown only for double-sided parts whose back differs from the front.
-            if (Part.PrintMode == PrintMode.DoubleSide && !Part.IsSameOfBack)
+            if (Part.PrintMode == PrintMode.FaceBack && !Part.IsSameOfBack)
             {
                 StringBuilder backArtInfo = new StringBuilder();
                 if (Part.BackIsOtherColor)

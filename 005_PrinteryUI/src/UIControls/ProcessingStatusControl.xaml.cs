@@ -43,22 +43,22 @@ namespace Printery.UI.UIControls
 
             switch (Status)
             {
-                case ProcessingStatus.下单:
+                case ProcessingStatus.Created:
                     this.Foreground = Brushes.Blue;
                     break;
-                case ProcessingStatus.制作完成:
+                case ProcessingStatus.Processed:
                     this.Foreground = Brushes.Red;
                     break;
-                case ProcessingStatus.已接单:
+                case ProcessingStatus.Accepted:
                     this.Foreground = Brushes.Black;
                     break;
-                case ProcessingStatus.制作中:
+                case ProcessingStatus.Producing:
                     this.Foreground = Brushes.Green;
                     break;
-                // Unlisted values and 其他 leave Foreground untouched, so the previous status's
+                // Unlisted values and Other leave Foreground untouched, so the previous status's
                 // colour remains.
                 default:
-                case ProcessingStatus.其他:
+                case ProcessingStatus.Other:
                     break;
             }
         }

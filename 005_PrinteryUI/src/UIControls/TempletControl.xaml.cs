@@ -9,7 +9,6 @@ using System.Windows.Input;
 using Printery.Bll;
 using Printery.Model;
 using System.Collections.Specialized;
-using Printery.Bll.DataOperations;
 
 namespace Printery.UI.UIControls
 {
@@ -29,7 +28,7 @@ namespace Printery.UI.UIControls
             // the ID of the chosen entry into Factory.
             global::Bll.ComradeBll bll = Printery.Bll.BllFactory.GetBll<global::Bll.ComradeBll>();
 
-            List<Comrade> comradeList = bll.GetComradeList(ComradeType.Template);
+            List<Comrade> comradeList = bll.GetComradeList(ComradeType.Factory);
             cbbFactory.ItemsSource = comradeList;
 
             // The control itself is the context here, so the combo box binds to Factory. The two

@@ -159,7 +159,7 @@ namespace Printery.UI.UIControls
 		{
 			if (Templets == null) return;
 			// Only the first template of each type is shown; later plates or films are ignored.
-			var printPlateItems = Templets.Where(d => d.TempletType == TempletType.Plate);
+			var printPlateItems = Templets.Where(d => d.TempletType == TempletType.PrintPlate);
 			var filmItems = Templets.Where(d => d.TempletType == TempletType.Film);
 			var printPlate = printPlateItems.FirstOrDefault();
 			var film = filmItems.FirstOrDefault();

@@ -5,7 +5,6 @@ using Printery.Bll;
 using Bll;
 using System.Windows.Controls;
 using Printery.UI.Code.Calculate;
-using Printery.UI.Bll;
 using Printery.Common;
 using Torravio.Common.Xml;
 
@@ -120,12 +119,12 @@ namespace Printery.UI.Code.Calculate
 
         #region UnitCalculator 成员
 
-        public override Bll.BaseCalculateInputControl CreateInputControl()
+        public override BaseCalculateInputControl CreateInputControl()
         {
             return null;
         }
 
-        public override Bll.BaseCalculateConfigControl CreateConfigControl()
+        public override BaseCalculateConfigControl CreateConfigControl()
         {
             return new BuGanJiaoConfigControl() { Calculator = this };
         }

@@ -7,7 +7,6 @@ using Bll;
 using Printery.Bll;
 using Printery.Model;
 using System.Windows;
-using Printery.UI.Bll;
 using Printery.Common;
 using Torravio.Common.Xml;
 

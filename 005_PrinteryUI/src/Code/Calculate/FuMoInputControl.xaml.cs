@@ -2,7 +2,6 @@ using Printery.Model;
 using System.Windows;
 using System.Windows.Controls;
 using Printery.Common;
-using Torravio.Common.Extensions;
 
 namespace Printery.UI.Code.Calculate
 {

@@ -144,12 +144,12 @@ namespace Printery.UI.Code.Calculate
             }
             
             //如果正反版 就乘数为2
-            if (part.PrintMode == Model.PrintMode.正反版 ||
-                part.PrintMode == Model.PrintMode.印刷多次||
-                part.PrintMode == Model.PrintMode.印刷1次)
+            if (part.PrintMode == Model.PrintMode.FaceBack ||
+                part.PrintMode == Model.PrintMode.ScrollPirate||
+                part.PrintMode == Model.PrintMode.AutoPirate)
             {
                 // The split and print-mode doublings stack. For example, 950 net + 50 = 1000,
-                // splitting gives 2000, and 正反版 gives 4000.
+                // splitting gives 2000, and FaceBack gives 4000.
                 count *= 2;
                 result.Logs.Add(string.Format("{0}印张数乘以2",
                     EnumUtils.GetName(part.PrintMode)));
@@ -161,9 +161,9 @@ namespace Printery.UI.Code.Calculate
             result.Logs.Add(string.Format("[单价]{0}*[印张数]{1}={2}", unitPrice, count, result.Result));
 
             //如果是单面版，并且正反内容相同，这特殊处理，总价乘以2
-            if(part.PrintMode == Model.PrintMode.单版)
+            if(part.PrintMode == Model.PrintMode.Single)
             {
-                // 单版 is not among the modes doubled above. The total is doubled only when
+                // Single is not among the modes doubled above. The total is doubled only when
                 // IsSameOfBack is set, after the per-sheet minimum and before the minimum fee.
                 if(part.IsSameOfBack)
                 {

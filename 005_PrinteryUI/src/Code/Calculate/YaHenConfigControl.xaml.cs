@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Collections.Specialized;
 
 using Torravio.Common.Xml;
-using Torravio.Common.Reflection;
 
 namespace Printery.UI.Code.Calculate
 {

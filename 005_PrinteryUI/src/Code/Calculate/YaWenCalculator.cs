@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Printery.Bll;
-using Printery.Code;
 using Printery.Model;
 using Torravio.Common.Xml;
 using Bll;

@@ -123,12 +123,12 @@ namespace Printery.UI.Code.Calculate
             return XmlSerializeUtils.Serialize(data);
         }
 
-        public override Printery.UI.BaseCalculateInputControl CreateInputControl()
+        public override BaseCalculateInputControl CreateInputControl()
         {
             return new ZheYeInputControl() { Calculator = this };
         }
 
-        public override Printery.UI.BaseCalculateConfigControl CreateConfigControl()
+        public override BaseCalculateConfigControl CreateConfigControl()
         {
             return new ZheYeConfigControl() { Calculator = this };
         }

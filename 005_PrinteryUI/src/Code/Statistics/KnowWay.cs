@@ -1,5 +1,4 @@
 using System;
-using Printery.UI.Bll;
 using Torravio.Common;
 
 namespace Printery.UI.Code.Statistics
