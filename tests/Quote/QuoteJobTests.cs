@@ -63,7 +63,7 @@ namespace Printery.Tests.QuoteJobs
         }
 
         [Fact]
-        public void TwoPartQuoteForADiscountedCustomerGetsEveryFee()
+        public void TwoPartQuoteForADiscountedCustomerGetsItsMaterialPrintAndPlateFees()
         {
             var p = Quote(Customer());
             Part cover = p.Parts[0], inner = p.Parts[1];
