@@ -14,15 +14,10 @@ using System.Net;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Xml.Serialization;
+using Update.Common;
 
 namespace UpdateServer
 {
-    public class UpdateInfo
-    {
-        public string Version { get; set; }
-        public string Describe { get; set; }
-    }
-
     public static class Program
     {
         public static void Main(string[] args)

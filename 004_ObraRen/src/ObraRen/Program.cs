@@ -3,6 +3,7 @@ using System.Collections.Specialized;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
+using System.Web;
 using System.Windows.Forms;
 using ObraRen.Update;
 using SmartDeviceProject3.Common;

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Net;
+using System.Web;
 using ObraRen.Update;
 
 namespace SmartDeviceProject3.Common

@@ -25,17 +25,7 @@ namespace Printery.UI.Code.Calculate
             int machine = part.Machine;
             int customer = p.Customer;
             var bll = BllFactory.GetBll<global::Bll.PrintArtsCalculateBll>();
-            PrintArtsCalculate cal = bll.GetPrintArtsCalculateByTempletTypeMachine(partArt.Art, machine, customer);
-            if (cal == null && customer > 0)
-            {
-                customer = 0;
-                cal = bll.GetPrintArtsCalculateByTempletTypeMachine(partArt.Art, machine, customer);
-            }
-            if (cal == null && machine > 0)
-            {
-                machine = 0;
-                cal = bll.GetPrintArtsCalculateByTempletTypeMachine(partArt.Art, machine, customer);
-            }
+            PrintArtsCalculate cal = FeeCalculateExtension.FindRule((m, c) => bll.GetPrintArtsCalculateByTempletTypeMachine(partArt.Art, m, c), ref machine, ref customer);
             if (cal == null)
             {
                 result.Errors.Add("没有配置" + pa.Name + "费用计算规则");
@@ -121,14 +111,10 @@ namespace Printery.UI.Code.Calculate
                 result.Errors.Add("没找到指定的后加工类型");
                 return result;
             }
+            int machine = 0;
             int customer = p.Customer;
             var bll = BllFactory.GetBll<global::Bll.PostProcessCalculateBll>();
-            PostProcessCalculate cal = bll.GetPostProcessCalculateByTempletTypeMachine(postProcess.PostProcessType, 0, customer);
-            if (cal == null && customer > 0)
-            {
-                customer = 0;
-                cal = bll.GetPostProcessCalculateByTempletTypeMachine(postProcess.PostProcessType, 0, customer);
-            }
+            PostProcessCalculate cal = FeeCalculateExtension.FindRule((m, c) => bll.GetPostProcessCalculateByTempletTypeMachine(postProcess.PostProcessType, m, c), ref machine, ref customer);
             if (cal == null)
             {
                 result.Errors.Add("没有配置" + type.Name + "费用计算规则");

@@ -166,17 +166,7 @@ namespace Printery.UI.Code.Calculate
             int machine = part.Machine;
             int customer = p.Customer;
             var bll = BllFactory.GetBll<global::Bll.PrintFeeCalculateBll>();
-            PrintFeeCalculate cal = bll.GetPrintFeeCalculateByMachine(machine, customer);
-            if (cal == null && customer > 0)
-            {
-                customer = 0;
-                cal = bll.GetPrintFeeCalculateByMachine(machine, customer);
-            }
-            if (cal == null && machine > 0)
-            {
-                machine = 0;
-                cal = bll.GetPrintFeeCalculateByMachine(machine, customer);
-            }
+            PrintFeeCalculate cal = FindRule((m, c) => bll.GetPrintFeeCalculateByMachine(m, c), ref machine, ref customer);
             if (cal == null)
             {
                 result.Errors.Add("没有配置印刷费用计算规则");
@@ -232,17 +222,7 @@ namespace Printery.UI.Code.Calculate
             int machine = part.Machine;
             int customer = p.Customer;
             var bll = BllFactory.GetBll<global::Bll.TempletCalculateBll>();
-            TempletCalculate cal = bll.GetTempletCalculateByTempletTypeMachine(t.TempletType, machine, customer);
-            if (cal == null && customer > 0)
-            {
-                customer = 0;
-                cal = bll.GetTempletCalculateByTempletTypeMachine(t.TempletType, machine, customer);
-            }
-            if (cal == null && machine > 0)
-            {
-                machine = 0;
-                cal = bll.GetTempletCalculateByTempletTypeMachine(t.TempletType, machine, customer);
-            }
+            TempletCalculate cal = FindRule((m, c) => bll.GetTempletCalculateByTempletTypeMachine(t.TempletType, m, c), ref machine, ref customer);
             if (cal == null)
             {
                 result.Errors.Add("没有配置" + name + "费用计算规则");
@@ -253,6 +233,18 @@ namespace Printery.UI.Code.Calculate
             result.Result = price * amount;
             result.Logs.Add(string.Format("[{0}{1}单价]{2}*[张数]{3}={4}", name, t.IsCustomer ? "(客户提供)" : "", price, amount, result.Result));
             return result;
+        }
+
+        /// <summary>
+        /// The rule of the machine and the customer, else of customer 0, else of machine 0 too;
+        /// machine and customer are left at the pair whose rule was found.
+        /// </summary>
+        internal static T FindRule<T>(Func<int, int, T> find, ref int machine, ref int customer) where T : class
+        {
+            T rule = find(machine, customer);
+            if (rule == null && customer > 0) rule = find(machine, customer = 0);
+            if (rule == null && machine > 0) rule = find(machine = 0, customer);
+            return rule;
         }
 
         /// <summary>
