@@ -549,6 +549,7 @@ namespace Printery.UI
                     else
                     {
                         bll.AddTempletCalculate(c);
+                        d.TempletCalculate = c.TempletCalculateID;
                     }
                 }
                 catch (Exception ex)

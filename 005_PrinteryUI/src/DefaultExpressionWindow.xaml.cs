@@ -204,6 +204,7 @@ namespace Printery.UI
                     else
                     {
                         tcBll.AddTempletCalculate(tc);
+                        tData.TempletCalculate = tc.TempletCalculateID;
                     }
                 }
                 catch (Exception ex)

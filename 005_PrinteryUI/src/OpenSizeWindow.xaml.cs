@@ -107,7 +107,7 @@ namespace Printery.UI
         {
             OpenSizeBll bll = BllFactory.GetBll<OpenSizeBll>();
             var list = bll.GetAllOpenSize();
-            this.dgOpenSize.ItemsSource = list;
+            this.dgOpenSize.ItemsSource = list.ToArray();
         }
 
         private void dgOpenSize_SelectionChanged(object sender, SelectionChangedEventArgs e)

@@ -22,8 +22,13 @@ namespace ObraRen
         [STAThread]
         public static int Main(string[] args)
         {
-            if (args.Length > 1 && args[0] == "publish")
-                return Publish(args[1], args.Length > 2 ? args[2] : "");
+            if (args.Length > 0 && args[0] == "publish")
+            {
+                if (args.Length > 1)
+                    return Publish(args[1], args.Length > 2 ? args[2] : "");
+                Console.Error.WriteLine("用法：ObraRen.exe publish 版本 [说明]");
+                return 1;
+            }
             Application.Run(new UpdateForm());
             return 0;
         }
