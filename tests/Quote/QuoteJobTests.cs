@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Bll;
+using Bll.System;
 using Printery.Bll;
 using Printery.Common.Exceptions;
 using Printery.Configuration;
@@ -63,7 +64,7 @@ namespace Printery.Tests.QuoteJobs
         }
 
         [Fact]
-        public void TwoPartQuoteForADiscountedCustomerGetsItsMaterialPrintAndPlateFees()
+        public void TwoPartQuoteForADiscountedCustomerOrOneWithRatiosGetsItsMaterialPrintAndPlateFees()
         {
             var p = Quote(Customer());
             Part cover = p.Parts[0], inner = p.Parts[1];
@@ -77,6 +78,15 @@ namespace Printery.Tests.QuoteJobs
             Assert.Contains("[千张数]2*[千印价]30=每色60", cover.PrintFeeCalculateLog);
             Assert.Equal(new[] { 363m, 327m, 160m, 128m, 490m, 343m, 1013m, 798m },
                 new[] { p.MaterialsFee, p.FinalMaterialsFee, p.TempletFee, p.FinalTempletFee, p.PrintFee, p.FinalPrintFee, p.Fee, p.FinalFee });
+
+            // No Discount row: its own material ratio 80%, and for the rest its unset (0) ratio falls to the default setting
+            var c = new Comrade { Name = "客户" + Guid.NewGuid().ToString("N").Substring(0, 8), Type = ComradeType.Customer, MaterialFeeRatio = 80 };
+            Bll<ComradeBll>().AddComrade(c);
+            Bll<EnvironmentBll>().SetEnviromentValue(EnvironmentKeys.DEFAULT_FEE_RATIO, 90);
+            p = Quote(c.ComradeID);
+            Bll<EnvironmentBll>().SetEnviromentValue(EnvironmentKeys.DEFAULT_FEE_RATIO, 100);
+            Assert.Equal((80d, 90d, 90d, 90d), (p.MaterialsDiscount, p.TempletDiscount, p.PrintDiscount, p.PostProcessDiscount));
+            Assert.Equal(new[] { 290m, 144m, 441m, 875m }, new[] { p.FinalMaterialsFee, p.FinalTempletFee, p.FinalPrintFee, p.FinalFee });
         }
 
         [Fact]

@@ -9,7 +9,7 @@ namespace Printery.UI.UIControls
     /// <summary>
     /// A caption and a number box. Value stays within Minimum and Maximum, rounded to
     /// DecimalDigits; the Up and Down keys step it by Increment. With CheckBoxed a check box
-    /// before the caption switches the box on and off.
+    /// before the caption (IsChecked) switches the box on and off.
     /// </summary>
     public class DecimalInputControl : UserControl
     {
@@ -17,14 +17,17 @@ namespace Printery.UI.UIControls
             new FrameworkPropertyMetadata(0m, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, null, (d, v) => ((DecimalInputControl)d).Coerce((decimal)v)));
         public static readonly DependencyProperty CaptionProperty = DependencyProperty.Register("Caption", typeof(string), typeof(DecimalInputControl));
         public static readonly DependencyProperty CheckBoxedProperty = DependencyProperty.Register("CheckBoxed", typeof(bool), typeof(DecimalInputControl));
+        public static readonly DependencyProperty IsCheckedProperty = DependencyProperty.Register("IsChecked", typeof(bool), typeof(DecimalInputControl),
+            new FrameworkPropertyMetadata(true, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
 
-        private readonly CheckBox checkBox = new CheckBox { IsChecked = true, VerticalAlignment = VerticalAlignment.Center };
+        private readonly CheckBox checkBox = new CheckBox { VerticalAlignment = VerticalAlignment.Center };
         private readonly TextBox textBox = new TextBox { MinWidth = 50 };
 
         public DecimalInputControl()
         {
             TextBlock caption = new TextBlock { Margin = new Thickness(2, 0, 2, 0), VerticalAlignment = VerticalAlignment.Center };
             caption.SetBinding(TextBlock.TextProperty, new Binding("Caption") { Source = this });
+            checkBox.SetBinding(CheckBox.IsCheckedProperty, new Binding("IsChecked") { Source = this, Mode = BindingMode.TwoWay });
             checkBox.SetBinding(VisibilityProperty, new Binding("CheckBoxed") { Source = this, Converter = new BooleanToVisibilityConverter() });
             textBox.SetBinding(IsEnabledProperty, new Binding("IsChecked") { Source = checkBox });
             textBox.SetBinding(TextBox.TextProperty, new Binding("Value") { Source = this });
@@ -58,6 +61,12 @@ namespace Printery.UI.UIControls
         {
             get { return (bool)GetValue(CheckBoxedProperty); }
             set { SetValue(CheckBoxedProperty, value); }
+        }
+
+        public bool IsChecked
+        {
+            get { return (bool)GetValue(IsCheckedProperty); }
+            set { SetValue(IsCheckedProperty, value); }
         }
 
         public decimal Maximum { get; set; } = decimal.MaxValue;

@@ -3,8 +3,7 @@ using Printery.Model;
 namespace Printery.UI.Code.Calculate
 {
     /// <summary>
-    /// 凹凸: started thousands of net sheets × KilloPrice, at least BaseFee. It has no input or
-    /// config control; the size is only described.
+    /// 凹凸: started thousands of net sheets × KilloPrice, at least BaseFee; the size is only described.
     /// </summary>
     public class AoTuCalculator : PartArtCalculator<AoTuConfig, AoTuData>
     {
@@ -24,12 +23,12 @@ namespace Printery.UI.Code.Calculate
 
         public override BaseCalculateInputControl CreateInputControl()
         {
-            return null;
+            return new AoTuInputControl() { Calculator = this };
         }
 
         public override BaseCalculateConfigControl CreateConfigControl()
         {
-            return null;
+            return new AoTuConfigControl() { Calculator = this };
         }
     }
 }

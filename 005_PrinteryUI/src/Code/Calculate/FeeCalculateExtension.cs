@@ -93,15 +93,19 @@ namespace Printery.UI.Code.Calculate
         /// <summary>
         /// Sums the parts' and post-processes' final fees and applies the customer's discount
         /// (Discount ratios are percentages; none means 100): Workshop applies to printing and
-        /// print arts.
+        /// print arts. A customer with no Discount row pays its MaterialFeeRatio on materials and
+        /// its FeeRatio on the rest; a ratio of 0 means the default setting.
         /// </summary>
         public static void CalculateTotal(this Processing p)
         {
             Discount d = p.Customer > 0 ? BllFactory.GetBll<global::Bll.DiscountBll>().GetDiscountByCustomer(p.Customer) : null;
-            p.MaterialsDiscount = d == null ? 100 : d.Materials ?? 100;
-            p.TempletDiscount = d == null ? 100 : d.Templet ?? 100;
-            p.PrintDiscount = d == null ? 100 : d.Workshop ?? 100;
-            p.PostProcessDiscount = d == null ? 100 : d.PostProcess ?? 100;
+            Comrade c = d == null && p.Customer > 0 ? BllFactory.GetBll<global::Bll.ComradeBll>().GetComarde(p.Customer) : null;
+            int materialRatio = c == null ? 100 : GetRatio(c.MaterialFeeRatio, EnvironmentKeys.DEFAULT_MATERIAL_RATIO);
+            int feeRatio = c == null ? 100 : GetRatio(c.FeeRatio, EnvironmentKeys.DEFAULT_FEE_RATIO);
+            p.MaterialsDiscount = d == null ? materialRatio : d.Materials ?? 100;
+            p.TempletDiscount = d == null ? feeRatio : d.Templet ?? 100;
+            p.PrintDiscount = d == null ? feeRatio : d.Workshop ?? 100;
+            p.PostProcessDiscount = d == null ? feeRatio : d.PostProcess ?? 100;
 
             p.MaterialsFee = p.Parts.Sum(x => x.FinalMaterialFee);
             p.TempletFee = p.Parts.Sum(x => x.FinalTempletFee);
@@ -117,6 +121,11 @@ namespace Printery.UI.Code.Calculate
 
             p.Fee = p.MaterialsFee + p.TempletFee + p.PrintFee + p.ArtFee + p.PostProcessFee;
             p.FinalFee = p.FinalMaterialsFee + p.FinalTempletFee + p.FinalPrintFee + p.FinalArtFee + p.FinalPostProcessFee;
+        }
+
+        static int GetRatio(int ratio, string defaultKey)
+        {
+            return ratio > 0 ? ratio : BllFactory.GetBll<global::Bll.System.EnvironmentBll>().GetEnviromentInt(defaultKey);
         }
 
         /// <summary>

@@ -4,8 +4,7 @@ namespace Printery.UI.Code.Calculate
 {
     /// <summary>
     /// 手提袋: (the one- or two-page forming price + the cord price) × the finished quantity +
-    /// the die-cut plate fee, at least BaseFee. It has no input control, so the data is one page
-    /// with ordinary cord unless stored otherwise; a special cord is not priced.
+    /// the die-cut plate fee, at least BaseFee; a special cord is not priced.
     /// </summary>
     public class ShouTiDaiCalculator : PostProcessCalculator<ShouTiDaiConfig, ShouTiDaiData>
     {
@@ -28,7 +27,7 @@ namespace Printery.UI.Code.Calculate
 
         public override BaseCalculateInputControl CreateInputControl()
         {
-            return null;
+            return new ShouTiDaiInputControl() { Calculator = this };
         }
 
         public override BaseCalculateConfigControl CreateConfigControl()

@@ -1,50 +1,28 @@
-using System;
 using System.Collections.Generic;
+using System.Linq;
 using Printery.Model;
 using Torravio.Common;
-using Torravio.Common.Xml;
 
 namespace Printery.UI.Code.Calculate
 {
     /// <summary>
-    /// 信封: the price entered × the finished quantity, plus the die-cut plate fee when one is
-    /// made. Like GangDaoBanCalculator it has no rule of its own.
+    /// 信封: the price of the envelope type × the finished quantity, plus the die-cut plate fee
+    /// when one is made. Standard types are priced by the rule, 其它型号 by the price entered.
     /// </summary>
-    public class XinFengCalculator : PostProcessCalculator
+    public class XinFengCalculator : PostProcessCalculator<XinFengConfig, XinFengData>
     {
-        public override CalculateResult Calcualte(Processing p, ICollection<Part> parts, PostProcess postProcess)
+        protected override void Calcualte(CalculateResult result, Processing p, XinFengConfig config, XinFengData data)
         {
-            CalculateResult result = new CalculateResult();
-            XinFengData data;
-            try
-            {
-                data = (XinFengData)ParseData(postProcess.Data);
-            }
-            catch (Exception ex)
-            {
-                log.Error("解析信封数据失败", ex);
-                result.Errors.Add("错误的信封数据");
-                return result;
-            }
-            if (data.Price <= 0)
+            decimal price = data.Type == XinFengType.Other ? data.Price
+                : config.Prices.Where(d => d.Type == data.Type).Select(d => d.Price).FirstOrDefault();
+            if (price <= 0)
             {
                 result.Errors.Add("没有设置" + EnumUtils.GetName(data.Type) + "信封的单价");
-                return result;
+                return;
             }
             decimal gangDaoBanFee = data.HasGangDaoBan ? data.GangDaoBanFee : 0;
-            result.Result = data.Price * p.Amount + gangDaoBanFee;
-            result.Logs.Add(string.Format("[单价]{0}*[成品数量]{1}+[钢刀版费]{2}={3}", data.Price, p.Amount, gangDaoBanFee, result.Result));
-            return result;
-        }
-
-        public override object ParseData(string data)
-        {
-            return string.IsNullOrEmpty(data) ? new XinFengData() : XmlSerializeUtils.DeSerialize<XinFengData>(data);
-        }
-
-        public override string SerializeData(object data)
-        {
-            return XmlSerializeUtils.Serialize(data);
+            result.Result = price * p.Amount + gangDaoBanFee;
+            result.Logs.Add(string.Format("[单价]{0}*[成品数量]{1}+[钢刀版费]{2}={3}", price, p.Amount, gangDaoBanFee, result.Result));
         }
 
         public override string GetDescribe(string data)
@@ -59,8 +37,25 @@ namespace Printery.UI.Code.Calculate
 
         public override BaseCalculateConfigControl CreateConfigControl()
         {
-            return null;
+            return new XinFengConfigControl() { Calculator = this };
         }
+    }
+
+    public class XinFengConfig : ModelBase
+    {
+        public XinFengConfig()
+        {
+            Prices = new List<XinFengPriceConfig>();
+        }
+
+        public List<XinFengPriceConfig> Prices { get; set; }
+    }
+
+    public class XinFengPriceConfig : ModelBase
+    {
+        XinFengType _type; public XinFengType Type { get => _type; set => Set(ref _type, value); }
+        decimal _price; public decimal Price { get => _price; set => Set(ref _price, value); }
+        public string Name => EnumUtils.GetName(Type);
     }
 
     public class XinFengData : ModelBase

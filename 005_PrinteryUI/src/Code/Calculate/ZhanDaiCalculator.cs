@@ -3,15 +3,16 @@ using Printery.Model;
 namespace Printery.UI.Code.Calculate
 {
     /// <summary>
-    /// 粘袋: the price entered × the finished quantity, plus the die-cut plate fee entered, at
-    /// least BaseFee.
+    /// 粘袋: the price entered × the finished quantity, plus the die-cut plate fee when its box is
+    /// ticked, at least BaseFee.
     /// </summary>
     public class ZhanDaiCalculator : PostProcessCalculator<ZhanDaiConfig, ZhanDaiData>
     {
         protected override void Calcualte(CalculateResult result, Processing p, ZhanDaiConfig config, ZhanDaiData data)
         {
-            result.Result = data.Price * p.Amount + data.GangDaoBanFee;
-            result.Logs.Add(string.Format("[单价]{0}*[成品数量]{1}+[钢刀版费]{2}={3}", data.Price, p.Amount, data.GangDaoBanFee, result.Result));
+            decimal gangDaoBanFee = data.HasGangDaoBan ? data.GangDaoBanFee : 0;
+            result.Result = data.Price * p.Amount + gangDaoBanFee;
+            result.Logs.Add(string.Format("[单价]{0}*[成品数量]{1}+[钢刀版费]{2}={3}", data.Price, p.Amount, gangDaoBanFee, result.Result));
             FeeCalculateExtension.ApplyBaseFee(result, config.BaseFee);
         }
 
