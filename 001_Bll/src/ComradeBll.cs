@@ -35,15 +35,18 @@ namespace Bll
         public void AddComrade(Printery.Model.Comrade comrade,Printery.Model.Discount discount)
         {
             // The comrade is inserted first so the discount can be linked to the ComradeID it is
-            // given.
-            this.AddComrade(comrade);
-            // A null discount means only the comrade is saved; the two inserts are not wrapped in
-            // one transaction.
-            if (discount != null)
+            // given. Both inserts run in one scope, so a failed discount leaves no comrade.
+            using (Torravio.Common.Data.Transaction.TransactionScope scope = new Torravio.Common.Data.Transaction.TransactionScope())
             {
-                discount.Customer = comrade.ComradeID;
-                DiscountBll bll = new DiscountBll();
-                bll.AddDiscount(discount);
+                this.AddComrade(comrade);
+                // A null discount means only the comrade is saved.
+                if (discount != null)
+                {
+                    discount.Customer = comrade.ComradeID;
+                    DiscountBll bll = new DiscountBll();
+                    bll.AddDiscount(discount);
+                }
+                scope.Complete();
             }
         }
 
@@ -101,11 +104,12 @@ namespace Bll
             this.UpdateComrade(comrade);
             if (discount != null)
             {
-                // The discount is added, not updated, each time this runs with a non-null
-                // discount.
+                // The customer's current discount is updated; one is added only when it has none.
                 discount.Customer = comrade.ComradeID;
                 DiscountBll bll = new DiscountBll();
-                bll.AddDiscount(discount);
+                Printery.Model.Discount current = bll.GetDiscountByCustomer(comrade.ComradeID);
+                if (current == null) bll.AddDiscount(discount);
+                else { discount.DiscountID = current.DiscountID; bll.UpdateDiscount(discount); }
             }
         }
 

@@ -95,7 +95,7 @@ namespace Bll
         /// </summary>
         public PrintFeeCalculate GetPrintFeeCalculateByMachine(int? machineID, int? customer)
         {
-            List<PrintFeeCalculate> cache = GetPrintFeeCalculateCache();
+            List<PrintFeeCalculate> cache = new List<PrintFeeCalculate>(GetPrintFeeCalculateCache());
             if (machineID != null)
                 cache = cache.FindAll(d => d.PrintMachine == machineID.Value);
             if (customer != null)

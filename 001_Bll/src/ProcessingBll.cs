@@ -190,6 +190,9 @@ namespace Bll
                 {
                     if (processingDal.DeleteProcessing(processingID) <= 0)
                         throw new BllException("删除" + EnumUtils.GetName(processing.Type) + "失败");
+                    // The parent's add-in count no longer includes this row; a parent already
+                    // deleted is left alone.
+                    if (processing.AddinTo > 0) processingDal.RefreshAddin(processing.AddinTo);
                 }
                 catch (Exception ex)
                 {
@@ -241,6 +244,8 @@ namespace Bll
         public void OrderToProcessing(Processing p)
         {
             Processing old = GetProcessing(p.ProcessingID);
+            if (old == null)
+                throw new BllException("没找到相应的报价单");
             if (old.Type != ProcessingType.Order)
                 throw new BllException("这不是报价单，不能转为报价单");
 
@@ -493,6 +498,10 @@ namespace Bll
                 throw new BllException("报价单不能设置为已送货");
             if (processing.Type == ProcessingType.Templet)
                 throw new BllException("报价单模板不能设置为已送货");
+            if (processing.Status == ProcessingStatus.Cancelled)
+                throw new BllException("报价单已经取消，不能设置为已送货");
+            if (processing.Status == ProcessingStatus.Delived)
+                throw new BllException("报价单已经送货，不能再设置为已送货");
 
             using (TransactionScope scope = new TransactionScope())
             {
@@ -619,6 +628,8 @@ namespace Bll
                 firstDate = endDate.Date;
                 lastDate = beginDate.Date;
             }
+            // Months are compared whole, so the first month counts whatever the two days are.
+            firstDate = firstDate.AddDays(1 - firstDate.Day);
 
             try
             {

@@ -179,7 +179,7 @@ namespace Dal
             partArt.FinalFee = reader.GetDecimal("FinalFee");
             partArt.FinalFeeRemark = reader.GetString("FinalFeeRemark");
             partArt.CalculateLog = reader.GetString("CalculateLog");
-            partArt.HasError = reader.GetBoolean("HasError");
+            partArt.HasError = reader.GetBoolFromInt("HasError");
         }
 
         #endregion

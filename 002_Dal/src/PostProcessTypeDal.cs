@@ -17,13 +17,12 @@ namespace Dal
         /// <param name="postProcess"></param>
         public void AddPostProcessType(PostProcessType postProcess)
         {
-            // The ID comes from the caller and is sent as a 16-bit value, so IDs above 32767
-            // cannot be sent.
+            // The ID comes from the caller.
             string sql = @"insert into PostProcessType(PostProcessTypeID,Name,Calculator,""Group"")
                             values(@PostProcessTypeID,@Name,@Calculator,@Group);
                             ";
             DbParameter[] ps = new DbParameter[4]{
-                CreateParameter("@PostProcessTypeID", DbType.Int16, postProcess.PostProcessTypeID),
+                CreateParameter("@PostProcessTypeID", DbType.Int32, postProcess.PostProcessTypeID),
                 CreateParameter("@Name", DbType.String, postProcess.Name),
                 CreateParameter("@Calculator", DbType.String, postProcess.Calculator),
                 CreateParameter("@Group", DbType.Int32, postProcess.Group)

@@ -27,6 +27,8 @@ namespace Printery.Tests.Database
             c.Tel = "123";
             bll.UpdateComrade(c);
             Assert.Equal("123", bll.GetComarde(c.ComradeID).Tel);
+            bll.UpdateComrade(c, new Discount { Materials = 85 });
+            Assert.Equal(85, Assert.Single(BllFactory.GetBll<DiscountBll>().GetDiscountList(c.ComradeID)).Materials);
             Assert.Single(bll.GetComradeByName(name, ComradeType.Customer));
             Assert.Empty(bll.GetComradeByName(name, ComradeType.Supplier));
             var page = bll.GetComradeList(1, 10, "QQ" + name, ComradeType.Customer | ComradeType.Factory);

@@ -87,10 +87,13 @@ namespace Printery.Tests.Orders
             bll.SetProcessed(job.ProcessingID, 1);
             Assert.Throws<BllException>(() => bll.SetProcessed(job.ProcessingID, 1));
             Assert.Throws<BllException>(() => bll.CancellProcessing(job.ProcessingID, 1));
+            bll.SetDelived(job.ProcessingID, 1);
+            Assert.Throws<BllException>(() => bll.SetDelived(job.ProcessingID, 1));
             var cancelled = Saved(customer, ProcessingType.Processing);
             bll.CancellProcessing(cancelled.ProcessingID, 1);
             Assert.Throws<BllException>(() => bll.CancellProcessing(cancelled.ProcessingID, 1));
             Assert.Throws<BllException>(() => bll.SetProcessed(cancelled.ProcessingID, 1));
+            Assert.Throws<BllException>(() => bll.SetDelived(cancelled.ProcessingID, 1));
             Assert.Throws<BllException>(() => bll.UpdateProcessing(cancelled));
             bll.DeleteProcessing(cancelled.ProcessingID);
         }

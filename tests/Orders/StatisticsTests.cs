@@ -39,7 +39,7 @@ namespace Printery.Tests.Orders
                 bll.GetProcessingOrderDayStat(Day3, Day6).OrderBy(s => s.Day).Select(s => (s.Day, s.Amount, s.Fee, s.BargainFee)));
             Assert.Equal(new[] { (Day6, 1, 100m), (Day6.AddDays(-1), 0, 0m), (Day4, 2, 150m), (Day3, 0, 0m) },
                 bll.GetProcessingDayStat(Day3, Day6).Select(s => (s.Date, s.OrderAmount, s.OrderFee)));
-            var months = bll.GetProcessingMonthStat(new DateTime(2003, 2, 10), new DateTime(2003, 3, 10));
+            var months = bll.GetProcessingMonthStat(new DateTime(2003, 2, 20), new DateTime(2003, 3, 10));
             Assert.Equal(new[] { (3, 3, 250m, 220m), (2, 0, 0m, 0m) }, months.Select(s => (s.Date.Month, s.OrderAmount, s.OrderFee, s.BargainFee)));
 
             var today = bll.GetProcessingDayStat(DateTime.Now);

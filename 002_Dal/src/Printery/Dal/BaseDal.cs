@@ -137,7 +137,7 @@ namespace Printery.Dal
             }
             catch (Exception ex)
             {
-                HandleException(ex, "获取表“" + tableName + "”“" + primaryValue + "”行的版本信息失败！");
+                throw HandleException(ex, "获取表“" + tableName + "”“" + primaryValue + "”行的版本信息失败！");
             }
             return version;
         }

@@ -64,9 +64,10 @@ namespace Printery.IDal
             // this assembly.
             string name = t.Namespace + "." + t.Name;
             // Readers check without the lock; only creation is serialized.
-            if (cache.ContainsKey(name))
+            object found = cache[name];
+            if (found != null)
             {
-                return (T)cache[name];
+                return (T)found;
             }
 
             lock (CREATE_DAL_LOCK)
