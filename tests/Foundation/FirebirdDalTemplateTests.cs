@@ -33,6 +33,11 @@ namespace Printery.Tests.Foundation
                 {
                     insert(106);
                 }
+                using (new TransactionScope(TransactionScopeOption.Suppress))
+                using (new TransactionScope())
+                {
+                    insert(107);
+                }
                 var names = new List<string>();
                 int total = 0;
                 template.ExecutePager(r => { while (r.Read()) names.Add(r.GetString("Name")); }, "\"Name\"",

@@ -25,6 +25,8 @@ namespace Printery.Tests.Foundation
             Assert.Equal(3, raised);
             Assert.Contains("页次：<b>3</b>/<b>5</b>页", html.ToString());
             Assert.Contains("共<b>45</b>项", html.ToString());
+            pager.PageIndexChange += (s, e) => throw new System.InvalidOperationException();
+            Assert.Throws<System.InvalidOperationException>(() => pager.RaisePostBackEvent("4"));
             HttpContext.Current = null;
         }
     }

@@ -15,7 +15,7 @@ namespace Printery.Tests.Foundation
         }
 
         [Fact]
-        public void XmlRoundTripsThroughStringAndFile()
+        public void XmlRoundTripsThroughStringAndFileAndTextReplacesTheFile()
         {
             var sample = new Sample { Name = "铜版纸", Price = 12.5m };
             Sample back = XmlSerializeUtils.Serialize(sample).DeSerialize<Sample>();
@@ -25,6 +25,8 @@ namespace Printery.Tests.Foundation
             string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
             Assert.True(XmlSerializeUtils.Save(sample, file));
             Assert.Equal(12.5m, XmlSerializeUtils.Load<Sample>(file).Price);
+            Torravio.Common.IO.FileUtils.WriteText(file, "短", System.Text.Encoding.UTF8);
+            Assert.Equal("短", Torravio.Common.IO.FileUtils.ReadText(file, System.Text.Encoding.UTF8));
             File.Delete(file);
         }
 

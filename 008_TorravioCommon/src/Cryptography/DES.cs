@@ -38,7 +38,7 @@ namespace Torravio.Common.Cryptography
                     {
                         using (StreamReader reader = new StreamReader(cStream))
                         {
-                            return reader.ReadLine();
+                            return reader.ReadToEnd();
                         }
                     }
                 }

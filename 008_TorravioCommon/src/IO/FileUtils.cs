@@ -174,7 +174,7 @@ namespace Torravio.Common.IO
 
         public static void WriteText(string path, string text, Encoding encoding)
         {
-            using (StreamWriter sw = new StreamWriter(File.OpenWrite(path), encoding))
+            using (StreamWriter sw = new StreamWriter(File.Create(path), encoding))
             {
                 sw.Write(text);
             }

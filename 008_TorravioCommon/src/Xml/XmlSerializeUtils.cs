@@ -14,9 +14,12 @@ namespace Torravio.Common.Xml
         public static XmlSerializer GetSerializer(Type t)
         {
             int key = t.GetHashCode();
-            if (!serializer_dict.ContainsKey(key))
-                serializer_dict.Add(key, new XmlSerializer(t));
-            return serializer_dict[key];
+            lock (serializer_dict)
+            {
+                if (!serializer_dict.ContainsKey(key))
+                    serializer_dict.Add(key, new XmlSerializer(t));
+                return serializer_dict[key];
+            }
         }
 
         private static XmlReaderSettings CreateReaderSettings()

@@ -146,11 +146,12 @@ namespace Torravio.Common.Data.Transaction
                 else //Required
                 {
                     //不是最栈底层的TransactionScope
-                    if (scopeStack.Count > 0)
+                    if (scopeStack.Count > 0 && scopeStack.Peek().Option != TransactionScopeOption.Suppress)
                     {
-                        // A nested Required scope is never pushed and gets no transaction of its
-                        // own. Its Complete and Dispose do nothing, so only the outermost scope
-                        // decides commit or rollback.
+                        // A Required scope nested in a transaction is never pushed and gets no
+                        // transaction of its own. Its Complete and Dispose do nothing, so only the
+                        // outermost scope decides commit or rollback. Inside Suppress it starts
+                        // its own, as at the bottom of the stack.
                         _disposable = false;//不可释放
                     }
                     else
@@ -268,6 +269,7 @@ namespace Torravio.Common.Data.Transaction
                         }
                         catch { }
                     }
+                    CurrentTransaction.Dispose();
                     // Rethrowing this way resets the exception's stack trace to this line.
                     if (ex != null) throw ex;
                 }

@@ -101,22 +101,14 @@ namespace Torravio.Common.Web.Controls
 
         /// <summary>
         /// The argument is the page number passed to GetPostBackEventReference. A non-numeric
-        /// argument makes int.Parse throw, so PageIndex stays unchanged and no event fires.
-        /// Exceptions from PageIndexChange handlers are also discarded here.
+        /// argument makes int.Parse throw to the page before PageIndex changes, so no event
+        /// fires. Exceptions from PageIndexChange handlers reach the page too.
         /// </summary>
         public void RaisePostBackEvent(string e)
         {
-            try
-            {
-                // PageIndex is set first so handlers already see the new page.
-                PageIndex = int.Parse(e.ToString());
-                this.OnPageIndexChange(EventArgs.Empty);
-
-            }
-            catch
-            {
-
-            }
+            // PageIndex is set first so handlers already see the new page.
+            PageIndex = int.Parse(e.ToString());
+            this.OnPageIndexChange(EventArgs.Empty);
         }
         #endregion
 
@@ -146,6 +138,14 @@ namespace Torravio.Common.Web.Controls
 
         protected override void OnPreRender(EventArgs e)
         {
+            base.OnPreRender(e);
+        }
+
+        protected override void LoadViewState(object savedState)
+        {
+            // A page restored from ViewState restarts the row counter on its first record.
+            base.LoadViewState(savedState);
+            _incrementIndex = RecordIndex;
         }
 
         protected override void Render(HtmlTextWriter output)
