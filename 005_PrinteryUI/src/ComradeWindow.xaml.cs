@@ -38,6 +38,7 @@ namespace Printery.UI
         /// binding resolves. Change its rows in place; don't replace the list.
         /// </summary>
         private List<TempletData> templet = null;
+        private System.ComponentModel.PropertyChangedEventHandler comradeChanged = null;
 
         public ComradeType ComradeType
         {
@@ -77,6 +78,8 @@ namespace Printery.UI
                 new FrameworkPropertyMetadata(new PropertyChangedCallback(delegate(DependencyObject d, DependencyPropertyChangedEventArgs e)
                 {
                     ComradeWindow f = (ComradeWindow)d;
+                    if (e.OldValue != null)
+                        ((Comrade)e.OldValue).PropertyChanged -= f.comradeChanged;
                     f.CurrentComradeChnaged();
                 })));
         }
@@ -168,8 +171,9 @@ namespace Printery.UI
             }
             // Tracks edits on the bound object, e.g. picking another type in ucType, so
             // customer-only rows show or hide without reassigning. Any property change runs it.
-            // rowFeeRatio is only set further down, on assignment.
-            CurrentComrade.PropertyChanged += (s, e) =>
+            // rowFeeRatio is only set further down, on assignment. The handler is removed from the
+            // object again when another partner becomes current.
+            comradeChanged = (s, e) =>
             {
                 if (CurrentComrade.Type == ComradeType.Customer)
                 {
@@ -184,6 +188,7 @@ namespace Printery.UI
                     rowDefaultConsignMode.Height = new GridLength(0);
                 }
             };
+            CurrentComrade.PropertyChanged += comradeChanged;
             // Fee records are keyed by ComradeID, so only saved customers get the fee tab.
             // Selecting the base tab first avoids leaving a collapsed tab selected.
             if (CurrentComrade.ComradeID == 0 || CurrentComrade.Type != ComradeType.Customer)

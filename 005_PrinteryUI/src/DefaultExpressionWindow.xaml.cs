@@ -326,10 +326,13 @@ namespace Printery.UI
 
         void WindowLoaded(object sender, RoutedEventArgs e)
         {
-            // All data is already loaded in the constructor before this check runs. Close does not
-            // leave this method, so usage is still recorded after it.
+            // All data is already loaded in the constructor before this check runs. Close runs
+            // WindowClosing at once, so the method returns before a usage is started.
             if (!CheckPermission(Permissions.FeeConfig))
+            {
                 Close();
+                return;
+            }
 
             CustomerStatistics.AddFunctionUsage(FunctionIDList.FEE_CONFIG);
         }

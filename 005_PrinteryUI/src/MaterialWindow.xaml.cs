@@ -27,6 +27,8 @@ namespace Printery.UI
             CurrentMaterialProperty = DependencyProperty.Register("CurrentMaterial", typeof(Material), typeof(MaterialWindow), new FrameworkPropertyMetadata((d, e) =>
             {
                 MaterialWindow w = (MaterialWindow)d;
+                if (e.OldValue != null)
+                    ((Material)e.OldValue).PropertyChanged -= w.materialChanged;
                 Material pro = (Material)e.NewValue;
                 w.CurrentMaterialChanged();
             }));
@@ -36,6 +38,7 @@ namespace Printery.UI
         /// box is editable for existing materials.
         /// </summary>
         bool isFixedPrice = false;
+        PropertyChangedEventHandler materialChanged = null;
         public MaterialWindow()
         {
             InitializeComponent();
@@ -54,7 +57,7 @@ namespace Printery.UI
 
         /// <summary>
         /// Called on every keystroke in the name box, on every type change, and after a save or
-        /// delete. It also sets txtPrice.IsEnabled from the setting, whichever material is shown.
+        /// delete. It also sets txtPrice.IsEnabled from the setting, or on for a new material.
         /// </summary>
         private void BindMaterial()
         {
@@ -70,7 +73,7 @@ namespace Printery.UI
             List<Material> lstMaterial = mb.GetMaterialList(search, null, type);
             dgMaterial.DataContext = lstMaterial;
             isFixedPrice = eb.GetEnviromentBool(EnvironmentKeys.FIXED_MATERIAL_PRICE);
-            txtPrice.IsEnabled = isFixedPrice;
+            txtPrice.IsEnabled = isFixedPrice || (CurrentMaterial != null && CurrentMaterial.MaterialID == 0);
         }
 
         public Material CurrentMaterial
@@ -103,8 +106,9 @@ namespace Printery.UI
                     txtPrice.IsEnabled = isFixedPrice;
                     btnSave.Content = " 修 改 ";
                 }
-                // A new handler is attached to the material object each time it becomes current.
-                CurrentMaterial.PropertyChanged += (ss, ee) =>
+                // A new handler is attached to the material object each time it becomes current,
+                // and removed from it when another material becomes current.
+                materialChanged = (ss, ee) =>
                 {
                     Material m = ss as Material;
                     // ProcessPrice is recomputed from TPrice and GM, overwriting any price typed
@@ -186,6 +190,7 @@ namespace Printery.UI
                         rowSize.Height = new GridLength(0);
                     }
                 };
+                CurrentMaterial.PropertyChanged += materialChanged;
                 // Sets the layout for the newly current material, because the handler above reacts
                 // only to later changes.
                 if (CurrentMaterial.Spec == OpenSizeSpec.Special)
@@ -291,7 +296,10 @@ namespace Printery.UI
         private void WindowLoaded(object sender, RoutedEventArgs e)
         {
             if (!CheckPermission(Permissions.Materials))
+            {
                 Close();
+                return;
+            }
             // Paired with FinishCurrentFunctionUsage in WindowClosing.
             CustomerStatistics.AddFunctionUsage(FunctionIDList.MATERIAL_MANAGE);
         }
@@ -308,6 +316,8 @@ namespace Printery.UI
 
         private void UnitTextClick(object sender, MouseButtonEventArgs e)
         {
+            if (CurrentMaterial == null)
+                return;
             Label btn = (Label)sender;
             CurrentMaterial.Unit = btn.Content as string;
         }

@@ -23,6 +23,7 @@ namespace Printery.UI
         }
 
         public static DependencyProperty CurrentOpenSizeProperty = null;
+        private PropertyChangedEventHandler openSizeChanged = null;
         public OpenSize CurrentOpenSize
         {
             get { return (OpenSize)this.GetValue(OpenSizeWindow.CurrentOpenSizeProperty); }
@@ -40,6 +41,8 @@ namespace Printery.UI
                 new PropertyMetadata((DependencyObject d, DependencyPropertyChangedEventArgs e) =>
                 {
                     OpenSizeWindow window = (OpenSizeWindow)d;
+                    if (e.OldValue != null)
+                        ((OpenSize)e.OldValue).PropertyChanged -= window.openSizeChanged;
                     window.OpenSizeChanged();
                 }));
         }
@@ -64,8 +67,9 @@ namespace Printery.UI
             }
 
             // Each new CurrentOpenSize gets its own handler, so later edits to that object, such
-            // as a change of OpenSizeID, keep the save button caption in step.
-            CurrentOpenSize.PropertyChanged += (s, e) =>
+            // as a change of OpenSizeID, keep the save button caption in step. The handler is
+            // removed again when another size becomes current.
+            openSizeChanged = (s, e) =>
             {
                 if (CurrentOpenSize.OpenSizeID == 0)
                 {
@@ -83,6 +87,7 @@ namespace Printery.UI
                     }));
                 }
             };
+            CurrentOpenSize.PropertyChanged += openSizeChanged;
 
             if (CurrentOpenSize.OpenSizeID == 0)
             {

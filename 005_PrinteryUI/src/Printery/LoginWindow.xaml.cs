@@ -131,7 +131,8 @@ namespace Printery
                         }
                         catch (Exception)
                         {
-                            
+                            ShowMessage("连接服务器失败", true);
+                            return;
                         }
 
                         if (dbUser == null || dbUser.Password != MD5.ComputeHash(password + systemKey))

@@ -30,12 +30,14 @@ namespace Printery.UI.UIControls
                     new PropertyChangedCallback((d, e) =>
                     {
                         ArtsControl uc = (ArtsControl)d;
+                        if (e.OldValue != null)
+                            ((ObservableCollection<PartArt>)e.OldValue).CollectionChanged -= uc.artsChanged;
                         uc.PartArtsChanged();
 
                         ObservableCollection<PartArt> NewArts = (ObservableCollection<PartArt>)e.NewValue;
                         if (NewArts != null)
                         {
-                            NewArts.CollectionChanged += (ss, ee) =>
+                            uc.artsChanged = (ss, ee) =>
                             {
                                 try
                                 {
@@ -49,11 +51,15 @@ namespace Printery.UI.UIControls
                                     Debug.WriteLine(ex);
                                 }
                             };
+                            NewArts.CollectionChanged += uc.artsChanged;
                         }
                     })
                 )
             );
         }
+
+        // The handler on the current Arts, removed from it when Arts is replaced.
+        private System.Collections.Specialized.NotifyCollectionChangedEventHandler artsChanged = null;
 
         private bool isBack = false;
         /// <summary>
@@ -92,6 +98,8 @@ namespace Printery.UI.UIControls
         {
             PrintArtsBll artBll = BllFactory.GetBll<PrintArtsBll>();
             PrintArtsGroupBll groupBll = BllFactory.GetBll<PrintArtsGroupBll>();
+            // Cleared first, so loading again does not add every art a second time.
+            spArts.Children.Clear();
 
             List<PrintArtsGroup> groups = groupBll.GetAllArtGroup();
 

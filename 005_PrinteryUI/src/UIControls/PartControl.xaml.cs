@@ -58,6 +58,8 @@ namespace Printery.UI.UIControls
                 (d, e) =>
                 {
                     PartControl control = (PartControl)d;
+                    if (e.OldValue != null)
+                        ((Part)e.OldValue).PropertyChanged -= control.partChanged;
                     control.PartChanged();
                 }));
 
@@ -80,6 +82,9 @@ namespace Printery.UI.UIControls
 
         StringBuilder materialSearchKeys = new StringBuilder();
         DateTime materialSearchLastTime = DateTime.MinValue;
+
+        // The handler on the current Part, removed from it when Part is replaced.
+        System.ComponentModel.PropertyChangedEventHandler partChanged = null;
 
         public PartControl()
         {
@@ -157,7 +162,7 @@ namespace Printery.UI.UIControls
 
             // The first four branches are exclusive by property name. The blocks after them are
             // separate ifs, so one name can feed several of them.
-            Part.PropertyChanged += (s, e) =>
+            partChanged = (s, e) =>
             {
 
                 #region 印刷方式
@@ -307,6 +312,7 @@ namespace Printery.UI.UIControls
                 }
                 #endregion
             };
+            Part.PropertyChanged += partChanged;
 
             // This brings the view in line with the newly assigned Part, since the handler above
             // only reacts to later changes. Unlike the handler, it keeps the stored IsSameOfBack.

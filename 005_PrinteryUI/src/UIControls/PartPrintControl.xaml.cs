@@ -85,7 +85,7 @@ namespace Printery.UI.UIControls
                 sbArt.Append("(正反面相同)");
             }
 
-            if (part.IsOverSize)
+            if (part.IsOtherColor)
                 sbArt.Append("(加金银)");
 
             // Each colour adds an item ending in "、", always in this order. The trailing separator

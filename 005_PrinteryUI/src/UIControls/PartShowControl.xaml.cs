@@ -109,7 +109,7 @@ namespace Printery.UI.UIControls
                 artInfo.Append("(正反面相同)");
             }
 
-            if(Part.IsOverSize)
+            if(Part.IsOtherColor)
                 artInfo.Append("(加金银)");
             foreach (PartArt part in Part.PrintArts)
             {

@@ -304,6 +304,9 @@ namespace Printery.UI.UIControls
 
         private void ControlLoaded(object sender, RoutedEventArgs e)
         {
+            // Loaded runs again after each unload; the one thread started first keeps running.
+            if (this.thread != null)
+                return;
             this.thread = new System.Threading.Thread(new System.Threading.ThreadStart(() => 
             {
                 while (true)

@@ -121,8 +121,7 @@ namespace Printery.UI.UIControls {
 		#endregion
 
 		/// <summary>
-		/// PostProcess is used without a null check when reading Calculator, so a null arts throws
-		/// even though the line above tolerates it.
+		/// A null arts gives PostProcessType 0 and no input control.
 		/// </summary>
 		public PostProcessItemControl(Model.PostProcessType arts)
 			: this() {
@@ -134,7 +133,7 @@ namespace Printery.UI.UIControls {
 			// the "Data." path.
 			topNode.DataContext = this;
 
-			if (!String.IsNullOrEmpty(PostProcess.Calculator)) {
+			if (PostProcess != null && !String.IsNullOrEmpty(PostProcess.Calculator)) {
 				Calculator calculator = Calculator.CreateCalculator(PostProcess.Calculator);
 				InputControl = calculator.CreateInputControl();
 				if (InputControl != null) {
@@ -212,13 +211,15 @@ namespace Printery.UI.UIControls {
 			}
 			processWindow = current as ProcessingWindow;
 			if (processWindow != null) {
-				// A new handler is added on every Loaded, so reloading the control forwards each
-				// change more than once.
-				processWindow.ProcessingChanged += (ss, ee) => {
+				// Loaded runs again after each unload. The handler equals the one an earlier Loaded
+				// added, so removing it first keeps one, and each change is forwarded once.
+				EventHandler<ProcessingChangeEventArgs> forward = (ss, ee) => {
 					foreach (IProcessingChangeVisitor child in processingVisitors) {
 						child.ProcessingChanged(ee.New, ee.PropertyName);
 					}
 				};
+				processWindow.ProcessingChanged -= forward;
+				processWindow.ProcessingChanged += forward;
 			}
 		}
 

@@ -28,6 +28,8 @@ namespace Printery.UI.UIControls
         public QuotationControl()
         {
             InitializeComponent();
+            // A change made before Loaded skipped the icon swap, so Loaded does it once more.
+            Loaded += (s, e) => btnQuotation_IsEnabledChanged(btnQuotation, default(DependencyPropertyChangedEventArgs));
         }
 
         private void btnQuotation_Click(object sender, RoutedEventArgs e)
@@ -73,7 +75,8 @@ namespace Printery.UI.UIControls
 
         private void btnQuotation_IsEnabledChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            // Before Loaded the icon is left as the disabled image set in XAML.
+            // Before Loaded the icon is left as the disabled image set in XAML; Loaded redoes the
+            // swap.
             if (!this.IsLoaded) return;
             
             // The image swap is queued on the dispatcher rather than done inside the

@@ -102,11 +102,17 @@ namespace Printery.UI.UIControls
                         popList.IsOpen = false;
                     }
                 }
+                else
+                {
+                    popList.IsOpen = false;
+                }
             }
             catch (Exception ex)
             {
-                // Failures only go to debug output, and the popup is left as it was.
+                // Failures only go to debug output, and the popup is closed so no stale match can
+                // be picked.
                 System.Diagnostics.Debug.WriteLine(ex);
+                popList.IsOpen = false;
             }
         }
 

@@ -52,6 +52,8 @@ namespace Printery.UI.UIControls
                                                        delegate(DependencyObject d, DependencyPropertyChangedEventArgs e)
                                                        {
                                                            TempletControl tc = (TempletControl)d;
+                                                           if (e.OldValue != null)
+                                                               ((ObservableCollection<Templet>)e.OldValue).CollectionChanged -= tc.templetsChanged;
 
                                                            ObservableCollection<Templet> value = (ObservableCollection<Templet>)e.NewValue;
                                                            if (value != null)
@@ -59,17 +61,18 @@ namespace Printery.UI.UIControls
 
                                                                // Any add, remove or replace in the bound list
                                                                // refills both rows through the guarded path.
-                                                               value.CollectionChanged += delegate(object ss, NotifyCollectionChangedEventArgs ee)
+                                                               tc.templetsChanged = delegate(object ss, NotifyCollectionChangedEventArgs ee)
                                                                {
                                                                    tc.OnTempletsCollectionChanged();
                                                                };
+                                                               value.CollectionChanged += tc.templetsChanged;
 
                                                            }
 
                                                            // When Templets becomes null, OnTempletsChanged
                                                            // returns at once and the rows keep their previous
                                                            // values.
-                                                           tc.OnTempletsChanged();
+                                                           tc.OnTempletsCollectionChanged();
                                                        }
 
                                                  ) {  } );
@@ -90,6 +93,8 @@ namespace Printery.UI.UIControls
         }
 
         private bool isCollectionChanging = false;
+        // The handler on the current Templets, removed from it when Templets is replaced.
+        private NotifyCollectionChangedEventHandler templetsChanged = null;
 
         private TempletSelect printPlateSelect = null;
         private TempletSelect filmSelect = null;
@@ -201,11 +206,12 @@ namespace Printery.UI.UIControls
                         // The new item takes the supplier selected at the moment it is created.
                         templet.Factory = Factory;
                         templet.TempletType = TempletType.PrintPlate;
+                        templet.IsCustomer = printPlateSelect.IsCustomer;
                     }
 
                     // Only the field named by the change is copied. An item created here by typing
-                    // a front quantity of 3 has ObverseAmount 3, and its other fields keep their
-                    // Templet defaults until edited.
+                    // a front quantity of 3 has ObverseAmount 3 and the row's customer flag, and its
+                    // other fields keep their Templet defaults until edited.
                     switch (propertyName)
                     {
                         case "TempletID":
@@ -235,7 +241,7 @@ namespace Printery.UI.UIControls
                         {
                             if (Templets[i].TempletType == TempletType.PrintPlate)
                             {
-                                Templets.RemoveAt(i);
+                                Templets.RemoveAt(i--);
                             }
                         }
                     }
@@ -256,6 +262,7 @@ namespace Printery.UI.UIControls
                         templet = new Templet();
                         templet.Factory = Factory;
                         templet.TempletType = TempletType.Film;
+                        templet.IsCustomer = filmSelect.IsCustomer;
                     }
 
                     switch (propertyName)
@@ -285,7 +292,7 @@ namespace Printery.UI.UIControls
                         {
                             if (Templets[i].TempletType == TempletType.Film)
                             {
-                                Templets.RemoveAt(i);
+                                Templets.RemoveAt(i--);
                             }
                         }
                     }
@@ -384,16 +391,21 @@ namespace Printery.UI.UIControls
                 filmSelect.IsCustomer = false;
             }
 
-            // Edits made in either row flow back into the list through BindChanged.
-            printPlateSelect.PropertyChanged += delegate(object d, PropertyChangedEventArgs e)
+            // Edits made in either row flow back into the list through BindChanged. Each handler
+            // equals the one an earlier refill added, so removing it first keeps one per row.
+            PropertyChangedEventHandler printPlateChanged = delegate(object d, PropertyChangedEventArgs e)
             {
                 BindChanged(TempletType.PrintPlate, e.PropertyName);
             };
+            printPlateSelect.PropertyChanged -= printPlateChanged;
+            printPlateSelect.PropertyChanged += printPlateChanged;
 
-            filmSelect.PropertyChanged += delegate(object d, PropertyChangedEventArgs e)
+            PropertyChangedEventHandler filmChanged = delegate(object d, PropertyChangedEventArgs e)
             {
                 BindChanged(TempletType.Film, e.PropertyName);
             };
+            filmSelect.PropertyChanged -= filmChanged;
+            filmSelect.PropertyChanged += filmChanged;
 
             // The supplier is taken from the plate item if there is one, otherwise from the film
             // item, and is 0 when neither exists. Assigning Factory runs OnFactoryChanged, which

@@ -24,10 +24,13 @@ namespace Printery.UI.UIControls
 				new FrameworkPropertyMetadata((d, e) =>
 				{
 					TempletShowControl obj = (TempletShowControl)d;
+					if (e.OldValue != null)
+						((ObservableCollection<Templet>)e.OldValue).CollectionChanged -= obj.templetsChanged;
 					var templetsCollection = (ObservableCollection<Templet>)e.NewValue;
 					if (templetsCollection != null)
 					{
-						templetsCollection.CollectionChanged += (ss, ee) => { obj.OnTempletsCollectionChanged(); };
+						obj.templetsChanged = (ss, ee) => { obj.OnTempletsCollectionChanged(); };
+						templetsCollection.CollectionChanged += obj.templetsChanged;
 					}
 					// Runs on every assignment; with null the refresh returns early and the rows
 					// keep their last values.
@@ -42,6 +45,8 @@ namespace Printery.UI.UIControls
 				}));
 		}
 		bool isCollectionChanging = false;
+		// The handler on the current Templets, removed from it when Templets is replaced.
+		System.Collections.Specialized.NotifyCollectionChangedEventHandler templetsChanged = null;
 
 		/// <summary>
 		/// Holds the values shown in one row; TempletID raises no change notification because no

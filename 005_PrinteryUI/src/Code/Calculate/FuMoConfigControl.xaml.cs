@@ -85,6 +85,7 @@ namespace Printery.UI.Code.Calculate
                     if (old == null)
                     {
                         old = new FuMoOpenPriceConfig() { Price = op.Price, OpenSize = op.OpenSize };
+                        old.PropertyChanged += (ps, pe) => { this.Config = XmlSerializeUtils.Serialize(this.FuMoConfig); };
                         this.FuMoConfig.OpenPrices.Add(old);
                     }
                     else
@@ -148,7 +149,10 @@ namespace Printery.UI.Code.Calculate
                     op.Price = old == null ? 0 : old.Price;
                 }
             }
-            this.FuMoConfig.PropertyChanged += (s, e) => { this.Config = XmlSerializeUtils.Serialize(this.FuMoConfig); };
+            // The handler equals the one an earlier load added, so removing it first keeps one.
+            PropertyChangedEventHandler serialize = (s, e) => { this.Config = XmlSerializeUtils.Serialize(this.FuMoConfig); };
+            this.FuMoConfig.PropertyChanged -= serialize;
+            this.FuMoConfig.PropertyChanged += serialize;
             // Edits to a single entry also re-serialize the whole config.
             foreach (var p in this.FuMoConfig.OpenPrices)
             {

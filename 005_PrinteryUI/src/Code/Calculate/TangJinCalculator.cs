@@ -126,8 +126,8 @@ namespace Printery.UI.Code.Calculate
             // before any sheet multiplying.
             if(unitPrice < basePaperPrice)
             {
-                unitPrice = basePaperPrice;
                 result.Logs.Add(string.Format("{0}低于[单张最低价]{1}采用[单张最低价]{1}", unitPrice, basePaperPrice));
+                unitPrice = basePaperPrice;
             }
 
             //2.印张数

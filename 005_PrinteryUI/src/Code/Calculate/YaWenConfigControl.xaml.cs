@@ -56,6 +56,7 @@ namespace Printery.UI.Code.Calculate
                     if (priceConfig == null)
                     {
                         priceConfig = new YaWenPriceConfig { Price = op.Price, OpenSize = op.OpenSize };
+                        priceConfig.PropertyChanged += (ps, pe) => { Config = XmlSerializeUtils.Serialize(YaWenConfig); };
                         YaWenConfig.Prices.Add(priceConfig);
                     }
                     else
@@ -160,10 +161,13 @@ namespace Printery.UI.Code.Calculate
                 }
             }
 
-            this.YaWenConfig.PropertyChanged += (s, e) =>
+            // The handler equals the one an earlier load added, so removing it first keeps one.
+            PropertyChangedEventHandler serialize = (s, e) =>
             {
                 Config = XmlSerializeUtils.Serialize(YaWenConfig);
             };
+            this.YaWenConfig.PropertyChanged -= serialize;
+            this.YaWenConfig.PropertyChanged += serialize;
             foreach (var p in this.YaWenConfig.Prices)
             {
                 p.PropertyChanged += (ps, pe) =>
