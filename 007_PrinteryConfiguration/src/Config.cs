@@ -243,13 +243,16 @@ namespace Printery.Configuration
         {
             if (ConfigChanged != null)
             {
-                try
+                // Handlers always receive null sender and null args; an exception from one handler
+                // is logged, and the later handlers still run.
+                foreach (EventHandler handler in ConfigChanged.GetInvocationList())
                 {
-                    // Handlers always receive null sender and null args; exceptions from any
-                    // handler are swallowed, so later handlers in the chain are skipped.
-                    ConfigChanged(null, null);
+                    try
+                    {
+                        handler(null, null);
+                    }
+                    catch (Exception ex) { log.Error("处理配置变更失败！", ex); }
                 }
-                catch (Exception) { }
             }
         }
     }

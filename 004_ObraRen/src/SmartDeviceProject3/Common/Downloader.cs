@@ -134,9 +134,10 @@ namespace SmartDeviceProject3.Common
 
                 long downedlength = 0;
                 // FileMode.Create truncates any existing file, so a retry overwrites a partial
-                // download.
-                using (FileStream outStream = new FileStream(name, FileMode.Create))
+                // download. The response stream is taken first, so a file that cannot be created
+                // still closes it and the connection.
                 using (Stream inStream = response.GetResponseStream())
+                using (FileStream outStream = new FileStream(name, FileMode.Create))
                 {
                     int bytes;
                     byte[] data = new byte[1024 * 1000];

@@ -341,6 +341,8 @@ namespace UpdateTool.Common
         /// </summary>
         public void UploadFileEx()
         {
+            Stream requestStream = null;
+            WebResponse webResponse = null;
             try
             {
                 #region 多点上传
@@ -401,7 +403,7 @@ namespace UpdateTool.Common
                 // The part header is UTF-8 so non-ASCII file names survive. Its byte length, not
                 // its character count, goes into ContentLength.
                 byte[] paramBytes = System.Text.Encoding.UTF8.GetBytes(paramString);
-                byte[] boundaryBytes = System.Text.Encoding.ASCII.GetBytes(newline + "--" + boundary + newline);
+                byte[] boundaryBytes = System.Text.Encoding.ASCII.GetBytes(newline + "--" + boundary + "--" + newline);
 
                 FileInfo fs = new FileInfo(FileName);
                 this.FileSize = fs.Length;
@@ -410,13 +412,13 @@ namespace UpdateTool.Common
                 // this sum.
                 long contentLength = paramBytes.Length + fs.Length + boundaryBytes.Length;
                 httpWebRequest.ContentLength = contentLength;
-                Stream requestStream = httpWebRequest.GetRequestStream();
+                requestStream = httpWebRequest.GetRequestStream();
 
                 //Write out our multipart/form-data headers
                 requestStream.Write(paramBytes, 0, paramBytes.Length);
 
                 //Write out the file contents
-                byte[] buffer = new byte[checked((uint)Math.Min(4096, (int)this.FileSize))];
+                byte[] buffer = new byte[checked((uint)Math.Min(4096, this.FileSize))];
                 int bytesRead = 0;
                 long uploaded = 0;
                 // An empty file gets a zero-length buffer, so the first Read returns 0 and no file
@@ -440,7 +442,7 @@ namespace UpdateTool.Common
 
                 // The reply is read as text. Only "1", after trimming, counts as success. Anything
                 // else, including an empty body, is thrown with the reply as its message.
-                WebResponse webResponse = httpWebRequest.GetResponse();
+                webResponse = httpWebRequest.GetResponse();
                 Stream stream = webResponse.GetResponseStream();
                 StreamReader streamReader = new StreamReader(stream);
                 string result = streamReader.ReadToEnd();
@@ -457,6 +459,13 @@ namespace UpdateTool.Common
                 log.Error(string.Format("上传“{0}”失败", this.FileName), ex);
                 this.HasError = true;
                 this.Error = string.Format("上传“{0}”失败， {1}", this.FileName, ex.Message, ex.StackTrace);
+                // An error status comes with its own response, which holds the connection too.
+                if (ex is WebException && ((WebException)ex).Response != null) ((WebException)ex).Response.Close();
+            }
+            finally
+            {
+                if (requestStream != null) requestStream.Close();
+                if (webResponse != null) webResponse.Close();
             }
         }
     }
