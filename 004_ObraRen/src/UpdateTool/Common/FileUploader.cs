@@ -17,209 +17,19 @@ namespace UpdateTool.Common
         private static readonly Logger log = new Logger();
         private string Url;
         private NameValueCollection QueryString;
-        private EventHandler<RetrialEventArgs> retrialDownload;
-        private EventHandler downFinished;
-        private EventHandler percentChanged;
-        private static int failTimes;
-        private bool isFinished;
-        private bool hasError;
-        private string error;
-        private long fileSize;
-        private string version;
-        private int percent;
-        private int trialTimes;
-        private string fileName;
-        private string formName;
-        public static int FailTimes
-        {
-            get { return FileUploader.failTimes; }
-            set { FileUploader.failTimes = value; }
-        }
-        public bool IsFinished
-        {
-            get
-            {
-                return this.isFinished;
-            }
-            set
-            {
-                this.isFinished = value;
-            }
-        }
-        public bool HasError
-        {
-            get
-            {
-                return this.hasError;
-            }
-            set
-            {
-                this.hasError = value;
-            }
-        }
-        public string Error
-        {
-            get
-            {
-                return this.error;
-            }
-            set
-            {
-                this.error = value;
-            }
-        }
-        private long FileSize
-        {
-            get
-            {
-                return this.fileSize;
-            }
-            set
-            {
-                this.fileSize = value;
-            }
-        }
-        public string Version
-        {
-            get
-            {
-                return this.version;
-            }
-            private set
-            {
-                this.version = value;
-            }
-        }
-        public int Percent
-        {
-            get
-            {
-                return this.percent;
-            }
-            private set
-            {
-                this.percent = value;
-            }
-        }
-        public int TrialTimes
-        {
-            get
-            {
-                return this.trialTimes;
-            }
-            private set
-            {
-                this.trialTimes = value;
-            }
-        }
-        public string FileName
-        {
-            get
-            {
-                return this.fileName;
-            }
-            private set
-            {
-                this.fileName = value;
-            }
-        }
-        private string FormName
-        {
-            get
-            {
-                return this.formName;
-            }
-            set
-            {
-                this.formName = value;
-            }
-        }
-        /// <summary>
-        /// The add and remove accessors use a compare-exchange loop. If another thread changes the
-        /// delegate between the read and the swap, the combine is redone against the new value, so
-        /// no subscription is lost.
-        /// </summary>
-        public event EventHandler<RetrialEventArgs> RetrialDownload
-        {
-            add
-            {
-                EventHandler<RetrialEventArgs> eventHandler = this.retrialDownload;
-                EventHandler<RetrialEventArgs> eventHandler2;
-                do
-                {
-                    eventHandler2 = eventHandler;
-                    EventHandler<RetrialEventArgs> value2 = (EventHandler<RetrialEventArgs>)Delegate.Combine(eventHandler2, value);
-                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler<RetrialEventArgs>>(ref this.retrialDownload, value2, eventHandler2);
-                }
-                while (eventHandler != eventHandler2);
-            }
-            remove
-            {
-                EventHandler<RetrialEventArgs> eventHandler = this.retrialDownload;
-                EventHandler<RetrialEventArgs> eventHandler2;
-                do
-                {
-                    eventHandler2 = eventHandler;
-                    EventHandler<RetrialEventArgs> value2 = (EventHandler<RetrialEventArgs>)Delegate.Remove(eventHandler2, value);
-                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler<RetrialEventArgs>>(ref this.retrialDownload, value2, eventHandler2);
-                }
-                while (eventHandler != eventHandler2);
-            }
-        }
-        public event EventHandler DownFinished
-        {
-            add
-            {
-                EventHandler eventHandler = this.downFinished;
-                EventHandler eventHandler2;
-                do
-                {
-                    eventHandler2 = eventHandler;
-                    EventHandler value2 = (EventHandler)Delegate.Combine(eventHandler2, value);
-                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.downFinished, value2, eventHandler2);
-                }
-                while (eventHandler != eventHandler2);
-            }
-            remove
-            {
-                EventHandler eventHandler = this.downFinished;
-                EventHandler eventHandler2;
-                do
-                {
-                    eventHandler2 = eventHandler;
-                    EventHandler value2 = (EventHandler)Delegate.Remove(eventHandler2, value);
-                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.downFinished, value2, eventHandler2);
-                }
-                while (eventHandler != eventHandler2);
-            }
-        }
-        public event EventHandler PercentChanged
-        {
-            add
-            {
-                EventHandler eventHandler = this.percentChanged;
-                EventHandler eventHandler2;
-                do
-                {
-                    eventHandler2 = eventHandler;
-                    EventHandler value2 = (EventHandler)Delegate.Combine(eventHandler2, value);
-                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.percentChanged, value2, eventHandler2);
-                }
-                while (eventHandler != eventHandler2);
-            }
-            remove
-            {
-                EventHandler eventHandler = this.percentChanged;
-                EventHandler eventHandler2;
-                do
-                {
-                    eventHandler2 = eventHandler;
-                    EventHandler value2 = (EventHandler)Delegate.Remove(eventHandler2, value);
-                    eventHandler = System.Threading.Interlocked.CompareExchange<EventHandler>(ref this.percentChanged, value2, eventHandler2);
-                }
-                while (eventHandler != eventHandler2);
-            }
-        }
+        public static int FailTimes { get; set; }
+        public bool IsFinished { get; set; }
+        public bool HasError { get; set; }
+        public string Error { get; set; }
+        private long FileSize { get; set; }
+        public string Version { get; private set; }
+        public int Percent { get; private set; }
+        public int TrialTimes { get; private set; }
+        public string FileName { get; private set; }
+        private string FormName { get; set; }
+        public event EventHandler<RetrialEventArgs> RetrialDownload;
+        public event EventHandler DownFinished;
+        public event EventHandler PercentChanged;
         /// <summary>
         /// uploadfile must lie under Config.BackupPath. UploadFileEx drops that many leading
         /// characters to form the name sent to the server.
@@ -277,11 +87,11 @@ namespace UpdateTool.Common
         /// </summary>
         private void RaiseRetrialDownload(string msg)
         {
-            if (this.retrialDownload != null)
+            if (this.RetrialDownload != null)
             {
                 try
                 {
-                    retrialDownload(this, new RetrialEventArgs() { Message = msg });
+                    RetrialDownload(this, new RetrialEventArgs() { Message = msg });
                 }
                 catch (Exception) { }
             }
@@ -300,11 +110,11 @@ namespace UpdateTool.Common
             {
                 this.Percent = (int)(uploaded * 100 / FileSize);
             }
-            if (this.percentChanged != null)
+            if (this.PercentChanged != null)
             {
                 try
                 {
-                    this.percentChanged(this, new EventArgs());
+                    this.PercentChanged(this, new EventArgs());
                 }
                 catch (Exception ex)
                 {
@@ -326,11 +136,11 @@ namespace UpdateTool.Common
         private void FinishDownload()
         {
             this.IsFinished = true;
-            if (this.downFinished != null)
+            if (this.DownFinished != null)
             {
                 try
                 {
-                    this.downFinished(this, new EventArgs());
+                    this.DownFinished(this, new EventArgs());
                 }
                 catch (Exception) { }
             }
