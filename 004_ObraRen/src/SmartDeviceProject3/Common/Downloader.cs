@@ -154,7 +154,7 @@ namespace SmartDeviceProject3.Common
             {
                 log.Error(string.Format("下载“{0}”失败", FileName), ex);
                 HasError = true;
-                Error = string.Format("下载“{0}”失败， {1}", FileName, ex.Message, ex.StackTrace);
+                Error = string.Format("下载“{0}”失败， {1}", FileName, ex.Message);
             }
 
 

@@ -268,7 +268,7 @@ namespace UpdateTool.Common
                 // why the upload failed.
                 log.Error(string.Format("上传“{0}”失败", this.FileName), ex);
                 this.HasError = true;
-                this.Error = string.Format("上传“{0}”失败， {1}", this.FileName, ex.Message, ex.StackTrace);
+                this.Error = string.Format("上传“{0}”失败， {1}", this.FileName, ex.Message);
                 // An error status comes with its own response, which holds the connection too.
                 if (ex is WebException && ((WebException)ex).Response != null) ((WebException)ex).Response.Close();
             }
