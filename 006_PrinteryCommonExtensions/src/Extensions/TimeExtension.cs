@@ -105,10 +105,10 @@ namespace Printery.Common.Extensions
         {
             if (!date.HasValue) return "";
 
-            int dates = 0;
+            int days = 0;
             try
             {
-                dates = (int)(date.Value.Date - DateTime.Today).TotalDays;
+                days = (int)(date.Value.Date - DateTime.Today).TotalDays;
             }
             catch
             {
@@ -116,7 +116,7 @@ namespace Printery.Common.Extensions
             }
             // Unlike ToFirendTime, this check has no year test, so the two-day words also apply
             // across a year boundary.
-            switch (dates)
+            switch (days)
             {
                 case -2:
                     return "前天";
