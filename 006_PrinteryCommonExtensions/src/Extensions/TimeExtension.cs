@@ -229,8 +229,7 @@ namespace Printery.Common.Extensions
             {
                 day = monthDays;
             }
-            var date = cal.ToDateTime(year, month, day, 0, 0, 0, 0);
-            return date;
+            return cal.ToDateTime(year, month, day, 0, 0, 0, 0);
         }
     }
 }
