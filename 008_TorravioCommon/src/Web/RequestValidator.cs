@@ -22,16 +22,16 @@ namespace Torravio.Common.Web
         {
             #region IValueGetter Members
 
-            public string GetValue(string value)
+            public string GetValue(string name)
             {
-                return ReqUtils.Param(value);
+                return ReqUtils.Param(name);
             }
             #endregion
             #region IValueGetter 成员
 
-            public string[] GetValues(string value)
+            public string[] GetValues(string name)
             {
-                return ReqUtils.GetValues(value);
+                return ReqUtils.GetValues(name);
             }
             #endregion
 
