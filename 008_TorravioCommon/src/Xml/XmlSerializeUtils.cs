@@ -44,8 +44,7 @@ namespace Torravio.Common.Xml
                 fs = new System.IO.FileStream(filename, System.IO.FileMode.Open, System.IO.FileAccess.Read,
                     System.IO.FileShare.ReadWrite);
                 System.Xml.Serialization.XmlSerializer xs = new System.Xml.Serialization.XmlSerializer(t);
-                object obj = xs.Deserialize(XmlReader.Create(fs, CreateReaderSettings()));
-                return (T)obj;
+                return (T)xs.Deserialize(XmlReader.Create(fs, CreateReaderSettings()));
             }
             catch (Exception ex)
             {
