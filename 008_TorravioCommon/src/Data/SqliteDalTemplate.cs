@@ -33,7 +33,6 @@ namespace Torravio.Common.Data
             {
                 if (m.Index > prev)
                     sb.Append(command.Substring(prev, m.Index - prev));
-                int s = m.Index;
                 int e = m.Index + m.Length;
                 bool found_end = false;
                 if (e < command.Length)
