@@ -168,7 +168,7 @@ namespace Torravio.Common.Web.Controls
             // check, and falls back to 1.
             if ((IsNumeric(PageIndex)) == true)
             {
-                currentPage = Convert.ToInt32(PageIndex);
+                currentPage = PageIndex;
             }
             else
             {
