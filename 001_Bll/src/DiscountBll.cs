@@ -26,7 +26,7 @@ namespace Bll
             {
                 discountDal.AddDiscount(discount);
             }
-            catch (global::System.Exception ex)
+            catch (Exception ex)
             {
                 throw HandleException(ex, "添加客户折扣失败");
             }
@@ -47,7 +47,7 @@ namespace Bll
                     throw new BllException("删除客户折扣失败");
                 }
             }
-            catch (global::System.Exception ex)
+            catch (Exception ex)
             {
                 throw HandleException(ex, "删除客户折扣失败");
             }
@@ -65,7 +65,7 @@ namespace Bll
                 // no discounts passes without error.
                 discountDal.DeleteDiscountByCustomer(customerID);
             }
-            catch (global::System.Exception ex)
+            catch (Exception ex)
             {
                 throw HandleException(ex, "根据客户删除折扣信息失败");
             }
@@ -89,7 +89,7 @@ namespace Bll
                     throw new BllException("修改客户折扣失败");
                 }
             }
-            catch (global::System.Exception ex)
+            catch (Exception ex)
             {
                 throw HandleException(ex, "修改客户折扣失败");
             }
@@ -106,7 +106,7 @@ namespace Bll
             {
                 return discountDal.GetDiscount(discountID);
             }
-            catch (global::System.Exception ex)
+            catch (Exception ex)
             {
                 throw HandleException(ex, "获取客户折扣信息失败");
             }
@@ -123,7 +123,7 @@ namespace Bll
             {
                 return discountDal.GetDiscountByCustomer(customerID);
             }
-            catch (global::System.Exception ex)
+            catch (Exception ex)
             {
                 throw HandleException(ex, "根据客户获取折扣信息失败");
             }
@@ -139,7 +139,7 @@ namespace Bll
             {
                 return discountDal.GetDiscountList(customerID);
             }
-            catch (global::System.Exception ex)
+            catch (Exception ex)
             {
                 throw HandleException(ex, "获取折扣信息列表失败");
             }

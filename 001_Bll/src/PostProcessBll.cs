@@ -1,3 +1,4 @@
+using System;
 using Printery.Model;
 using Dal;
 using System.Collections.Generic;
@@ -25,7 +26,7 @@ namespace Bll
             {
                 postDal.AddPostProcess(post);
             }
-            catch (global::System.Exception ex)
+            catch (Exception ex)
             {
                 throw HandleException(ex, "添加后加工失败");
             }
@@ -47,7 +48,7 @@ namespace Bll
                     throw new BllException("删除后加工失败");
                 }
             }
-            catch (global::System.Exception ex)
+            catch (Exception ex)
             {
                 throw HandleException(ex, "删除后加工失败");
             }
@@ -68,7 +69,7 @@ namespace Bll
                     throw new BllException("修改后加工失败");
                 }
             }
-            catch (global::System.Exception ex)
+            catch (Exception ex)
             {
                 throw HandleException(ex, "修改后加工失败");
             }
@@ -123,7 +124,7 @@ namespace Bll
             {
                 return postDal.GetPostProcess(postID);
             }
-            catch (global::System.Exception ex)
+            catch (Exception ex)
             {
                 throw HandleException(ex, "获取后加工失败");
             }
@@ -140,7 +141,7 @@ namespace Bll
             {
                 return postDal.GetPostProcessByProcessing(processingID);
             }
-            catch (global::System.Exception ex)
+            catch (Exception ex)
             {
                 throw HandleException(ex, "根据报价单获取后加工列表失败");
             }

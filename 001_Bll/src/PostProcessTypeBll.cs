@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Printery.Model;
 using Dal;
@@ -31,7 +32,7 @@ namespace Bll
                 {
                     cache = typeDal.GetAllPostProcessType();
                 }
-                catch (global::System.Exception ex)
+                catch (Exception ex)
                 {
                     throw HandleException(ex, "初始化后加工类型缓存失败");
                 }
