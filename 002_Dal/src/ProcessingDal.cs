@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using System.Data;
 using System.Data.Common;
 using Torravio.Common;
 using Printery.Dal;
@@ -43,65 +44,65 @@ namespace Dal
             // a null parameter.
             DbParameter[] pm =
             {
-                CreateParameter("@ProcessingID", global::System.Data.DbType.Int32 ,id),
-                CreateParameter("@ProcessingCode", global::System.Data.DbType.String ,p.ProcessingCode),
-                CreateParameter("@Addin", global::System.Data.DbType.Int32 ,p.Addin),
-                CreateParameter("@AddinTo", global::System.Data.DbType.Int32 ,p.AddinTo),
-                CreateParameter("@IsPrinted", global::System.Data.DbType.Int16 ,p.IsPrinted),
-                CreateParameter("@Customer", global::System.Data.DbType.Int32 ,p.Customer),
-                CreateParameter("@Type", global::System.Data.DbType.Int32 ,p.Type),
-                CreateParameter("@Status", global::System.Data.DbType.Int32 ,p.Status),
-                CreateParameter("@Name", global::System.Data.DbType.String ,p.Name),
-                CreateParameter("@Tel", global::System.Data.DbType.String ,p.Tel),
-                CreateParameter("@Linkman", global::System.Data.DbType.String ,p.Linkman),
-                CreateParameter("@Amount", global::System.Data.DbType.Int32 ,p.Amount),
-                CreateParameter("@Unit", global::System.Data.DbType.String ,p.Unit),
-                CreateParameter("@Width", global::System.Data.DbType.Int32 ,p.Width),
-                CreateParameter("@Height", global::System.Data.DbType.Int32 ,p.Height),
-                CreateParameter("@Remark", global::System.Data.DbType.String ,p.Remark),
-                CreateParameter("@ConsignMode", global::System.Data.DbType.Int32 ,p.ConsignMode),
-                CreateParameter("@ConsignTime", global::System.Data.DbType.Int64, p.ConsignTime == null ? (long?)null : p.ConsignTime.Value.Ticks),
-                CreateParameter("@OrderTime", global::System.Data.DbType.Int64, p.OrderTime.Ticks),
-                CreateParameter("@Consignee", global::System.Data.DbType.String ,p.Consignee),
-                CreateParameter("@ConsignAddress", global::System.Data.DbType.String ,p.ConsignAddress),
-                CreateParameter("@Operator", global::System.Data.DbType.Int32 ,p.Operator),
-                CreateParameter("@OperateTime", global::System.Data.DbType.Int64, p.OperateTime.Ticks),
-                CreateParameter("@MaterialsFee", global::System.Data.DbType.Decimal ,p.MaterialsFee),
-                CreateParameter("@MaterialsDiscount", global::System.Data.DbType.Double ,p.MaterialsDiscount),
-                CreateParameter("@MaterialsRemark", global::System.Data.DbType.String ,p.MaterialsRemark),
-                CreateParameter("@FinalMaterialsFee", global::System.Data.DbType.Decimal ,p.FinalMaterialsFee),               
-                CreateParameter("@TempletFee", global::System.Data.DbType.Decimal ,p.TempletFee),
-                CreateParameter("@TempletDiscount", global::System.Data.DbType.Double ,p.TempletDiscount),
-                CreateParameter("@TempletRemark", global::System.Data.DbType.String ,p.TempletRemark),
-                CreateParameter("@FinalTempletFee", global::System.Data.DbType.Decimal ,p.FinalTempletFee),
-                CreateParameter("@PrintFee", global::System.Data.DbType.Decimal ,p.PrintFee),
-                CreateParameter("@PrintDiscount", global::System.Data.DbType.Double ,p.PrintDiscount),
-                CreateParameter("@PrintRemark", global::System.Data.DbType.String ,p.PrintRemark),
-                CreateParameter("@FinalPrintFee", global::System.Data.DbType.Decimal ,p.FinalPrintFee),
+                CreateParameter("@ProcessingID", DbType.Int32 ,id),
+                CreateParameter("@ProcessingCode", DbType.String ,p.ProcessingCode),
+                CreateParameter("@Addin", DbType.Int32 ,p.Addin),
+                CreateParameter("@AddinTo", DbType.Int32 ,p.AddinTo),
+                CreateParameter("@IsPrinted", DbType.Int16 ,p.IsPrinted),
+                CreateParameter("@Customer", DbType.Int32 ,p.Customer),
+                CreateParameter("@Type", DbType.Int32 ,p.Type),
+                CreateParameter("@Status", DbType.Int32 ,p.Status),
+                CreateParameter("@Name", DbType.String ,p.Name),
+                CreateParameter("@Tel", DbType.String ,p.Tel),
+                CreateParameter("@Linkman", DbType.String ,p.Linkman),
+                CreateParameter("@Amount", DbType.Int32 ,p.Amount),
+                CreateParameter("@Unit", DbType.String ,p.Unit),
+                CreateParameter("@Width", DbType.Int32 ,p.Width),
+                CreateParameter("@Height", DbType.Int32 ,p.Height),
+                CreateParameter("@Remark", DbType.String ,p.Remark),
+                CreateParameter("@ConsignMode", DbType.Int32 ,p.ConsignMode),
+                CreateParameter("@ConsignTime", DbType.Int64, p.ConsignTime == null ? (long?)null : p.ConsignTime.Value.Ticks),
+                CreateParameter("@OrderTime", DbType.Int64, p.OrderTime.Ticks),
+                CreateParameter("@Consignee", DbType.String ,p.Consignee),
+                CreateParameter("@ConsignAddress", DbType.String ,p.ConsignAddress),
+                CreateParameter("@Operator", DbType.Int32 ,p.Operator),
+                CreateParameter("@OperateTime", DbType.Int64, p.OperateTime.Ticks),
+                CreateParameter("@MaterialsFee", DbType.Decimal ,p.MaterialsFee),
+                CreateParameter("@MaterialsDiscount", DbType.Double ,p.MaterialsDiscount),
+                CreateParameter("@MaterialsRemark", DbType.String ,p.MaterialsRemark),
+                CreateParameter("@FinalMaterialsFee", DbType.Decimal ,p.FinalMaterialsFee),               
+                CreateParameter("@TempletFee", DbType.Decimal ,p.TempletFee),
+                CreateParameter("@TempletDiscount", DbType.Double ,p.TempletDiscount),
+                CreateParameter("@TempletRemark", DbType.String ,p.TempletRemark),
+                CreateParameter("@FinalTempletFee", DbType.Decimal ,p.FinalTempletFee),
+                CreateParameter("@PrintFee", DbType.Decimal ,p.PrintFee),
+                CreateParameter("@PrintDiscount", DbType.Double ,p.PrintDiscount),
+                CreateParameter("@PrintRemark", DbType.String ,p.PrintRemark),
+                CreateParameter("@FinalPrintFee", DbType.Decimal ,p.FinalPrintFee),
                 
-                CreateParameter("@PostProcessFee", global::System.Data.DbType.Decimal ,p.PostProcessFee),
-                CreateParameter("@PostProcessDiscount", global::System.Data.DbType.Double ,p.PostProcessDiscount),
-                CreateParameter("@PostProcessRemark", global::System.Data.DbType.String ,p.PostProcessRemark),
-                CreateParameter("@FinalPostProcessFee", global::System.Data.DbType.Decimal ,p.FinalPostProcessFee),
-                CreateParameter("@Fee", global::System.Data.DbType.Decimal ,p.Fee),               
-                CreateParameter("@FinalFee", global::System.Data.DbType.Decimal ,p.FinalFee),
-                CreateParameter("@PreFee", global::System.Data.DbType.Decimal ,p.PreFee),
-                CreateParameter("@TempletsRemark", global::System.Data.DbType.String ,p.TempletsRemark),
-                CreateParameter("@PostProcessesRemark", global::System.Data.DbType.String ,p.PostProcessesRemark),
-                CreateParameter("@ArtFee", global::System.Data.DbType.Decimal ,p.ArtFee),
-                CreateParameter("@FinalArtFee", global::System.Data.DbType.Decimal ,p.FinalArtFee),
-                CreateParameter("@OpenSize", global::System.Data.DbType.Int32 ,p.OpenSize),
-                CreateParameter("@ConsignFee", global::System.Data.DbType.Decimal ,p.ConsignFee),
-                CreateParameter("@ProductMode", global::System.Data.DbType.Int32 ,p.ProductMode),
-                CreateParameter("@FinishTime", global::System.Data.DbType.Int64, p.FinishTime == null ? (long?)null : p.FinishTime.Value.Ticks),
-                CreateParameter("@FinishOperator", global::System.Data.DbType.Int32 ,p.FinishOperator),
-                CreateParameter("@FactConsignTime", global::System.Data.DbType.Int64, p.FactConsignTime == null ? (long?)null : p.FactConsignTime.Value.Ticks),
-                CreateParameter("@FactConsignOperator", global::System.Data.DbType.Int32 ,p.FactConsignOperator),
-                CreateParameter("@CancellTime", global::System.Data.DbType.Int64,p.CancellTime==null?(long?)null:p.CancellTime.Value.Ticks),
-                CreateParameter("@CancellOperator", global::System.Data.DbType.Int32 ,p.CancellOperator),
-                CreateParameter("@BargainFee", global::System.Data.DbType.Decimal ,p.BargainFee),
-                CreateParameter("@PSID", global::System.Data.DbType.Int32,p.PSID),
-                CreateParameter("@PSAmount", global::System.Data.DbType.Int32, p.PSAmount),
+                CreateParameter("@PostProcessFee", DbType.Decimal ,p.PostProcessFee),
+                CreateParameter("@PostProcessDiscount", DbType.Double ,p.PostProcessDiscount),
+                CreateParameter("@PostProcessRemark", DbType.String ,p.PostProcessRemark),
+                CreateParameter("@FinalPostProcessFee", DbType.Decimal ,p.FinalPostProcessFee),
+                CreateParameter("@Fee", DbType.Decimal ,p.Fee),               
+                CreateParameter("@FinalFee", DbType.Decimal ,p.FinalFee),
+                CreateParameter("@PreFee", DbType.Decimal ,p.PreFee),
+                CreateParameter("@TempletsRemark", DbType.String ,p.TempletsRemark),
+                CreateParameter("@PostProcessesRemark", DbType.String ,p.PostProcessesRemark),
+                CreateParameter("@ArtFee", DbType.Decimal ,p.ArtFee),
+                CreateParameter("@FinalArtFee", DbType.Decimal ,p.FinalArtFee),
+                CreateParameter("@OpenSize", DbType.Int32 ,p.OpenSize),
+                CreateParameter("@ConsignFee", DbType.Decimal ,p.ConsignFee),
+                CreateParameter("@ProductMode", DbType.Int32 ,p.ProductMode),
+                CreateParameter("@FinishTime", DbType.Int64, p.FinishTime == null ? (long?)null : p.FinishTime.Value.Ticks),
+                CreateParameter("@FinishOperator", DbType.Int32 ,p.FinishOperator),
+                CreateParameter("@FactConsignTime", DbType.Int64, p.FactConsignTime == null ? (long?)null : p.FactConsignTime.Value.Ticks),
+                CreateParameter("@FactConsignOperator", DbType.Int32 ,p.FactConsignOperator),
+                CreateParameter("@CancellTime", DbType.Int64,p.CancellTime==null?(long?)null:p.CancellTime.Value.Ticks),
+                CreateParameter("@CancellOperator", DbType.Int32 ,p.CancellOperator),
+                CreateParameter("@BargainFee", DbType.Decimal ,p.BargainFee),
+                CreateParameter("@PSID", DbType.Int32,p.PSID),
+                CreateParameter("@PSAmount", DbType.Int32, p.PSAmount),
             };
             try
             {
@@ -126,7 +127,7 @@ namespace Dal
                 @"delete from Processing where ProcessingID=@ProcessingID";
             DbParameter[] pm =
             {
-                CreateParameter("@ProcessingID", global::System.Data.DbType.Int32 ,processingID),
+                CreateParameter("@ProcessingID", DbType.Int32 ,processingID),
             };
             try
             {
@@ -158,52 +159,52 @@ namespace Dal
 
             DbParameter[] pm =
             {
-                CreateParameter("@ProcessingID", global::System.Data.DbType.Int32 ,p.ProcessingID),
-                CreateParameter("@Customer", global::System.Data.DbType.Int32 ,p.Customer),
-                CreateParameter("@Name", global::System.Data.DbType.String ,p.Name),
-                CreateParameter("@Tel", global::System.Data.DbType.String ,p.Tel),
-                CreateParameter("@Linkman", global::System.Data.DbType.String ,p.Linkman),
-                CreateParameter("@Amount", global::System.Data.DbType.Int32 ,p.Amount),
-                CreateParameter("@Unit", global::System.Data.DbType.String ,p.Unit),
-                CreateParameter("@Width", global::System.Data.DbType.Int32 ,p.Width),
-                CreateParameter("@Height", global::System.Data.DbType.Int32 ,p.Height),
-                CreateParameter("@Remark", global::System.Data.DbType.String ,p.Remark),
-                CreateParameter("@ConsignMode", global::System.Data.DbType.Int32 ,p.ConsignMode),
-                CreateParameter("@ConsignTime", global::System.Data.DbType.Int64, p.ConsignTime == null ? (long?)null : p.ConsignTime.Value.Ticks),
-                CreateParameter("@Consignee", global::System.Data.DbType.String ,p.Consignee),
-                CreateParameter("@ConsignAddress", global::System.Data.DbType.String ,p.ConsignAddress),
-                CreateParameter("@OrderTime", global::System.Data.DbType.Int64, p.OrderTime.Ticks),
-                CreateParameter("@Operator", global::System.Data.DbType.Int32 ,p.Operator),
-                CreateParameter("@OperateTime", global::System.Data.DbType.Int64, p.OperateTime.Ticks),
-                CreateParameter("@MaterialsFee", global::System.Data.DbType.Decimal ,p.MaterialsFee),
-                CreateParameter("@MaterialsDiscount", global::System.Data.DbType.Double ,p.MaterialsDiscount),
-                CreateParameter("@MaterialsRemark", global::System.Data.DbType.String ,p.MaterialsRemark),
-                CreateParameter("@FinalMaterialsFee", global::System.Data.DbType.Decimal ,p.FinalMaterialsFee),               
-                CreateParameter("@TempletFee", global::System.Data.DbType.Decimal ,p.TempletFee),
-                CreateParameter("@TempletDiscount", global::System.Data.DbType.Double ,p.TempletDiscount),
-                CreateParameter("@TempletRemark", global::System.Data.DbType.String ,p.TempletRemark),
-                CreateParameter("@FinalTempletFee", global::System.Data.DbType.Decimal ,p.FinalTempletFee),
-                CreateParameter("@PrintFee", global::System.Data.DbType.Decimal ,p.PrintFee),
-                CreateParameter("@PrintDiscount", global::System.Data.DbType.Double ,p.PrintDiscount),
-                CreateParameter("@PrintRemark", global::System.Data.DbType.String ,p.PrintRemark),
-                CreateParameter("@FinalPrintFee", global::System.Data.DbType.Decimal ,p.FinalPrintFee),
-                CreateParameter("@PostProcessFee", global::System.Data.DbType.Decimal ,p.PostProcessFee),
-                CreateParameter("@PostProcessDiscount", global::System.Data.DbType.Double ,p.PostProcessDiscount),
-                CreateParameter("@PostProcessRemark", global::System.Data.DbType.String ,p.PostProcessRemark),
-                CreateParameter("@FinalPostProcessFee", global::System.Data.DbType.Decimal ,p.FinalPostProcessFee),
-                CreateParameter("@Fee", global::System.Data.DbType.Decimal ,p.Fee),               
-                CreateParameter("@FinalFee", global::System.Data.DbType.Decimal ,p.FinalFee),
-                CreateParameter("@PreFee", global::System.Data.DbType.Decimal ,p.PreFee),
-                CreateParameter("@TempletsRemark", global::System.Data.DbType.String ,p.TempletsRemark),
-                CreateParameter("@PostProcessesRemark", global::System.Data.DbType.String ,p.PostProcessesRemark),
-                CreateParameter("@ArtFee", global::System.Data.DbType.Decimal ,p.ArtFee),
-                CreateParameter("@FinalArtFee", global::System.Data.DbType.Decimal ,p.FinalArtFee),
-                CreateParameter("@OpenSize", global::System.Data.DbType.Int32 ,p.OpenSize),
-                CreateParameter("@ConsignFee", global::System.Data.DbType.Decimal ,p.ConsignFee),
-                CreateParameter("@ProductMode", global::System.Data.DbType.Int32 ,p.ProductMode),
-                CreateParameter("@BargainFee", global::System.Data.DbType.Decimal ,p.BargainFee),  
-                CreateParameter("@PSID", global::System.Data.DbType.Int32 ,p.PSID),  
-                CreateParameter("@PSAmount", global::System.Data.DbType.Int32 ,p.PSAmount),  
+                CreateParameter("@ProcessingID", DbType.Int32 ,p.ProcessingID),
+                CreateParameter("@Customer", DbType.Int32 ,p.Customer),
+                CreateParameter("@Name", DbType.String ,p.Name),
+                CreateParameter("@Tel", DbType.String ,p.Tel),
+                CreateParameter("@Linkman", DbType.String ,p.Linkman),
+                CreateParameter("@Amount", DbType.Int32 ,p.Amount),
+                CreateParameter("@Unit", DbType.String ,p.Unit),
+                CreateParameter("@Width", DbType.Int32 ,p.Width),
+                CreateParameter("@Height", DbType.Int32 ,p.Height),
+                CreateParameter("@Remark", DbType.String ,p.Remark),
+                CreateParameter("@ConsignMode", DbType.Int32 ,p.ConsignMode),
+                CreateParameter("@ConsignTime", DbType.Int64, p.ConsignTime == null ? (long?)null : p.ConsignTime.Value.Ticks),
+                CreateParameter("@Consignee", DbType.String ,p.Consignee),
+                CreateParameter("@ConsignAddress", DbType.String ,p.ConsignAddress),
+                CreateParameter("@OrderTime", DbType.Int64, p.OrderTime.Ticks),
+                CreateParameter("@Operator", DbType.Int32 ,p.Operator),
+                CreateParameter("@OperateTime", DbType.Int64, p.OperateTime.Ticks),
+                CreateParameter("@MaterialsFee", DbType.Decimal ,p.MaterialsFee),
+                CreateParameter("@MaterialsDiscount", DbType.Double ,p.MaterialsDiscount),
+                CreateParameter("@MaterialsRemark", DbType.String ,p.MaterialsRemark),
+                CreateParameter("@FinalMaterialsFee", DbType.Decimal ,p.FinalMaterialsFee),               
+                CreateParameter("@TempletFee", DbType.Decimal ,p.TempletFee),
+                CreateParameter("@TempletDiscount", DbType.Double ,p.TempletDiscount),
+                CreateParameter("@TempletRemark", DbType.String ,p.TempletRemark),
+                CreateParameter("@FinalTempletFee", DbType.Decimal ,p.FinalTempletFee),
+                CreateParameter("@PrintFee", DbType.Decimal ,p.PrintFee),
+                CreateParameter("@PrintDiscount", DbType.Double ,p.PrintDiscount),
+                CreateParameter("@PrintRemark", DbType.String ,p.PrintRemark),
+                CreateParameter("@FinalPrintFee", DbType.Decimal ,p.FinalPrintFee),
+                CreateParameter("@PostProcessFee", DbType.Decimal ,p.PostProcessFee),
+                CreateParameter("@PostProcessDiscount", DbType.Double ,p.PostProcessDiscount),
+                CreateParameter("@PostProcessRemark", DbType.String ,p.PostProcessRemark),
+                CreateParameter("@FinalPostProcessFee", DbType.Decimal ,p.FinalPostProcessFee),
+                CreateParameter("@Fee", DbType.Decimal ,p.Fee),               
+                CreateParameter("@FinalFee", DbType.Decimal ,p.FinalFee),
+                CreateParameter("@PreFee", DbType.Decimal ,p.PreFee),
+                CreateParameter("@TempletsRemark", DbType.String ,p.TempletsRemark),
+                CreateParameter("@PostProcessesRemark", DbType.String ,p.PostProcessesRemark),
+                CreateParameter("@ArtFee", DbType.Decimal ,p.ArtFee),
+                CreateParameter("@FinalArtFee", DbType.Decimal ,p.FinalArtFee),
+                CreateParameter("@OpenSize", DbType.Int32 ,p.OpenSize),
+                CreateParameter("@ConsignFee", DbType.Decimal ,p.ConsignFee),
+                CreateParameter("@ProductMode", DbType.Int32 ,p.ProductMode),
+                CreateParameter("@BargainFee", DbType.Decimal ,p.BargainFee),  
+                CreateParameter("@PSID", DbType.Int32 ,p.PSID),  
+                CreateParameter("@PSAmount", DbType.Int32 ,p.PSAmount),  
             };
             try
             {
@@ -226,8 +227,8 @@ namespace Dal
 
             DbParameter[] pm =
             {
-                CreateParameter("@ProcessingID", global::System.Data.DbType.Int32 ,processingID),
-                CreateParameter("@ProcessingCode", global::System.Data.DbType.String ,processingCode),
+                CreateParameter("@ProcessingID", DbType.Int32 ,processingID),
+                CreateParameter("@ProcessingCode", DbType.String ,processingCode),
             };
             try
             {
@@ -247,7 +248,7 @@ namespace Dal
                 @"select * from Processing where ProcessingID=@ProcessingID";
             DbParameter[] pm =
             {
-                CreateParameter("@ProcessingID", global::System.Data.DbType.Int32 ,processingID),
+                CreateParameter("@ProcessingID", DbType.Int32 ,processingID),
             };
             Printery.Model.Processing p = null;
             try
@@ -282,8 +283,8 @@ namespace Dal
                 @"select * from Processing where Type=@Type and ProcessingCode=@ProcessingCode";
             DbParameter[] pm =
             {
-                 CreateParameter("@Type", global::System.Data.DbType.Int32 ,Printery.Model.ProcessingType.Processing),
-                CreateParameter("@ProcessingCode", global::System.Data.DbType.String ,processingCode),
+                 CreateParameter("@Type", DbType.Int32 ,Printery.Model.ProcessingType.Processing),
+                CreateParameter("@ProcessingCode", DbType.String ,processingCode),
             };
             Printery.Model.Processing p = null;
             try
@@ -376,8 +377,8 @@ namespace Dal
 
             DbParameter[] pm =
             {
-                CreateParameter("@ProcessingID", global::System.Data.DbType.Int32 ,processingID),
-                CreateParameter("@IsPrinted", global::System.Data.DbType.Int16 ,isPrinted),
+                CreateParameter("@ProcessingID", DbType.Int32 ,processingID),
+                CreateParameter("@IsPrinted", DbType.Int16 ,isPrinted),
             };
             try
             {
@@ -405,7 +406,7 @@ namespace Dal
 
             DbParameter[] pm =
             {
-                CreateParameter("@ProcessingID", global::System.Data.DbType.Int32 ,processingID),
+                CreateParameter("@ProcessingID", DbType.Int32 ,processingID),
             };
             try
             {
@@ -429,7 +430,7 @@ namespace Dal
 
             DbParameter[] pm =
             {
-                CreateParameter("@Processing", global::System.Data.DbType.Int32 ,processingID),
+                CreateParameter("@Processing", DbType.Int32 ,processingID),
             };
             List<Printery.Model.Processing> list = new List<Printery.Model.Processing>();
             try
@@ -467,7 +468,7 @@ namespace Dal
             if (type != null)
             {
                 sb.Append(" and p.Type=@Type");
-                pms.Add(CreateParameter("@Type", global::System.Data.DbType.Int32, type));
+                pms.Add(CreateParameter("@Type", DbType.Int32, type));
             }
             // The status may combine several values. The clause starts from "1=2" so that each
             // value can be added with " or". For example, two values give "(1=2 or Status=@StatusA
@@ -483,19 +484,19 @@ namespace Dal
                     // distinct parameter.
                     string n = "@Status" + s.ToString();
                     sb.Append(" or p.Status=" + n);
-                    pms.Add(CreateParameter(n, global::System.Data.DbType.Int32, s));
+                    pms.Add(CreateParameter(n, DbType.Int32, s));
                 }
                 sb.Append(")");
             }
             if (customer != null)
             {
                 sb.Append(" and p.Customer=@Customer");
-                pms.Add(CreateParameter("@Customer", global::System.Data.DbType.Int32, customer));
+                pms.Add(CreateParameter("@Customer", DbType.Int32, customer));
             }
             if (isPrinted != null)
             {
                 sb.Append(" and p.IsPrinted=@IsPrinted");
-                pms.Add(CreateParameter("@IsPrinted", global::System.Data.DbType.Int16, isPrinted));
+                pms.Add(CreateParameter("@IsPrinted", DbType.Int16, isPrinted));
             }
             // true keeps only sub-orders (AddinTo > 0), false keeps only top-level orders (AddinTo
             // = 0), and null keeps both.
@@ -515,7 +516,7 @@ namespace Dal
             if (!string.IsNullOrEmpty(name))
             {
                 sb.Append(" and p.\"Name\" like @Name");
-                pms.Add(CreateParameter("@Name", global::System.Data.DbType.String, "%" + name.Trim() + "%"));
+                pms.Add(CreateParameter("@Name", DbType.String, "%" + name.Trim() + "%"));
             }
             sb.Append(" order by ProcessingID desc");
             List<Printery.Model.Processing> list = new List<Printery.Model.Processing>();
@@ -550,17 +551,17 @@ namespace Dal
         {
             StringBuilder sb = new StringBuilder("select * from Processing p where p.Type=@Type and p.Status!=@StatusCancell");
             List<DbParameter> pms = new List<DbParameter>();
-            pms.Add(CreateParameter("@Type", global::System.Data.DbType.Int32, Printery.Model.ProcessingType.Processing)); 
-            pms.Add(CreateParameter("@StatusCancell", global::System.Data.DbType.Int32, Printery.Model.ProcessingStatus.Cancelled));            
+            pms.Add(CreateParameter("@Type", DbType.Int32, Printery.Model.ProcessingType.Processing)); 
+            pms.Add(CreateParameter("@StatusCancell", DbType.Int32, Printery.Model.ProcessingStatus.Cancelled));            
             if (customer != null)
             {
                 sb.Append(" and p.Customer=@Customer");
-                pms.Add(CreateParameter("@Customer", global::System.Data.DbType.Int32, customer));
+                pms.Add(CreateParameter("@Customer", DbType.Int32, customer));
             }
             if (beginOrderDate != null)
             {
                 sb.Append(" and p.OrderTime>=@BeginOrderDate");
-                pms.Add(CreateParameter("@BeginOrderDate", global::System.Data.DbType.DateTime, beginOrderDate.Value.Date.Ticks)); ;
+                pms.Add(CreateParameter("@BeginOrderDate", DbType.DateTime, beginOrderDate.Value.Date.Ticks)); ;
             }
             // The end bound is exclusive at midnight after the given day, so the whole end day is
             // included whatever its time part. For example, an end of the 5th at 15:30 becomes
@@ -568,7 +569,7 @@ namespace Dal
             if (endOrderDate != null)
             {
                 sb.Append(" and p.OrderTime<@EndOrderDate");
-                pms.Add(CreateParameter("@EndOrderDate", global::System.Data.DbType.DateTime, endOrderDate.Value.Date.AddDays(1).Ticks));
+                pms.Add(CreateParameter("@EndOrderDate", DbType.DateTime, endOrderDate.Value.Date.AddDays(1).Ticks));
             }
            
             sb.Append(" order by ProcessingID desc");
@@ -609,7 +610,7 @@ namespace Dal
             if (type != null)
             {
                 sb.Append(" and p.Type=@Type");
-                pms.Add(CreateParameter("@Type", global::System.Data.DbType.Int32, type));
+                pms.Add(CreateParameter("@Type", DbType.Int32, type));
             }
             if (status != null)
             {
@@ -619,19 +620,19 @@ namespace Dal
                 {
                     string n = "@Status" + s.ToString();
                     sb.Append(" or p.Status=" + n);
-                    pms.Add(CreateParameter(n, global::System.Data.DbType.Int32, s));
+                    pms.Add(CreateParameter(n, DbType.Int32, s));
                 }
                 sb.Append(")");
             }
             if (customer != null)
             {
                 sb.Append(" and p.Customer=@Customer");
-                pms.Add(CreateParameter("@Customer", global::System.Data.DbType.Int32, customer));
+                pms.Add(CreateParameter("@Customer", DbType.Int32, customer));
             }
             if (isPrinted != null)
             {
                 sb.Append(" and p.IsPrinted=@IsPrinted");
-                pms.Add(CreateParameter("@IsPrinted", global::System.Data.DbType.Int16, isPrinted));
+                pms.Add(CreateParameter("@IsPrinted", DbType.Int16, isPrinted));
             }
             if (isAddin != null)
             {
@@ -678,22 +679,22 @@ namespace Dal
                                 sum(p.PostProcessFee) PostProcessFee,sum(p.FinalPostProcessFee) FinalPostProcessFee,sum(p.Fee) Fee,sum(p.FinalFee) FinalFee,sum(p.BargainFee) BargainFee,sum(p.PreFee) PreFee
                                 from Processing p where p.Type=@Type and p.Status!=@StatusCancell");
             List<DbParameter> pms = new List<DbParameter>();
-            pms.Add(CreateParameter("@Type", global::System.Data.DbType.Int32, Printery.Model.ProcessingType.Processing));
-            pms.Add(CreateParameter("@StatusCancell", global::System.Data.DbType.Int32, Printery.Model.ProcessingStatus.Cancelled));
+            pms.Add(CreateParameter("@Type", DbType.Int32, Printery.Model.ProcessingType.Processing));
+            pms.Add(CreateParameter("@StatusCancell", DbType.Int32, Printery.Model.ProcessingStatus.Cancelled));
             if (customer != null)
             {
                 sb.Append(" and p.Customer=@Customer");
-                pms.Add(CreateParameter("@Customer", global::System.Data.DbType.Int32, customer));
+                pms.Add(CreateParameter("@Customer", DbType.Int32, customer));
             }
             if (beginOrderDate != null)
             {
                 sb.Append(" and p.OrderTime>=@BeginOrderDate");
-                pms.Add(CreateParameter("@BeginOrderDate", global::System.Data.DbType.DateTime, beginOrderDate.Value.Date.Ticks)); ;
+                pms.Add(CreateParameter("@BeginOrderDate", DbType.DateTime, beginOrderDate.Value.Date.Ticks)); ;
             }
             if (endOrderDate != null)
             {
                 sb.Append(" and p.OrderTime<@EndOrderDate");
-                pms.Add(CreateParameter("@EndOrderDate", global::System.Data.DbType.DateTime, endOrderDate.Value.Date.AddDays(1).Ticks));
+                pms.Add(CreateParameter("@EndOrderDate", DbType.DateTime, endOrderDate.Value.Date.AddDays(1).Ticks));
             }
 
             // Every non-aggregated select column must be in the group by. Adding a plain column to
@@ -753,7 +754,7 @@ namespace Dal
             if (type != null)
             {
                 sb.Append(" and p.Type=@Type");
-                pms.Add(CreateParameter("@Type", global::System.Data.DbType.Int32, type));
+                pms.Add(CreateParameter("@Type", DbType.Int32, type));
             }
             if (status != null)
             {
@@ -763,19 +764,19 @@ namespace Dal
                 {
                     string n = "@Status" + s.ToString();
                     sb.Append(" or p.Status=" + n);
-                    pms.Add(CreateParameter(n, global::System.Data.DbType.Int32, s));
+                    pms.Add(CreateParameter(n, DbType.Int32, s));
                 }
                 sb.Append(")");
             }
             if (customer != null)
             {
                 sb.Append(" and p.Customer=@Customer");
-                pms.Add(CreateParameter("@Customer", global::System.Data.DbType.Int32, customer));
+                pms.Add(CreateParameter("@Customer", DbType.Int32, customer));
             }
             if (isPrinted != null)
             {
                 sb.Append(" and p.IsPrinted=@IsPrinted");
-                pms.Add(CreateParameter("@IsPrinted", global::System.Data.DbType.Int16, isPrinted));
+                pms.Add(CreateParameter("@IsPrinted", DbType.Int16, isPrinted));
             }
             if (isAddin != null)
             {
@@ -795,29 +796,29 @@ namespace Dal
                 sb.Append(" and( p.\"Name\" like @Keyword or p.Tel like @Keyword or p.Linkman like @Keyword "
                     + " or p.Remark like @Keyword "
                     + ")");
-                pms.Add(CreateParameter("@Keyword", global::System.Data.DbType.String, "%" + keyword.Trim() + "%"));
+                pms.Add(CreateParameter("@Keyword", DbType.String, "%" + keyword.Trim() + "%"));
             }
             if (beginOrderDate != null)
             {
                 sb.Append(" and p.OrderTime>=@BeginOrderDate");
-                pms.Add(CreateParameter("@BeginOrderDate", global::System.Data.DbType.DateTime, beginOrderDate.Value.Date.Ticks));
+                pms.Add(CreateParameter("@BeginOrderDate", DbType.DateTime, beginOrderDate.Value.Date.Ticks));
             }
             if (endOrderDate != null)
             {
                 sb.Append(" and p.OrderTime<@EndOrderDate");
-                pms.Add(CreateParameter("@EndOrderDate", global::System.Data.DbType.DateTime, endOrderDate.Value.Date.AddDays(1).Ticks));
+                pms.Add(CreateParameter("@EndOrderDate", DbType.DateTime, endOrderDate.Value.Date.AddDays(1).Ticks));
             }
             // Consign dates use the same rule as order dates: the begin is the start of its day,
             // and the end is exclusive at the next midnight.
             if (beginConsignDate != null)
             {
                 sb.Append(" and p.ConsignTime>=@BeginConsignTime");
-                pms.Add(CreateParameter("@BeginConsignTime", global::System.Data.DbType.DateTime, beginConsignDate.Value.Date.Ticks));
+                pms.Add(CreateParameter("@BeginConsignTime", DbType.DateTime, beginConsignDate.Value.Date.Ticks));
             }
             if (endCosignDate != null)
             {
                 sb.Append(" and p.ConsignTime<@EndConsignTime");
-                pms.Add(CreateParameter("@EndConsignTime", global::System.Data.DbType.DateTime, endCosignDate.Value.Date.AddDays(1).Ticks));
+                pms.Add(CreateParameter("@EndConsignTime", DbType.DateTime, endCosignDate.Value.Date.AddDays(1).Ticks));
             }
             PageList<Printery.Model.Processing> list = new PageList<Printery.Model.Processing>(pageIndex, pageSize);
             try
@@ -849,11 +850,11 @@ namespace Dal
             int total = 0;
             StringBuilder sb = new StringBuilder("from Processing p where p.Type=@Type");
             List<DbParameter> pms = new List<DbParameter>();
-            pms.Add(CreateParameter("@Type", global::System.Data.DbType.Int32, Printery.Model.ProcessingType.Processing));
+            pms.Add(CreateParameter("@Type", DbType.Int32, Printery.Model.ProcessingType.Processing));
             if (!string.IsNullOrEmpty(processCode))
             {
                 sb.Append(" and p.ProcessingCode like @ProcessingCode");
-                pms.Add(CreateParameter("@ProcessingCode", global::System.Data.DbType.String, "%" + processCode.Trim() + "%"));
+                pms.Add(CreateParameter("@ProcessingCode", DbType.String, "%" + processCode.Trim() + "%"));
             }
            
             PageList<Printery.Model.Processing> list = new PageList<Printery.Model.Processing>(pageIndex, pageSize);
@@ -891,10 +892,10 @@ namespace Dal
 
             DbParameter[] pm =
             {
-                CreateParameter("@ProcessingID", global::System.Data.DbType.Int32 ,processingID),
-                CreateParameter("@Status", global::System.Data.DbType.Int32 ,Printery.Model.ProcessingStatus.Processed),
-                CreateParameter("@FinishOperator", global::System.Data.DbType.Int32 ,operato),
-                CreateParameter("@FinishTime", global::System.Data.DbType.Int64 ,processTime.Ticks),
+                CreateParameter("@ProcessingID", DbType.Int32 ,processingID),
+                CreateParameter("@Status", DbType.Int32 ,Printery.Model.ProcessingStatus.Processed),
+                CreateParameter("@FinishOperator", DbType.Int32 ,operato),
+                CreateParameter("@FinishTime", DbType.Int64 ,processTime.Ticks),
             };
             try
             {
@@ -920,10 +921,10 @@ namespace Dal
 
             DbParameter[] pm =
             {
-                CreateParameter("@ProcessingID", global::System.Data.DbType.Int32 ,processingID),
-                CreateParameter("@Status", global::System.Data.DbType.Int32 ,Printery.Model.ProcessingStatus.Delived),
-                CreateParameter("@FactConsignOperator", global::System.Data.DbType.Int32 ,operato),
-                CreateParameter("@FactConsignTime", global::System.Data.DbType.Int64 ,processTime.Ticks),
+                CreateParameter("@ProcessingID", DbType.Int32 ,processingID),
+                CreateParameter("@Status", DbType.Int32 ,Printery.Model.ProcessingStatus.Delived),
+                CreateParameter("@FactConsignOperator", DbType.Int32 ,operato),
+                CreateParameter("@FactConsignTime", DbType.Int64 ,processTime.Ticks),
             };
             try
             {
@@ -951,10 +952,10 @@ namespace Dal
 
             DbParameter[] pm =
             {
-                CreateParameter("@ProcessingID", global::System.Data.DbType.Int32 ,processingID),
-                CreateParameter("@Status", global::System.Data.DbType.Int32 ,Printery.Model.ProcessingStatus.Cancelled),
-                CreateParameter("@CancellOperator", global::System.Data.DbType.Int32 ,operato),
-                CreateParameter("@CancellTime", global::System.Data.DbType.Int64 ,processTime.Ticks),
+                CreateParameter("@ProcessingID", DbType.Int32 ,processingID),
+                CreateParameter("@Status", DbType.Int32 ,Printery.Model.ProcessingStatus.Cancelled),
+                CreateParameter("@CancellOperator", DbType.Int32 ,operato),
+                CreateParameter("@CancellTime", DbType.Int64 ,processTime.Ticks),
             };
             try
             {
@@ -973,8 +974,8 @@ namespace Dal
 
             DbParameter[] pm =
             {
-                CreateParameter("@ProcessingID", global::System.Data.DbType.Int32 ,processingID),
-                CreateParameter("@Type", global::System.Data.DbType.Int32 ,type),
+                CreateParameter("@ProcessingID", DbType.Int32 ,processingID),
+                CreateParameter("@Type", DbType.Int32 ,type),
             };
             try
             {
@@ -998,7 +999,7 @@ namespace Dal
 
             DbParameter[] pm =
             {
-                 CreateParameter("@Type", global::System.Data.DbType.Int32 ,Printery.Model.ProcessingType.Processing),
+                 CreateParameter("@Type", DbType.Int32 ,Printery.Model.ProcessingType.Processing),
             };
             int code =0;
             try
@@ -1031,7 +1032,7 @@ namespace Dal
 
             DbParameter[] pm =
             {
-                CreateParameter("@ProcessingID", global::System.Data.DbType.Int32 ,processingID),
+                CreateParameter("@ProcessingID", DbType.Int32 ,processingID),
             };
             string code = null;
             try
@@ -1066,17 +1067,17 @@ namespace Dal
                                                 cast(date '0001-01-01'+p.OrderTime/864000000000 as varchar(10)) OperateDay
                                                 from Processing p where p.Type=@ProcessingType and p.Status!=@ProcessingStatusCancelled");
             List<DbParameter> pms = new List<DbParameter>();
-            pms.Add(CreateParameter("@ProcessingType", global::System.Data.DbType.Int32,Printery.Model.ProcessingType.Processing));
-            pms.Add(CreateParameter("@ProcessingStatusCancelled", global::System.Data.DbType.Int32,Printery.Model.ProcessingStatus.Cancelled));
+            pms.Add(CreateParameter("@ProcessingType", DbType.Int32,Printery.Model.ProcessingType.Processing));
+            pms.Add(CreateParameter("@ProcessingStatusCancelled", DbType.Int32,Printery.Model.ProcessingStatus.Cancelled));
             if (beginDate != null)
             {
                 sb.Append(" and p.OrderTime>=@BeinDate");
-                pms.Add(CreateParameter("@BeinDate", global::System.Data.DbType.DateTime,beginDate.Value.Date.Ticks));
+                pms.Add(CreateParameter("@BeinDate", DbType.DateTime,beginDate.Value.Date.Ticks));
             }
             if (endDate != null)
             {
                 sb.Append(" and p.OrderTime<@EndDate");
-                pms.Add(CreateParameter("@EndDate", global::System.Data.DbType.DateTime, endDate.Value.Date.AddDays(1).Ticks));
+                pms.Add(CreateParameter("@EndDate", DbType.DateTime, endDate.Value.Date.AddDays(1).Ticks));
             }
             // The group expression must match the OperateDay expression in the select character
             // for character, or the query is rejected.
@@ -1116,18 +1117,18 @@ namespace Dal
                                                 cast(date '0001-01-01'+p.FinishTime/864000000000 as varchar(10)) OperateDay
                                                 from Processing p where p.Type=@ProcessingType and (p.Status=@StatusProcessed or p.Status=@StatusDelived)");
             List<DbParameter> pms = new List<DbParameter>();
-            pms.Add(CreateParameter("@ProcessingType", global::System.Data.DbType.Int32, Printery.Model.ProcessingType.Processing));
-            pms.Add(CreateParameter("@StatusProcessed", global::System.Data.DbType.Int32, Printery.Model.ProcessingStatus.Processed));
-            pms.Add(CreateParameter("@StatusDelived", global::System.Data.DbType.Int32, Printery.Model.ProcessingStatus.Delived));
+            pms.Add(CreateParameter("@ProcessingType", DbType.Int32, Printery.Model.ProcessingType.Processing));
+            pms.Add(CreateParameter("@StatusProcessed", DbType.Int32, Printery.Model.ProcessingStatus.Processed));
+            pms.Add(CreateParameter("@StatusDelived", DbType.Int32, Printery.Model.ProcessingStatus.Delived));
             if (beginDate != null)
             {
                 sb.Append(" and p.FinishTime>=@BeinDate");
-                pms.Add(CreateParameter("@BeinDate", global::System.Data.DbType.DateTime, beginDate.Value.Date.Ticks));
+                pms.Add(CreateParameter("@BeinDate", DbType.DateTime, beginDate.Value.Date.Ticks));
             }
             if (endDate != null)
             {
                 sb.Append(" and p.FinishTime<@EndDate");
-                pms.Add(CreateParameter("@EndDate", global::System.Data.DbType.DateTime, endDate.Value.Date.AddDays(1).Ticks));
+                pms.Add(CreateParameter("@EndDate", DbType.DateTime, endDate.Value.Date.AddDays(1).Ticks));
             }
             sb.Append(" group by cast(date '0001-01-01'+p.FinishTime/864000000000 as varchar(10))");
             List<Printery.Model.ProcessingDaySortedStat> list = new List<Printery.Model.ProcessingDaySortedStat>();
@@ -1165,17 +1166,17 @@ namespace Dal
                                                 cast(date '0001-01-01'+p.FactConsignTime/864000000000 as varchar(10)) OperateDay
                                                 from Processing p where p.Type=@ProcessingType and p.Status=@StatusDelived");
             List<DbParameter> pms = new List<DbParameter>();
-            pms.Add(CreateParameter("@ProcessingType", global::System.Data.DbType.Int32, Printery.Model.ProcessingType.Processing));  
-            pms.Add(CreateParameter("@StatusDelived", global::System.Data.DbType.Int32, Printery.Model.ProcessingStatus.Delived));
+            pms.Add(CreateParameter("@ProcessingType", DbType.Int32, Printery.Model.ProcessingType.Processing));  
+            pms.Add(CreateParameter("@StatusDelived", DbType.Int32, Printery.Model.ProcessingStatus.Delived));
             if (beginDate != null)
             {
                 sb.Append(" and p.FactConsignTime>=@BeinDate");
-                pms.Add(CreateParameter("@BeinDate", global::System.Data.DbType.DateTime, beginDate.Value.Date.Ticks));
+                pms.Add(CreateParameter("@BeinDate", DbType.DateTime, beginDate.Value.Date.Ticks));
             }
             if (endDate != null)
             {
                 sb.Append(" and p.FactConsignTime<@EndDate");
-                pms.Add(CreateParameter("@EndDate", global::System.Data.DbType.DateTime, endDate.Value.Date.AddDays(1).Ticks));
+                pms.Add(CreateParameter("@EndDate", DbType.DateTime, endDate.Value.Date.AddDays(1).Ticks));
             }
             sb.Append(" group by cast(date '0001-01-01'+p.FactConsignTime/864000000000 as varchar(10))");
             List<Printery.Model.ProcessingDaySortedStat> list = new List<Printery.Model.ProcessingDaySortedStat>();
@@ -1215,17 +1216,17 @@ namespace Dal
                                                 extract(year from date '0001-01-01'+p.OrderTime/864000000000)||'-'||extract(month from date '0001-01-01'+p.OrderTime/864000000000)||'-1' OperateDay
                                                 from Processing p where p.Type=@ProcessingType and p.Status!=@ProcessingStatusCancelled");
             List<DbParameter> pms = new List<DbParameter>();
-            pms.Add(CreateParameter("@ProcessingType", global::System.Data.DbType.Int32, Printery.Model.ProcessingType.Processing));
-            pms.Add(CreateParameter("@ProcessingStatusCancelled", global::System.Data.DbType.Int32, Printery.Model.ProcessingStatus.Cancelled));
+            pms.Add(CreateParameter("@ProcessingType", DbType.Int32, Printery.Model.ProcessingType.Processing));
+            pms.Add(CreateParameter("@ProcessingStatusCancelled", DbType.Int32, Printery.Model.ProcessingStatus.Cancelled));
             if (beginDate != null)
             {
                 sb.Append(" and p.OrderTime>=@BeinDate");
-                pms.Add(CreateParameter("@BeinDate", global::System.Data.DbType.DateTime, beginDate.Value.Date.Ticks));
+                pms.Add(CreateParameter("@BeinDate", DbType.DateTime, beginDate.Value.Date.Ticks));
             }
             if (endDate != null)
             {
                 sb.Append(" and p.OrderTime<@EndDate");
-                pms.Add(CreateParameter("@EndDate", global::System.Data.DbType.DateTime, endDate.Value.Date.AddDays(1).Ticks));
+                pms.Add(CreateParameter("@EndDate", DbType.DateTime, endDate.Value.Date.AddDays(1).Ticks));
             }
             sb.Append(" group by extract(year from date '0001-01-01'+p.OrderTime/864000000000)||'-'||extract(month from date '0001-01-01'+p.OrderTime/864000000000)||'-1'");
             List<Printery.Model.ProcessingDaySortedStat> list = new List<Printery.Model.ProcessingDaySortedStat>();
