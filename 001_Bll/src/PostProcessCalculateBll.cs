@@ -151,14 +151,14 @@ namespace Bll
         /// <summary>
         /// 获取后加工费用计算公式
         /// </summary>
-        /// <param name="printArts"></param>
+        /// <param name="postProcessType"></param>
         /// <param name="machineID"></param>
         /// <param name="customer"></param>
         /// <returns></returns>
-        public Printery.Model.PostProcessCalculate GetPostProcessCalculateByTempletTypeMachine(int printArts, int? machineID, int? customer)
+        public Printery.Model.PostProcessCalculate GetPostProcessCalculateByTempletTypeMachine(int postProcessType, int? machineID, int? customer)
         {
             // Each null filter is skipped, so a null machine or customer matches any value.
-            List<Printery.Model.PostProcessCalculate> list = GetPostProcessCalculateCache().FindAll(d => d.PostProcessType == printArts);
+            List<Printery.Model.PostProcessCalculate> list = GetPostProcessCalculateCache().FindAll(d => d.PostProcessType == postProcessType);
             if (machineID != null) list = list.FindAll(d => d.PrintMachine == machineID.Value);
             if (customer != null) list = list.FindAll(d => d.Customer == customer.Value);
 

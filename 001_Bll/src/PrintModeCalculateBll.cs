@@ -97,11 +97,11 @@ namespace Bll
             }
         }
 
-        public PrintModeCalculate GetPrintModeCalculateByTempletTypeMachine(int printArts, int machineID)
+        public PrintModeCalculate GetPrintModeCalculateByTempletTypeMachine(int printMode, int machineID)
         {
             try
             {
-                return mCalculateDal.GetPrintModeCalculateByTempletTypeMachine(printArts, machineID);
+                return mCalculateDal.GetPrintModeCalculateByTempletTypeMachine(printMode, machineID);
             }
             catch (Exception ex)
             {

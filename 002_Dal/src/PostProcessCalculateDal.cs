@@ -157,7 +157,7 @@ namespace Dal
         /// Finds the formula for a finishing type, optionally narrowed by press and customer, and
         /// returns null if nothing matches.
         /// </summary>
-        public PostProcessCalculate GetPostProcessCalculateByTempletTypeMachine(int PostProcessType,int? machineID,int? customer)
+        public PostProcessCalculate GetPostProcessCalculateByTempletTypeMachine(int postProcessType,int? machineID,int? customer)
         {
             PostProcessCalculate pCalculate = null;
 
@@ -165,7 +165,7 @@ namespace Dal
             StringBuilder builder = new StringBuilder("select * from PostProcessCalculate where PostProcessType=@PostProcessType");
 
             List<DbParameter> parms = new List<DbParameter>();
-            parms.Add(CreateParameter("@PostProcessType", DbType.Int32, PostProcessType));
+            parms.Add(CreateParameter("@PostProcessType", DbType.Int32, postProcessType));
 
             // A null machineID or customer adds no condition at all, so it matches every press or
             // customer rather than rows where that column is empty.

@@ -157,10 +157,10 @@ namespace Dal
         /// <summary>
         /// 根据印刷方式和机台获取费用计算公式
         /// </summary>
-        /// <param name="PrintMode">印刷方式</param>
+        /// <param name="printMode">印刷方式</param>
         /// <param name="machineID">机台</param>
         /// <returns></returns>
-        public PrintModeCalculate GetPrintModeCalculateByTempletTypeMachine(int PrintMode,int machineID)
+        public PrintModeCalculate GetPrintModeCalculateByTempletTypeMachine(int printMode,int machineID)
         {
             // Nothing here stops several rows sharing one machine and mode; if they do, whichever
             // row the database returns first is used, with no ordering applied.
@@ -168,7 +168,7 @@ namespace Dal
             DbParameter[] parameters =
             {
                CreateParameter("@PrintMachine",DbType.Int32,machineID),
-               CreateParameter("@PrintMode",DbType.Int32,PrintMode),
+               CreateParameter("@PrintMode",DbType.Int32,printMode),
             };
             PrintModeCalculate mCalculate = null;
 
