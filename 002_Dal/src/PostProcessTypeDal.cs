@@ -14,18 +14,18 @@ namespace Dal
         /// <summary>
         /// 添加后加工类型
         /// </summary>
-        /// <param name="postProcess"></param>
-        public void AddPostProcessType(PostProcessType postProcess)
+        /// <param name="postProcessType"></param>
+        public void AddPostProcessType(PostProcessType postProcessType)
         {
             // The ID comes from the caller.
             string sql = @"insert into PostProcessType(PostProcessTypeID,Name,Calculator,""Group"")
                             values(@PostProcessTypeID,@Name,@Calculator,@Group);
                             ";
             DbParameter[] ps = new DbParameter[4]{
-                CreateParameter("@PostProcessTypeID", DbType.Int32, postProcess.PostProcessTypeID),
-                CreateParameter("@Name", DbType.String, postProcess.Name),
-                CreateParameter("@Calculator", DbType.String, postProcess.Calculator),
-                CreateParameter("@Group", DbType.Int32, postProcess.Group)
+                CreateParameter("@PostProcessTypeID", DbType.Int32, postProcessType.PostProcessTypeID),
+                CreateParameter("@Name", DbType.String, postProcessType.Name),
+                CreateParameter("@Calculator", DbType.String, postProcessType.Calculator),
+                CreateParameter("@Group", DbType.Int32, postProcessType.Group)
             };
             try
             {
