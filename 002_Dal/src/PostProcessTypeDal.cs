@@ -31,7 +31,7 @@ namespace Dal
             {
                 // The insert returns no row; the result is not used and the call is kept only to
                 // run the statement.
-                object result = DalTemplate.ExecuteScalar(FormatSql(sql), ps);
+                DalTemplate.ExecuteScalar(FormatSql(sql), ps);
             }
             catch (Exception ex)
             {
