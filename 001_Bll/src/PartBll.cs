@@ -74,11 +74,9 @@ namespace Bll
                 PartArtBll partArtBll = BllFactory.GetBll<PartArtBll>();
                 if (part.PrintArts.Count > 0)
                 {
-                    foreach (PartArt art in part.PrintArts)
+                    foreach (PartArt partArt in part.PrintArts)
                     {
-                        // This only copies a reference, so IsBack and Part are set on the caller's
-                        // own objects.
-                        PartArt partArt = art;
+                        // IsBack and Part are set on the caller's own objects.
                         partArt.IsBack = false;
                         partArt.Part = part.PartID;
                         partArtBll.AddPartArt(partArt);
@@ -86,9 +84,8 @@ namespace Bll
                 }
                 if (part.BackPrintArts.Count > 0)
                 {
-                    foreach (PartArt art in part.BackPrintArts)
+                    foreach (PartArt partArt in part.BackPrintArts)
                     {
-                        PartArt partArt = art;
                         partArt.IsBack = true;
                         partArt.Part = part.PartID;
                         partArtBll.AddPartArt(partArt);
@@ -219,16 +216,14 @@ namespace Bll
                 PartArtBll partArtBll = BllFactory.GetBll<PartArtBll>();
                 partArtBll.DeletePartArt(part.PartID);
 
-                foreach (PartArt art in part.PrintArts)
+                foreach (PartArt partArt in part.PrintArts)
                 {
-                    PartArt partArt = art;
                     partArt.IsBack = false;
                     partArt.Part = part.PartID;
                     partArtBll.AddPartArt(partArt);
                 }
-                foreach (PartArt art in part.BackPrintArts)
+                foreach (PartArt partArt in part.BackPrintArts)
                 {
-                    PartArt partArt = art;
                     partArt.IsBack = true;
                     partArt.Part = part.PartID;
                     partArtBll.AddPartArt(partArt);
