@@ -141,8 +141,8 @@ namespace Bll
         /// </summary>
         public OpenSize FindOpenSize(int papers)
         {
-            List<OpenSize> openSize = GetOpenSizeByPapers(papers);
-            return openSize.Count > 0 ? openSize[0] : null;
+            List<OpenSize> openSizes = GetOpenSizeByPapers(papers);
+            return openSizes.Count > 0 ? openSizes[0] : null;
         }
 
         public string GetOpenSizeName(int openSizeID)

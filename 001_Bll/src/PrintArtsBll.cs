@@ -63,11 +63,11 @@ namespace Bll
         /// </summary>
         public List<PrintArts> GetPrintArtsList(bool? isDouble)
         {
-            List<PrintArts> pArtss = GetPrintArtsCache();
+            List<PrintArts> list = GetPrintArtsCache();
             if (isDouble != null)
-                pArtss = pArtss.FindAll(d => d.IsDouble == isDouble.Value);
+                list = list.FindAll(d => d.IsDouble == isDouble.Value);
 
-            return pArtss;
+            return list;
         }
     }
 }

@@ -113,19 +113,19 @@ namespace Bll
             // matched items get their ID overwritten.
             List<PrintArtsCalculate> disposeList = new List<PrintArtsCalculate>(l);
 
-            foreach (PrintArtsCalculate tmp in calList)
+            foreach (PrintArtsCalculate stored in calList)
             {
                 // Only the first item with the same PrintArts is matched. A second one stays in
                 // the list and is added as a new row.
-                int index = disposeList.FindIndex(t => t.PrintArts == tmp.PrintArts);
+                int index = disposeList.FindIndex(t => t.PrintArts == stored.PrintArts);
                 if (index < 0)
                 {
-                    DeletePrintArtsCalculate(tmp.PrintArtsCalculateID);
+                    DeletePrintArtsCalculate(stored.PrintArtsCalculateID);
                 }
                 else
                 {
                     PrintArtsCalculate cal = disposeList[index];
-                    cal.PrintArtsCalculateID = tmp.PrintArtsCalculateID;
+                    cal.PrintArtsCalculateID = stored.PrintArtsCalculateID;
                     UpdatePrintArtsCalculate(cal);
 
                     disposeList.RemoveAt(index);

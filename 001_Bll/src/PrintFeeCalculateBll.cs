@@ -95,15 +95,15 @@ namespace Bll
         /// </summary>
         public PrintFeeCalculate GetPrintFeeCalculateByMachine(int? machineID, int? customer)
         {
-            List<PrintFeeCalculate> cache = new List<PrintFeeCalculate>(GetPrintFeeCalculateCache());
+            List<PrintFeeCalculate> list = new List<PrintFeeCalculate>(GetPrintFeeCalculateCache());
             if (machineID != null)
-                cache = cache.FindAll(d => d.PrintMachine == machineID.Value);
+                list = list.FindAll(d => d.PrintMachine == machineID.Value);
             if (customer != null)
-                cache = cache.FindAll(d => d.Customer == customer.Value);
+                list = list.FindAll(d => d.Customer == customer.Value);
             // Sorting by ID makes the choice among several matches fixed instead of depending on
             // cache order.
-            cache.Sort((a, b) => a.PrintFeeCalculateID.CompareTo(b.PrintFeeCalculateID));
-            return cache.FirstOrDefault();
+            list.Sort((a, b) => a.PrintFeeCalculateID.CompareTo(b.PrintFeeCalculateID));
+            return list.FirstOrDefault();
         }
     }
 }

@@ -26,16 +26,16 @@ namespace Bll.System
 
         public void UpdateUser(User user)
         {
-            User tmpUser = GetUser(user.UserID);
-            if (tmpUser == null)
+            User storedUser = GetUser(user.UserID);
+            if (storedUser == null)
             {
                 throw new BllException("修改用户失败");
             }
 
             // The account with login name "admin" cannot be renamed or have its permissions
             // changed. The check compares against the stored record, not the values sent in.
-            if (tmpUser.LoginName == "admin" && user.LoginName != "admin") throw new BllException("您不能修改系统管理员的登录名");
-            if (tmpUser.LoginName == "admin" && tmpUser.Permission != user.Permission) throw new BllException("您不能修改系统管理员的权限设置");
+            if (storedUser.LoginName == "admin" && user.LoginName != "admin") throw new BllException("您不能修改系统管理员的登录名");
+            if (storedUser.LoginName == "admin" && storedUser.Permission != user.Permission) throw new BllException("您不能修改系统管理员的权限设置");
 
             // OperateTime is always stamped on the server and replaces any value from the caller.
             user.OperateTime = DateTime.Now;
