@@ -227,11 +227,11 @@ namespace Printery.Dal
                 // where TempletID=@TempletID" becomes select * from "Templet" where
                 // "TempletID"=@TempletID. "t.Processing" becomes "t"."Processing" because '.' is a
                 // delimiter.
-                string temp = sql.Substring(pos, match.Index - pos);
+                string token = sql.Substring(pos, match.Index - pos);
 
-                temp = FormatColumnName(temp);
+                token = FormatColumnName(token);
 
-                builder.Append(temp);
+                builder.Append(token);
                 builder.Append(match.Value);
 
                 pos = nextPos;
@@ -242,11 +242,11 @@ namespace Printery.Dal
             // Handles the token after the last delimiter, such as a trailing column name.
             if (pos < sql.Length)
             {
-                string temp = sql.Substring(pos, sql.Length - pos);
+                string token = sql.Substring(pos, sql.Length - pos);
 
-                temp = FormatColumnName(temp);
+                token = FormatColumnName(token);
 
-                builder.Append(temp);
+                builder.Append(token);
             }
 
             Debug.WriteLine("sql after:" + builder.ToString());
@@ -273,26 +273,26 @@ namespace Printery.Dal
             return false;
         }
 
-        private string FormatColumnName(string temp)
+        private string FormatColumnName(string token)
         {
             // Keywords, @parameters, tokens containing a quoted literal and tokens starting with a
             // digit are kept as written. Every other token is wrapped in double quotes.
-            if (IsKeywords(temp))
+            if (IsKeywords(token))
             {
-                return temp;
+                return token;
             }
 
-            if (temp.StartsWith("@") ||
-            Regex.IsMatch(temp, @"['""].+?['""]") ||
-            Regex.IsMatch(temp, @"^\d"))
+            if (token.StartsWith("@") ||
+            Regex.IsMatch(token, @"['""].+?['""]") ||
+            Regex.IsMatch(token, @"^\d"))
             {
 
-                return temp;
+                return token;
             }
 
             //begins to format column name
 
-            return "\"" + temp + "\"";
+            return "\"" + token + "\"";
         }
         #endregion
 
