@@ -208,7 +208,7 @@ namespace Bll
             }
         }
 
-        public void CancellProcessing(int processingID, int operato)
+        public void CancellProcessing(int processingID, int operatorID)
         {
             Processing processing = GetProcessing(processingID);
             if (processing == null)
@@ -229,7 +229,7 @@ namespace Bll
 
                 try
                 {
-                    if (processingDal.Cancell(processingID, operato, DateTime.Now) <= 0)
+                    if (processingDal.Cancell(processingID, operatorID, DateTime.Now) <= 0)
                         throw new BllException("撤消" + EnumUtils.GetName(processing.Type) + "失败");
                 }
                 catch (Exception ex)
@@ -461,7 +461,7 @@ namespace Bll
             }
         }
 
-        public void SetProcessed(int processingID, int operato)
+        public void SetProcessed(int processingID, int operatorID)
         {
             Processing processing = GetProcessing(processingID);
             if (processing == null)
@@ -480,7 +480,7 @@ namespace Bll
 
             using (TransactionScope scope = new TransactionScope())
             {
-                if (processingDal.Processed(processingID, operato, DateTime.Now) <= 0)
+                if (processingDal.Processed(processingID, operatorID, DateTime.Now) <= 0)
                     throw new BllException("设置报价单为已加工失败");
 
                 PartBll partBll = BllFactory.GetBll<PartBll>();
@@ -489,7 +489,7 @@ namespace Bll
             }
         }
 
-        public void SetDelived(int processingID, int operato)
+        public void SetDelived(int processingID, int operatorID)
         {
             Processing processing = GetProcessing(processingID);
             if (processing == null)
@@ -509,11 +509,11 @@ namespace Bll
                 // also gets a finish record.
                 if (processing.Status == ProcessingStatus.Created)
                 {
-                    if (processingDal.Processed(processingID, operato, DateTime.Now) <= 0)
+                    if (processingDal.Processed(processingID, operatorID, DateTime.Now) <= 0)
                         throw new BllException("设置报价单为已完工失败");
                 }
 
-                if (processingDal.FactConsign(processingID, operato, DateTime.Now) <= 0)
+                if (processingDal.FactConsign(processingID, operatorID, DateTime.Now) <= 0)
                     throw new BllException("设置报价单为已交货失败");
 
                 if (processing.Status == ProcessingStatus.Created)

@@ -882,10 +882,10 @@ namespace Dal
         /// 已加工
         /// </summary>
         /// <param name="processingID"></param>
-        /// <param name="operato"></param>
+        /// <param name="operatorID"></param>
         /// <param name="processTime"></param>
         /// <returns></returns>
-        public int Processed(int processingID, int operato, DateTime processTime)
+        public int Processed(int processingID, int operatorID, DateTime processTime)
         {
             string sql =
                 @"update Processing set Status=@Status,FinishTime=@FinishTime,FinishOperator=@FinishOperator where ProcessingID=@ProcessingID";
@@ -894,7 +894,7 @@ namespace Dal
             {
                 CreateParameter("@ProcessingID", DbType.Int32 ,processingID),
                 CreateParameter("@Status", DbType.Int32 ,Printery.Model.ProcessingStatus.Processed),
-                CreateParameter("@FinishOperator", DbType.Int32 ,operato),
+                CreateParameter("@FinishOperator", DbType.Int32 ,operatorID),
                 CreateParameter("@FinishTime", DbType.Int64 ,processTime.Ticks),
             };
             try
@@ -911,10 +911,10 @@ namespace Dal
         /// 已交货
         /// </summary>
         /// <param name="processingID"></param>
-        /// <param name="operato"></param>
+        /// <param name="operatorID"></param>
         /// <param name="processTime"></param>
         /// <returns></returns>
-        public int FactConsign(int processingID, int operato, DateTime processTime)
+        public int FactConsign(int processingID, int operatorID, DateTime processTime)
         {
             string sql =
                 @"update Processing set Status=@Status,FactConsignTime=@FactConsignTime,FactConsignOperator=@FactConsignOperator where ProcessingID=@ProcessingID";
@@ -923,7 +923,7 @@ namespace Dal
             {
                 CreateParameter("@ProcessingID", DbType.Int32 ,processingID),
                 CreateParameter("@Status", DbType.Int32 ,Printery.Model.ProcessingStatus.Delived),
-                CreateParameter("@FactConsignOperator", DbType.Int32 ,operato),
+                CreateParameter("@FactConsignOperator", DbType.Int32 ,operatorID),
                 CreateParameter("@FactConsignTime", DbType.Int64 ,processTime.Ticks),
             };
             try
@@ -942,10 +942,10 @@ namespace Dal
         /// 撤消
         /// </summary>
         /// <param name="processingID"></param>
-        /// <param name="operato"></param>
+        /// <param name="operatorID"></param>
         /// <param name="processTime"></param>
         /// <returns></returns>
-        public int Cancell(int processingID, int operato, DateTime processTime)
+        public int Cancell(int processingID, int operatorID, DateTime processTime)
         {
             string sql =
                 @"update Processing set Status=@Status,CancellTime=@CancellTime,CancellOperator=@CancellOperator where ProcessingID=@ProcessingID";
@@ -954,7 +954,7 @@ namespace Dal
             {
                 CreateParameter("@ProcessingID", DbType.Int32 ,processingID),
                 CreateParameter("@Status", DbType.Int32 ,Printery.Model.ProcessingStatus.Cancelled),
-                CreateParameter("@CancellOperator", DbType.Int32 ,operato),
+                CreateParameter("@CancellOperator", DbType.Int32 ,operatorID),
                 CreateParameter("@CancellTime", DbType.Int64 ,processTime.Ticks),
             };
             try
