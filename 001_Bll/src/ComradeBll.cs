@@ -122,7 +122,7 @@ namespace Bll
         {
             try
             {
-                return comradeDal.GetComarde(comradeID);
+                return comradeDal.GetComrade(comradeID);
             }
             catch (Exception ex) { throw HandleException(ex, "获取往来单位失败"); }
         }

@@ -132,7 +132,7 @@ namespace Dal
         /// </summary>
         /// <param name="comradeID"></param>
         /// <returns></returns>
-        public Comrade GetComarde(int comradeID)
+        public Comrade GetComrade(int comradeID)
         {
             string sql = "select * from Comrade where ComradeID=@ComradeID";
             DbParameter[] parameters = new DbParameter[]
