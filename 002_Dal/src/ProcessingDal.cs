@@ -561,7 +561,7 @@ namespace Dal
             if (beginOrderDate != null)
             {
                 sb.Append(" and p.OrderTime>=@BeginOrderDate");
-                pms.Add(CreateParameter("@BeginOrderDate", DbType.DateTime, beginOrderDate.Value.Date.Ticks)); ;
+                pms.Add(CreateParameter("@BeginOrderDate", DbType.DateTime, beginOrderDate.Value.Date.Ticks));
             }
             // The end bound is exclusive at midnight after the given day, so the whole end day is
             // included whatever its time part. For example, an end of the 5th at 15:30 becomes
@@ -689,7 +689,7 @@ namespace Dal
             if (beginOrderDate != null)
             {
                 sb.Append(" and p.OrderTime>=@BeginOrderDate");
-                pms.Add(CreateParameter("@BeginOrderDate", DbType.DateTime, beginOrderDate.Value.Date.Ticks)); ;
+                pms.Add(CreateParameter("@BeginOrderDate", DbType.DateTime, beginOrderDate.Value.Date.Ticks));
             }
             if (endOrderDate != null)
             {

@@ -38,7 +38,7 @@ namespace Printery.IDal
         /// </summary>
         static DalFactory()
         {
-            dalAssembly = typeof(DalFactory).Assembly; ;
+            dalAssembly = typeof(DalFactory).Assembly;
 
             // A config change clears the cache so later calls create fresh instances. Instances
             // already handed out keep running with their old state.
