@@ -7,7 +7,7 @@ namespace Printery.UI.Code.Calculate
     /// </summary>
     public class AoTuCalculator : PartArtCalculator<AoTuConfig, AoTuData>
     {
-        protected override void Calcualte(CalculateResult result, Processing p, Part part, AoTuConfig config, AoTuData data)
+        protected override void Calculate(CalculateResult result, Processing p, Part part, AoTuConfig config, AoTuData data)
         {
             int thousands = FeeCalculateExtension.GetThousands(result, GetPaper(result, part));
             result.Result = thousands * config.KilloPrice;

@@ -19,7 +19,7 @@ namespace Printery.UI.Code.Calculate
         /// Charges per started thousand sheets, then raises the total to the configured minimum
         /// fee.
         /// </summary>
-        public override CalculateResult Calcualte(Processing p, Part part, PartArt partArt)
+        public override CalculateResult Calculate(Processing p, Part part, PartArt partArt)
         {
             CalculateResult result = new CalculateResult();
 
@@ -66,7 +66,7 @@ namespace Printery.UI.Code.Calculate
                 return result;
             }
             // Logs customer and machine after fallback, so the log names the rule actually used.
-            result.Logs.Add(GetConfigSourceDescirbe(customer, machine, pa.Name));
+            result.Logs.Add(GetConfigSourceDescribe(customer, machine, pa.Name));
             int qiaoShu = 0;
             int justPaperAmount = part.GetJustPaperAmount();
             // Rounds up. 2500 sheets give 2 with a remainder of 500, so 3 thousands are charged.

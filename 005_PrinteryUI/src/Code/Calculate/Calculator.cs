@@ -73,7 +73,7 @@ namespace Printery.UI.Code.Calculate
         /// <param name="machine"></param>
         /// <param name="name"></param>
         /// <returns></returns>
-        protected string GetConfigSourceDescirbe(int customer, int machine, string name)
+        protected string GetConfigSourceDescribe(int customer, int machine, string name)
         {
             // A customer or machine ID of zero or less means no override. An ID whose record is
             // not found still adds a part with an empty name, such as "客户()". For example,
@@ -140,6 +140,6 @@ namespace Printery.UI.Code.Calculate
         /// <param name="part"></param>
         /// <param name="partArt"></param>
         /// <returns></returns>
-        public abstract CalculateResult Calcualte(Model.Processing p, Model.Part part, Model.PartArt partArt);
+        public abstract CalculateResult Calculate(Model.Processing p, Model.Part part, Model.PartArt partArt);
     }
 }

@@ -13,7 +13,7 @@ namespace Printery.UI.Code.Calculate
     /// </summary>
     public abstract class PartArtCalculator<TConfig, TData> : PartArtCalculator where TData : new()
     {
-        public override CalculateResult Calcualte(Processing p, Part part, PartArt partArt)
+        public override CalculateResult Calculate(Processing p, Part part, PartArt partArt)
         {
             CalculateResult result = new CalculateResult();
             PrintArts pa = BllFactory.GetBll<global::Bll.PrintArtsBll>().GetPrintArts(partArt.Art);
@@ -35,12 +35,12 @@ namespace Printery.UI.Code.Calculate
             TData data;
             if (!Parse(this, cal.Config, partArt.Data, pa.Name, result, out config, out data))
                 return result;
-            result.Logs.Add(GetConfigSourceDescirbe(customer, machine, pa.Name));
-            Calcualte(result, p, part, config, data);
+            result.Logs.Add(GetConfigSourceDescribe(customer, machine, pa.Name));
+            Calculate(result, p, part, config, data);
             return result;
         }
 
-        protected abstract void Calcualte(CalculateResult result, Processing p, Part part, TConfig config, TData data);
+        protected abstract void Calculate(CalculateResult result, Processing p, Part part, TConfig config, TData data);
 
         public override object ParseData(string data)
         {
@@ -102,7 +102,7 @@ namespace Printery.UI.Code.Calculate
     /// </summary>
     public abstract class PostProcessCalculator<TConfig, TData> : PostProcessCalculator where TData : new()
     {
-        public override CalculateResult Calcualte(Processing p, ICollection<Part> parts, PostProcess postProcess)
+        public override CalculateResult Calculate(Processing p, ICollection<Part> parts, PostProcess postProcess)
         {
             CalculateResult result = new CalculateResult();
             PostProcessType type = BllFactory.GetBll<global::Bll.PostProcessTypeBll>().GetPostProcessType(postProcess.PostProcessType);
@@ -124,12 +124,12 @@ namespace Printery.UI.Code.Calculate
             TData data;
             if (!PartArtCalculator<TConfig, TData>.Parse(this, cal.Config, postProcess.Data, type.Name, result, out config, out data))
                 return result;
-            result.Logs.Add(GetConfigSourceDescirbe(customer, 0, type.Name));
-            Calcualte(result, p, config, data);
+            result.Logs.Add(GetConfigSourceDescribe(customer, 0, type.Name));
+            Calculate(result, p, config, data);
             return result;
         }
 
-        protected abstract void Calcualte(CalculateResult result, Processing p, TConfig config, TData data);
+        protected abstract void Calculate(CalculateResult result, Processing p, TConfig config, TData data);
 
         public override object ParseData(string data)
         {

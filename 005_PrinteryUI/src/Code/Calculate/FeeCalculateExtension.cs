@@ -56,7 +56,7 @@ namespace Printery.UI.Code.Calculate
             {
                 PrintArts pa = BllFactory.GetBll<global::Bll.PrintArtsBll>().GetPrintArts(art.Art);
                 PartArtCalculator c = pa == null ? null : Calculator.CreateCalculator(pa.Calculator) as PartArtCalculator;
-                r = c == null ? Error("没找到指定印刷工艺的计算器") : Run(() => c.Calcualte(p, part, art));
+                r = c == null ? Error("没找到指定印刷工艺的计算器") : Run(() => c.Calculate(p, part, art));
                 art.Fee = r.Result;
                 art.FinalFee = Round(r.Result);
                 art.HasError = r.Errors.Count > 0;
@@ -83,7 +83,7 @@ namespace Printery.UI.Code.Calculate
         {
             PostProcessType type = BllFactory.GetBll<global::Bll.PostProcessTypeBll>().GetPostProcessType(pp.PostProcessType);
             PostProcessCalculator c = type == null ? null : Calculator.CreateCalculator(type.Calculator) as PostProcessCalculator;
-            CalculateResult r = c == null ? Error("没找到指定后加工的计算器") : Run(() => c.Calcualte(p, p.Parts, pp));
+            CalculateResult r = c == null ? Error("没找到指定后加工的计算器") : Run(() => c.Calculate(p, p.Parts, pp));
             pp.Fee = r.Result;
             pp.FinalFee = Round(r.Result);
             pp.HasError = r.Errors.Count > 0;

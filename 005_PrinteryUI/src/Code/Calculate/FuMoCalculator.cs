@@ -10,7 +10,7 @@ namespace Printery.UI.Code.Calculate
     /// </summary>
     public class FuMoCalculator : PartArtCalculator<FuMoConfig, FuMoData>
     {
-        protected override void Calcualte(CalculateResult result, Processing p, Part part, FuMoConfig config, FuMoData data)
+        protected override void Calculate(CalculateResult result, Processing p, Part part, FuMoConfig config, FuMoData data)
         {
             int thousands = FeeCalculateExtension.GetThousands(result, GetPaper(result, part));
             FuMoOpenPriceConfig price = config.OpenPrices.FirstOrDefault(d => d.OpenSize == part.OpenSize);

@@ -10,7 +10,7 @@ namespace Printery.UI.Code.Calculate
     /// </summary>
     public class GangDaoBanCalculator : PostProcessCalculator
     {
-        public override CalculateResult Calcualte(Processing p, System.Collections.Generic.ICollection<Part> parts, PostProcess postProcess)
+        public override CalculateResult Calculate(Processing p, System.Collections.Generic.ICollection<Part> parts, PostProcess postProcess)
         {
             CalculateResult result = new CalculateResult();
             var type = Printery.Bll.BllFactory.GetBll<global::Bll.PostProcessTypeBll>().GetPostProcessType(postProcess.PostProcessType);

@@ -11,7 +11,7 @@ namespace Printery.UI.Code.Calculate
         /// <summary>
         /// Charge for one post-process; failures go into the result's Errors.
         /// </summary>
-        public abstract CalculateResult Calcualte(Processing p, ICollection<Part> parts, PostProcess postProcess);
+        public abstract CalculateResult Calculate(Processing p, ICollection<Part> parts, PostProcess postProcess);
 
     }
 }

@@ -8,7 +8,7 @@ namespace Printery.UI.Code.Calculate
     /// </summary>
     public class ShouTiDaiCalculator : PostProcessCalculator<ShouTiDaiConfig, ShouTiDaiData>
     {
-        protected override void Calcualte(CalculateResult result, Processing p, ShouTiDaiConfig config, ShouTiDaiData data)
+        protected override void Calculate(CalculateResult result, Processing p, ShouTiDaiConfig config, ShouTiDaiData data)
         {
             decimal pagePrice = data.PageType == ShouTiDaiPageType.OnePage ? config.OnePagePrice : config.TwoPagePrice;
             decimal cordPrice = data.CordType == ShouTiDaiCordType.General ? config.GeneralCordPrice

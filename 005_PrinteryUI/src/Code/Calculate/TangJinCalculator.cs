@@ -16,7 +16,7 @@ namespace Printery.UI.Code.Calculate
         /// Uses the same lookup, fallback and parse steps as TaoHaoCalculator. Any failure returns
         /// with Errors set and Result unset.
         /// </summary>
-        public override CalculateResult Calcualte(Model.Processing p, Model.Part part, Model.PartArt partArt)
+        public override CalculateResult Calculate(Model.Processing p, Model.Part part, Model.PartArt partArt)
         {
             CalculateResult result = new CalculateResult();
 
@@ -98,7 +98,7 @@ namespace Printery.UI.Code.Calculate
             // Customer and machine hold their values after fallback here, so the log names the
             // rule used.
             result.Logs.Add(
-                GetConfigSourceDescirbe(customer, machine, pa.Name));
+                GetConfigSourceDescribe(customer, machine, pa.Name));
             
             decimal unitPrice = 0/*计算的单价*/; decimal baseFee =0/*最低费用*/; decimal basePaperPrice = 0/*单张最低价*/;
             // IsFuMo switches all three values together to the FuMo set, so the two sets are never

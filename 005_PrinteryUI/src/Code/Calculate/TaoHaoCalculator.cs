@@ -16,7 +16,7 @@ namespace Printery.UI.Code.Calculate
         /// Returns early with a message in Errors, leaving Result unset, when the art, a pricing
         /// rule, the step data or the rule config cannot be found or parsed.
         /// </summary>
-        public override CalculateResult Calcualte(Model.Processing p, Model.Part part, Model.PartArt partArt)
+        public override CalculateResult Calculate(Model.Processing p, Model.Part part, Model.PartArt partArt)
         {
             CalculateResult result = new CalculateResult();
 
@@ -103,7 +103,7 @@ namespace Printery.UI.Code.Calculate
             // Customer and machine hold their values after fallback here, so the log names the
             // rule actually applied.
             result.Logs.Add(
-                GetConfigSourceDescirbe(customer, machine, pa.Name));
+                GetConfigSourceDescribe(customer, machine, pa.Name));
 
             int count = 0;
             //计算价格

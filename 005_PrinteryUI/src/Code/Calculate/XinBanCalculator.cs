@@ -8,7 +8,7 @@ namespace Printery.UI.Code.Calculate
     /// </summary>
     public class XinBanCalculator : PostProcessCalculator<TangJinConfig, XinBanData>
     {
-        protected override void Calcualte(CalculateResult result, Processing p, TangJinConfig config, XinBanData data)
+        protected override void Calculate(CalculateResult result, Processing p, TangJinConfig config, XinBanData data)
         {
             decimal unitPrice = data.Width * data.Height * config.Price;
             if (unitPrice < config.BasePaperPrice)

@@ -11,7 +11,7 @@ namespace Printery.UI.Code.Calculate
     /// </summary>
     public class XinFengCalculator : PostProcessCalculator<XinFengConfig, XinFengData>
     {
-        protected override void Calcualte(CalculateResult result, Processing p, XinFengConfig config, XinFengData data)
+        protected override void Calculate(CalculateResult result, Processing p, XinFengConfig config, XinFengData data)
         {
             decimal price = data.Type == XinFengType.Other ? data.Price
                 : config.Prices.Where(d => d.Type == data.Type).Select(d => d.Price).FirstOrDefault();

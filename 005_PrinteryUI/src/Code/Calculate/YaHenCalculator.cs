@@ -10,7 +10,7 @@ namespace Printery.UI.Code.Calculate
     /// </summary>
     public class YaHenCalculator : PartArtCalculator<YaHenConfig, YaHenData>
     {
-        protected override void Calcualte(CalculateResult result, Processing p, Part part, YaHenConfig config, YaHenData data)
+        protected override void Calculate(CalculateResult result, Processing p, Part part, YaHenConfig config, YaHenData data)
         {
             int paper = GetPaper(result, part);
             YaHenPriceConfig step = config.Prices.Where(d => d.Papers >= paper).OrderBy(d => d.Papers).FirstOrDefault();

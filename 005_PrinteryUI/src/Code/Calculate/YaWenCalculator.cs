@@ -14,7 +14,7 @@ namespace Printery.UI.Code.Calculate
     public class YaWenCalculator : PartArtCalculator
     {
 
-        public override CalculateResult Calcualte(Processing p, Part part, PartArt partArt)
+        public override CalculateResult Calculate(Processing p, Part part, PartArt partArt)
         {
             CalculateResult result = new CalculateResult();
 
@@ -69,7 +69,7 @@ namespace Printery.UI.Code.Calculate
             }
 
             // Customer and machine here are the values of the lookup that matched.
-            result.Logs.Add(GetConfigSourceDescirbe(customer, machine, printArt.Name));
+            result.Logs.Add(GetConfigSourceDescribe(customer, machine, printArt.Name));
 
 
             //解析工艺数据

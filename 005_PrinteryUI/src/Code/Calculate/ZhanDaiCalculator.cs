@@ -8,7 +8,7 @@ namespace Printery.UI.Code.Calculate
     /// </summary>
     public class ZhanDaiCalculator : PostProcessCalculator<ZhanDaiConfig, ZhanDaiData>
     {
-        protected override void Calcualte(CalculateResult result, Processing p, ZhanDaiConfig config, ZhanDaiData data)
+        protected override void Calculate(CalculateResult result, Processing p, ZhanDaiConfig config, ZhanDaiData data)
         {
             decimal gangDaoBanFee = data.HasGangDaoBan ? data.GangDaoBanFee : 0;
             result.Result = data.Price * p.Amount + gangDaoBanFee;

@@ -18,7 +18,7 @@ namespace Printery.UI.Code.Calculate
         /// Fee = configured price for the chosen fold count × finished quantity, raised to BaseFee
         /// when lower. Problems are reported through result.Errors rather than thrown.
         /// </summary>
-        public override CalculateResult Calcualte(Model.Processing p, ICollection<Part> parts, PostProcess postProcess)
+        public override CalculateResult Calculate(Model.Processing p, ICollection<Part> parts, PostProcess postProcess)
         {
             CalculateResult result = new CalculateResult();
             PostProcessType ppType = null;
@@ -94,7 +94,7 @@ namespace Printery.UI.Code.Calculate
                 result.Errors.Add("没有设置" + data.Times + ppType.Name + "的单价");
                 return result;
             }
-            result.Logs.Add(GetConfigSourceDescirbe(CustomerID,MachineID,ppType.Name));
+            result.Logs.Add(GetConfigSourceDescribe(CustomerID,MachineID,ppType.Name));
             // Example: Times 2, Prices {0.01, 0.015}, Amount 10000 gives 0.015 × 10000 = 150; with
             // BaseFee 200 the result becomes 200.
             decimal price = config.Prices[data.Times - 1];
