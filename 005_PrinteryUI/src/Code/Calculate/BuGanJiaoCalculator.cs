@@ -53,11 +53,11 @@ namespace Printery.UI.Code.Calculate
                 result.Errors.Add("没有配置" + pa.Name + "费用计算规则");
                 return result;
             }
-            BuGanJiaoConfig bgjs =null;
+            BuGanJiaoConfig config =null;
             try
             {
                 // A malformed rule is logged and reported as an error instead of being thrown.
-                bgjs = XmlSerializeUtils.DeSerialize<BuGanJiaoConfig>(pc.Config);
+                config = XmlSerializeUtils.DeSerialize<BuGanJiaoConfig>(pc.Config);
             }
             catch (Exception ex)
             {
@@ -67,25 +67,25 @@ namespace Printery.UI.Code.Calculate
             }
             // Logs customer and machine after fallback, so the log names the rule actually used.
             result.Logs.Add(GetConfigSourceDescribe(customer, machine, pa.Name));
-            int qiaoShu = 0;
+            int thousands = 0;
             int justPaperAmount = part.GetJustPaperAmount();
             // Rounds up. 2500 sheets give 2 with a remainder of 500, so 3 thousands are charged.
             // 2000 gives exactly 2 and adds no log line. 0 sheets give 0.
-            qiaoShu =justPaperAmount / 1000;
+            thousands =justPaperAmount / 1000;
             if (justPaperAmount % 1000 > 0)
             {
-                qiaoShu++;
-                result.Logs.Add(string.Format("{0}按{1}千张算", justPaperAmount, qiaoShu));
+                thousands++;
+                result.Logs.Add(string.Format("{0}按{1}千张算", justPaperAmount, thousands));
             }
-            result.Result = qiaoShu * bgjs.KilloPrice;
-            result.Logs.Add(string.Format("[千张数]{1}*[千印价]{2}={0}", result.Result, qiaoShu, bgjs.KilloPrice));
+            result.Result = thousands * config.KilloPrice;
+            result.Logs.Add(string.Format("[千张数]{1}*[千印价]{2}={0}", result.Result, thousands, config.KilloPrice));
 
             // Minimum charge example: 3 thousands at 80 give 240, and with BaseFee 300 the result
             // becomes 300.
-            if (result.Result < bgjs.BaseFee)
+            if (result.Result < config.BaseFee)
             {
-                result.Logs.Add(string.Format("{0}小于最低价{1}，算最低价{1}", result.Result, bgjs.BaseFee));
-                result.Result = bgjs.BaseFee;
+                result.Logs.Add(string.Format("{0}小于最低价{1}，算最低价{1}", result.Result, config.BaseFee));
+                result.Result = config.BaseFee;
             }
            
 

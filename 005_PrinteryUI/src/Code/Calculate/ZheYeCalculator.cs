@@ -29,23 +29,23 @@ namespace Printery.UI.Code.Calculate
                 result.Errors.Add("没找到指定的后加工类型");
                 return result;
             }
-            int MachineID = 0;
-            int CustomerID = p.Customer;
+            int machine = 0;
+            int customer = p.Customer;
             PostProcessCalculateBll ppcb = BllFactory.GetBll<PostProcessCalculateBll>();
             PostProcessCalculate ppCalc = 
-                ppcb.GetPostProcessCalculateByTempletTypeMachine(postProcess.PostProcessType, MachineID, CustomerID);
+                ppcb.GetPostProcessCalculateByTempletTypeMachine(postProcess.PostProcessType, machine, customer);
             // No rule for this customer falls back to the general rule stored under customer 0.
-            if (ppCalc == null && CustomerID>0)
+            if (ppCalc == null && customer>0)
             {
-                CustomerID = 0;
+                customer = 0;
                 ppCalc = ppcb.GetPostProcessCalculateByTempletTypeMachine(
-                    postProcess.PostProcessType, MachineID, CustomerID);
+                    postProcess.PostProcessType, machine, customer);
             }
-            if (ppCalc == null && MachineID > 0)
+            if (ppCalc == null && machine > 0)
             {
-                MachineID = 0;
+                machine = 0;
                 ppCalc = ppcb.GetPostProcessCalculateByTempletTypeMachine(
-                    postProcess.PostProcessType, MachineID, CustomerID);
+                    postProcess.PostProcessType, machine, customer);
             }
             if (ppCalc == null)
             {
@@ -94,7 +94,7 @@ namespace Printery.UI.Code.Calculate
                 result.Errors.Add("没有设置" + data.Times + ppType.Name + "的单价");
                 return result;
             }
-            result.Logs.Add(GetConfigSourceDescribe(CustomerID,MachineID,ppType.Name));
+            result.Logs.Add(GetConfigSourceDescribe(customer,machine,ppType.Name));
             // Example: Times 2, Prices {0.01, 0.015}, Amount 10000 gives 0.015 × 10000 = 150; with
             // BaseFee 200 the result becomes 200.
             decimal price = config.Prices[data.Times - 1];
