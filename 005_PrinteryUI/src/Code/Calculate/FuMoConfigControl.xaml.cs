@@ -42,10 +42,10 @@ namespace Printery.UI.Code.Calculate
         {
             InitializeComponent();
             this.OpenSizeList = new List<FuMoOpenSizePrice>();
-            OpenSizeBll osb = BllFactory.GetBll<OpenSizeBll>();
-            List<OpenSize> oss = osb.GetAllOpenSize();
+            OpenSizeBll openSizeBll = BllFactory.GetBll<OpenSizeBll>();
+            List<OpenSize> openSizes = openSizeBll.GetAllOpenSize();
             this.OpenSizeList = new List<FuMoOpenSizePrice>();
-            foreach (OpenSize os in oss)
+            foreach (OpenSize os in openSizes)
             {
                 var op = new FuMoOpenSizePrice() { Name = os.FullName, OpenSize = os.OpenSizeID };
                 op.PropertyChanged += OpenSizePriceChanged;
@@ -113,25 +113,25 @@ namespace Printery.UI.Code.Calculate
         {
             // Skipped while a row edit is in progress.
             if (updating) return;
-            FuMoConfig oldConfigs = null;
+            FuMoConfig config = null;
             // An empty Config and one that deserializes to null both reset to fee 0 with no
             // prices.
             if (!string.IsNullOrEmpty(this.Config))
             {
-                oldConfigs = XmlSerializeUtils.DeSerialize<FuMoConfig>(this.Config);
+                config = XmlSerializeUtils.DeSerialize<FuMoConfig>(this.Config);
             }
-            if (oldConfigs == null)
+            if (config == null)
             {
                 this.FuMoConfig.BaseFee = 0;
                 this.FuMoConfig.OpenPrices.Clear();
             }
             else
             {
-                this.FuMoConfig.BaseFee = oldConfigs.BaseFee;
+                this.FuMoConfig.BaseFee = config.BaseFee;
                 // Entries are copied into the existing OpenPrices list rather than the list being
                 // replaced.
                 this.FuMoConfig.OpenPrices.Clear();
-                foreach (var p in oldConfigs.OpenPrices)
+                foreach (var p in config.OpenPrices)
                 {
                     var op = p;
                     this.FuMoConfig.OpenPrices.Add(op);

@@ -30,13 +30,13 @@ namespace Printery.UI.Code.Calculate
         {
             if (!string.IsNullOrEmpty(Config))
             {
-                var ds = XmlSerializeUtils.DeSerialize<ShouTiDaiConfig>(Config);
-                ShouTiDaiConfig.OnePagePrice = ds.OnePagePrice;
-                ShouTiDaiConfig.TwoPagePrice = ds.TwoPagePrice;
-                ShouTiDaiConfig.GeneralCordPrice = ds.GeneralCordPrice;
-                ShouTiDaiConfig.ChunMianCordPrice = ds.ChunMianCordPrice;
-                ShouTiDaiConfig.BaseFee = ds.BaseFee;
-                ShouTiDaiConfig.GangDaoBanFee = ds.GangDaoBanFee;
+                var config = XmlSerializeUtils.DeSerialize<ShouTiDaiConfig>(Config);
+                ShouTiDaiConfig.OnePagePrice = config.OnePagePrice;
+                ShouTiDaiConfig.TwoPagePrice = config.TwoPagePrice;
+                ShouTiDaiConfig.GeneralCordPrice = config.GeneralCordPrice;
+                ShouTiDaiConfig.ChunMianCordPrice = config.ChunMianCordPrice;
+                ShouTiDaiConfig.BaseFee = config.BaseFee;
+                ShouTiDaiConfig.GangDaoBanFee = config.GangDaoBanFee;
             }
             else
             {

@@ -76,10 +76,10 @@ namespace Printery.UI.Code.Calculate
         public override void DataChanged()
         {
             // ParseData must return a XinBanData, or the cast throws.
-            var cc = (XinBanData)this.Calculator.ParseData(this.Data);
-            this.TangJinHeight = cc.Height;
-            this.TangJinWidth = cc.Width;
-            this.Amount = cc.Amount;
+            var data = (XinBanData)this.Calculator.ParseData(this.Data);
+            this.TangJinHeight = data.Height;
+            this.TangJinWidth = data.Width;
+            this.Amount = data.Amount;
         }
 
         public override void SerializeData()

@@ -118,15 +118,15 @@ namespace Printery.UI.Code.Calculate
             try
             {
                 updating = true;
-                YaHenConfig tmpConfig = null;
+                YaHenConfig config = null;
                 if (!string.IsNullOrEmpty(Config))
                 {
-                    tmpConfig = Config.DeSerialize<YaHenConfig>();
+                    config = Config.DeSerialize<YaHenConfig>();
                 }
 
-                if (tmpConfig == null)
+                if (config == null)
                 {
-                    tmpConfig = new YaHenConfig() { PricePapers = 1000 };
+                    config = new YaHenConfig() { PricePapers = 1000 };
                 }
 
                 // The existing collection is cleared and refilled rather than replaced. This keeps
@@ -134,16 +134,16 @@ namespace Printery.UI.Code.Calculate
                 // instance.
                 YaHenConfig.Prices.Clear();
 
-                foreach (var p in tmpConfig.Prices)
+                foreach (var p in config.Prices)
                 {
                     YaHenConfig.Prices.Add(p);
                 }
 
                 // These assignments raise PropertyChanged, but updating is still true, so Config
                 // is not rewritten during the reload.
-                YaHenConfig.BaseFee = tmpConfig.BaseFee;
-                YaHenConfig.Price = tmpConfig.Price;
-                YaHenConfig.PricePapers = tmpConfig.PricePapers;
+                YaHenConfig.BaseFee = config.BaseFee;
+                YaHenConfig.Price = config.Price;
+                YaHenConfig.PricePapers = config.PricePapers;
             }
             finally
             {

@@ -21,9 +21,9 @@ namespace Printery.UI.Code.Calculate
 
             this.OpenSizeList = new List<YaWenOpenSizePrice>();
             var openSizeBll = BllFactory.GetBll<OpenSizeBll>();
-            var list = openSizeBll.GetAllOpenSize();
+            var openSizes = openSizeBll.GetAllOpenSize();
             this.OpenSizeList = new List<YaWenOpenSizePrice>();
-            foreach (var d in list)
+            foreach (var d in openSizes)
             {
                 var item = new YaWenOpenSizePrice() { Name = d.FullName, OpenSize = d.OpenSizeID };
                 item.PropertyChanged+=new PropertyChangedEventHandler(OpenSizePriceChanged);
@@ -129,21 +129,21 @@ namespace Printery.UI.Code.Calculate
         public override void ConfigChanged()
         {
             if (inputToData) return;
-            YaWenConfig yaWenConfig = null;
+            YaWenConfig config = null;
             if (!string.IsNullOrEmpty(Config))
             {
-                yaWenConfig = XmlSerializeUtils.DeSerialize<YaWenConfig>(Config);
+                config = XmlSerializeUtils.DeSerialize<YaWenConfig>(Config);
             }
-            if (yaWenConfig == null)
+            if (config == null)
             {
                 this.YaWenConfig.BaseFee = 0;
                 this.YaWenConfig.Prices.Clear();
             }
             else
             {
-                this.YaWenConfig.BaseFee = yaWenConfig.BaseFee;
+                this.YaWenConfig.BaseFee = config.BaseFee;
                 this.YaWenConfig.Prices.Clear();
-                foreach (var d in yaWenConfig.Prices)
+                foreach (var d in config.Prices)
                 {
                     var c = d;
                     this.YaWenConfig.Prices.Add(c);
