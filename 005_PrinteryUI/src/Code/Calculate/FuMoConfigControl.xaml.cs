@@ -41,7 +41,6 @@ namespace Printery.UI.Code.Calculate
         public FuMoConfigControl()
         {
             InitializeComponent();
-            this.OpenSizeList = new List<FuMoOpenSizePrice>();
             OpenSizeBll openSizeBll = BllFactory.GetBll<OpenSizeBll>();
             List<OpenSize> openSizes = openSizeBll.GetAllOpenSize();
             this.OpenSizeList = new List<FuMoOpenSizePrice>();
@@ -133,8 +132,7 @@ namespace Printery.UI.Code.Calculate
                 this.FuMoConfig.OpenPrices.Clear();
                 foreach (var p in config.OpenPrices)
                 {
-                    var op = p;
-                    this.FuMoConfig.OpenPrices.Add(op);
+                    this.FuMoConfig.OpenPrices.Add(p);
                 }
             }
             if (this.OpenSizeList != null)
@@ -156,8 +154,7 @@ namespace Printery.UI.Code.Calculate
             // Edits to a single entry also re-serialize the whole config.
             foreach (var p in this.FuMoConfig.OpenPrices)
             {
-                var op = p;
-                op.PropertyChanged += (ps, pe) => { this.Config = XmlSerializeUtils.Serialize(this.FuMoConfig); };
+                p.PropertyChanged += (ps, pe) => { this.Config = XmlSerializeUtils.Serialize(this.FuMoConfig); };
             }
         }
 

@@ -50,8 +50,7 @@ namespace Printery.UI.Code.Calculate
             // Empty data means Fee 0, so an entry with no input charges nothing.
             if (string.IsNullOrEmpty(data))
                 return new GangDaoBanData();
-            var ret = XmlSerializeUtils.DeSerialize<GangDaoBanData>(data);
-            return ret;
+            return XmlSerializeUtils.DeSerialize<GangDaoBanData>(data);
         }
 
         public override string SerializeData(object data)

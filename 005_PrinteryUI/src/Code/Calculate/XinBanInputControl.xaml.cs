@@ -16,9 +16,6 @@ namespace Printery.UI.Code.Calculate
         public static DependencyProperty AmountProperty = null;
         static XinBanInputControl()
         {
-            TangJinWidthProperty = null;
-            TangJinHeightProperty = null;
-            AmountProperty = null;
             // All three properties default to 0 and reserialize Data on each change. Because the
             // bindings update on PropertyChanged, Data follows every keystroke.
             TangJinWidthProperty = DependencyProperty.Register("TangJinWidth",

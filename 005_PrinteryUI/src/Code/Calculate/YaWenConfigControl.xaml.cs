@@ -19,7 +19,6 @@ namespace Printery.UI.Code.Calculate
         {
             InitializeComponent();
 
-            this.OpenSizeList = new List<YaWenOpenSizePrice>();
             var openSizeBll = BllFactory.GetBll<OpenSizeBll>();
             var openSizes = openSizeBll.GetAllOpenSize();
             this.OpenSizeList = new List<YaWenOpenSizePrice>();
@@ -145,8 +144,7 @@ namespace Printery.UI.Code.Calculate
                 this.YaWenConfig.Prices.Clear();
                 foreach (var d in config.Prices)
                 {
-                    var c = d;
-                    this.YaWenConfig.Prices.Add(c);
+                    this.YaWenConfig.Prices.Add(d);
                 }
             }
             if (this.OpenSizeList != null)

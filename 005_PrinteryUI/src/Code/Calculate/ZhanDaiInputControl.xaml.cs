@@ -15,7 +15,6 @@ namespace Printery.UI.Code.Calculate
         public static DependencyProperty ZhanDaiDataProperty = null;
         static ZhanDaiInputControl()
         {
-            ZhanDaiDataProperty = null;
             ZhanDaiDataProperty = DependencyProperty.Register("ZhanDaiData",
                 typeof(ZhanDaiData), typeof(ZhanDaiInputControl), new FrameworkPropertyMetadata());
         }
