@@ -22,8 +22,8 @@ namespace Printery.UI.Code.Calculate
         {
             CalculateResult result = new CalculateResult();
             PostProcessType ppType = null;
-            PostProcessTypeBll pptb = BllFactory.GetBll<PostProcessTypeBll>();
-            ppType = pptb.GetPostProcessType(postProcess.PostProcessType); 
+            PostProcessTypeBll typeBll = BllFactory.GetBll<PostProcessTypeBll>();
+            ppType = typeBll.GetPostProcessType(postProcess.PostProcessType); 
             if (ppType == null)
             {
                 result.Errors.Add("没找到指定的后加工类型");
@@ -31,20 +31,20 @@ namespace Printery.UI.Code.Calculate
             }
             int machine = 0;
             int customer = p.Customer;
-            PostProcessCalculateBll ppcb = BllFactory.GetBll<PostProcessCalculateBll>();
+            PostProcessCalculateBll calculateBll = BllFactory.GetBll<PostProcessCalculateBll>();
             PostProcessCalculate ppCalc = 
-                ppcb.GetPostProcessCalculateByTempletTypeMachine(postProcess.PostProcessType, machine, customer);
+                calculateBll.GetPostProcessCalculateByTempletTypeMachine(postProcess.PostProcessType, machine, customer);
             // No rule for this customer falls back to the general rule stored under customer 0.
             if (ppCalc == null && customer>0)
             {
                 customer = 0;
-                ppCalc = ppcb.GetPostProcessCalculateByTempletTypeMachine(
+                ppCalc = calculateBll.GetPostProcessCalculateByTempletTypeMachine(
                     postProcess.PostProcessType, machine, customer);
             }
             if (ppCalc == null && machine > 0)
             {
                 machine = 0;
-                ppCalc = ppcb.GetPostProcessCalculateByTempletTypeMachine(
+                ppCalc = calculateBll.GetPostProcessCalculateByTempletTypeMachine(
                     postProcess.PostProcessType, machine, customer);
             }
             if (ppCalc == null)
