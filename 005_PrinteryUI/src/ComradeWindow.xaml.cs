@@ -629,7 +629,6 @@ namespace Printery.UI
         /// </summary>
         public class TempletData : System.ComponentModel.INotifyPropertyChanged
         {
-            private System.ComponentModel.PropertyChangedEventHandler _propertyChanged;
             private decimal price = 0;
             private decimal customerPrice = 0;
 
@@ -664,43 +663,13 @@ namespace Printery.UI
             public int MachineID { get; set; }
             public int CustomerID { get; set; }
 
-            /// <summary>
-            /// Lock-free subscribe. If another thread swapped the delegate between the read and
-            /// CompareExchange, the loop retries with the fresh value, so no handler is lost.
-            /// </summary>
-            public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged
-            {
-                add
-                {
-                    System.ComponentModel.PropertyChangedEventHandler orig_handler, curr_handler;
-                    do
-                    {
-                        orig_handler = this._propertyChanged;
-                        System.ComponentModel.PropertyChangedEventHandler new_handler = (System.ComponentModel.PropertyChangedEventHandler)System.Delegate.Combine(orig_handler, value);
-                        curr_handler = System.Threading.Interlocked.CompareExchange(ref this._propertyChanged,
-                            new_handler, orig_handler);
-                    }
-                    while (!System.Object.ReferenceEquals(orig_handler, curr_handler));
-                }
-                remove
-                {
-                    System.ComponentModel.PropertyChangedEventHandler orig_handler, curr_handler;
-                    do
-                    {
-                        orig_handler = this._propertyChanged;
-                        System.ComponentModel.PropertyChangedEventHandler new_handler = (System.ComponentModel.PropertyChangedEventHandler)System.Delegate.Remove(orig_handler, value);
-                        curr_handler = System.Threading.Interlocked.CompareExchange(ref this._propertyChanged,
-                            new_handler, orig_handler);
-                    }
-                    while (!System.Object.ReferenceEquals(orig_handler, curr_handler));
-                }
-            }
+            public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
             private void OnPropertyChanged(string propertyName)
             {
                 // With no subscribers nothing is raised.
-                if (_propertyChanged != null)
+                if (PropertyChanged != null)
                 {
-                    _propertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
+                    PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
                 }
             }
         }
