@@ -33,21 +33,21 @@ namespace Printery.UI.UIControls
 
             // All manuscript types are loaded once, when the control is built, and every box
             // starts unticked.
-            var man = BllFactory.GetBll<ManuscriptBll>();
-            var ls = man.GetAllManuscript();
-            var ls2 = new List<ManuscriptSelect>();
-            foreach (var item in ls)
+            var manuscriptBll = BllFactory.GetBll<ManuscriptBll>();
+            var allManuscripts = manuscriptBll.GetAllManuscript();
+            var selects = new List<ManuscriptSelect>();
+            foreach (var manuscript in allManuscripts)
             {
-                var item2 = new ManuscriptSelect
+                var select = new ManuscriptSelect
                 {
                     IsChecked = false,
-                    Manuscript = item.ManuscriptID,
-                    Name = item.Name
+                    Manuscript = manuscript.ManuscriptID,
+                    Name = manuscript.Name
                 };
                 // Ticks are written straight into the bound Manuscripts list, without SetValue, so
                 // no property change is raised for it. While Manuscripts is null, ticks are not
                 // recorded.
-                item2.PropertyChanged += (s, ee) =>
+                select.PropertyChanged += (s, ee) =>
                 {
                     if (ee.PropertyName == "IsChecked")
                     {
@@ -65,14 +65,14 @@ namespace Printery.UI.UIControls
                             if (this.Manuscripts != null && this.Manuscripts.Exists(d => d == ms.Manuscript))
                             {
                                 // Remove takes out only the first matching id.
-                                this.Manuscripts.Remove(item2.Manuscript);
+                                this.Manuscripts.Remove(select.Manuscript);
                             }
                         }
                     }
                 };
-                ls2.Add(item2);
+                selects.Add(select);
             }
-            lbManuscript.DataContext = ls2;
+            lbManuscript.DataContext = selects;
         }
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)

@@ -94,11 +94,11 @@ namespace Printery.UI.UIControls
             MaterialBll materialBll = BllFactory.GetBll<MaterialBll>();
             OpenSizeBll openSizeBll = BllFactory.GetBll<OpenSizeBll>();
 
-            var noablematerial = materialBll.GetMaterialList("", null, MaterialType.Paper);
+            var materials = materialBll.GetMaterialList("", null, MaterialType.Paper);
             // Only Special-spec materials with zero stock are dropped. Other specs stay even at zero
             // stock.
-            noablematerial.RemoveAll(m => m.Spec == OpenSizeSpec.Special && m.Stock == 0);
-            cbMaterial.ItemsSource = noablematerial;
+            materials.RemoveAll(m => m.Spec == OpenSizeSpec.Special && m.Stock == 0);
+            cbMaterial.ItemsSource = materials;
             // The list starts from a null spec and is later narrowed to the chosen material's
             // Spec.
             cbOpenSize.ItemsSource = openSizeBll.GetOpenSizeList(null);
@@ -346,15 +346,15 @@ namespace Printery.UI.UIControls
             var sum = Part.Amount * Part.Multiple;
             lbSumAmount.Content = sum.ToString();
 
-            MaterialBll mb = BllFactory.GetBll<MaterialBll>();
-            OpenSizeBll openSizeBll2 = BllFactory.GetBll<OpenSizeBll>();
+            MaterialBll materialBll = BllFactory.GetBll<MaterialBll>();
+            OpenSizeBll openSizeBll = BllFactory.GetBll<OpenSizeBll>();
 
             // This narrows the opening list to the Part's material. Without a known material, the
             // previous list stays.
-            Material material2 = mb.GetMaterial(Part.Material);
-            if (material2 != null)
+            Material material = materialBll.GetMaterial(Part.Material);
+            if (material != null)
             {
-                cbOpenSize.ItemsSource = openSizeBll2.GetOpenSizeList(material2.Spec);
+                cbOpenSize.ItemsSource = openSizeBll.GetOpenSizeList(material.Spec);
             }
         }
 
@@ -598,13 +598,13 @@ namespace Printery.UI.UIControls
 
                 // Items are scanned in list order and the first match wins. With no Z or D prefix,
                 // every spec qualifies.
-                foreach (OpenSize ostem in cbOpenSize.Items)
+                foreach (OpenSize openSize in cbOpenSize.Items)
                 {
                     bool isFinded = false;
 
                     if (openSpec != null)
                     {
-                        if (ostem.Spec == (OpenSizeSpec)openSpec.Value) isFinded = true;
+                        if (openSize.Spec == (OpenSizeSpec)openSpec.Value) isFinded = true;
                     }
                     else
                     {
@@ -617,15 +617,15 @@ namespace Printery.UI.UIControls
                         // qualifying item.
                         if (n > 0)
                         {
-                            if (ostem.Papers == n)
+                            if (openSize.Papers == n)
                             {
-                                Part.OpenSize = ostem.OpenSizeID;
+                                Part.OpenSize = openSize.OpenSizeID;
                                 break;
                             }
                         }
                         else
                         {
-                            Part.OpenSize = ostem.OpenSizeID;
+                            Part.OpenSize = openSize.OpenSizeID;
 
                             break; 
                         }
@@ -710,11 +710,11 @@ namespace Printery.UI.UIControls
             {
                 // This is a prefix match on GM as text. Typing 2 then 5 picks the first listed
                 // material whose GM starts with 25, such as 250. Only digits are collected.
-                string n = materialSearchKeys.ToString();
+                string prefix = materialSearchKeys.ToString();
 
                 foreach (Material m in cbMaterial.Items)
                 {
-                    if (m.GM.ToString().StartsWith(n))
+                    if (m.GM.ToString().StartsWith(prefix))
                     {
                         Part.Material = m.MaterialID;
                         break;
