@@ -29,7 +29,6 @@ namespace Printery.UI
                 MaterialWindow w = (MaterialWindow)d;
                 if (e.OldValue != null)
                     ((Material)e.OldValue).PropertyChanged -= w.materialChanged;
-                Material pro = (Material)e.NewValue;
                 w.CurrentMaterialChanged();
             }));
         }

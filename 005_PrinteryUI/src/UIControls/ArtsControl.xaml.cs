@@ -139,9 +139,8 @@ namespace Printery.UI.UIControls
                 // loaded group are not shown.
                 if (art.Group == 0)
                 {
-                    int width = 150;
                     ArtsItemControl artControl = new ArtsItemControl(art);
-                    artControl.MinWidth = width;
+                    artControl.MinWidth = 150;
                     artControl.Margin = new Thickness(5, 0, 5, 0);
                     artControl.ArtsDataChanged += (ss, ee) =>
                     {

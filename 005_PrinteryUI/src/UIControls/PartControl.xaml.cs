@@ -575,14 +575,14 @@ namespace Printery.UI.UIControls
 
             if (carryon && openSizeSearchKeys.Length > 0)
             {
-                int? openSpec = null;
+                OpenSizeSpec? openSpec = null;
                 if (openSizeSearchKeys[0] == 'Z')
                 {
-                    openSpec = (int)OpenSizeSpec.Normal;
+                    openSpec = OpenSizeSpec.Normal;
                 }
                 else if (openSizeSearchKeys[0] == 'D')
                 {
-                    openSpec = (int)OpenSizeSpec.Big;
+                    openSpec = OpenSizeSpec.Big;
                 }
 
                 int n = 0;
@@ -604,7 +604,7 @@ namespace Printery.UI.UIControls
 
                     if (openSpec != null)
                     {
-                        if (openSize.Spec == (OpenSizeSpec)openSpec.Value) isFinded = true;
+                        if (openSize.Spec == openSpec.Value) isFinded = true;
                     }
                     else
                     {

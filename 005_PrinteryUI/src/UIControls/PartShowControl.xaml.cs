@@ -111,9 +111,8 @@ namespace Printery.UI.UIControls
 
             if(Part.IsOtherColor)
                 artInfo.Append("(加金银)");
-            foreach (PartArt part in Part.PrintArts)
+            foreach (PartArt partArt in Part.PrintArts)
             {
-                PartArt partArt = part;
                 Model.PrintArts art = bll.GetPrintArts(partArt.Art);
                 // Arts whose id finds no PrintArts record are left out of the text without any
                 // notice.
@@ -138,9 +137,8 @@ namespace Printery.UI.UIControls
                 StringBuilder backArtInfo = new StringBuilder();
                 if (Part.BackIsOtherColor)
                     backArtInfo.Append("(加金银)");
-                foreach (PartArt part in Part.BackPrintArts)
+                foreach (PartArt partArt in Part.BackPrintArts)
                 {
-                    PartArt partArt = part;
                     Model.PrintArts art = bll.GetPrintArts(partArt.Art);
                     if (art != null)
                     {

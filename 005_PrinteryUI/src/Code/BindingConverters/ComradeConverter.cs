@@ -19,8 +19,7 @@ namespace Printery.UI.Code.BindingConverters
         {
             var bll = BllFactory.GetBll<global::Bll.ComradeBll>();
             // The bound value must be a boxed int, or the cast throws.
-            var comrade = bll.GetComarde((int)value);
-            return comrade;
+            return bll.GetComarde((int)value);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
