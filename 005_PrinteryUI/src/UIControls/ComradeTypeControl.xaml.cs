@@ -13,7 +13,6 @@ namespace Printery.UI.UIControls
 
 		static ComradeTypeControl()
 		{
-			CormadeTypeProperty = null;
 			// Registered without a change callback, so nothing reacts when CormadeType changes.
 			CormadeTypeProperty = DependencyProperty.Register("CormadeType", typeof(ComradeType),
 			                                                  typeof(ComradeTypeControl));

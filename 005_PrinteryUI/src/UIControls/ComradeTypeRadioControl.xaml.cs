@@ -14,7 +14,6 @@ namespace Printery.UI.UIControls
 
 		static ComradeTypeRadioControl()
 		{
-			ComradeTypeProperty = null;
 			var metadata = new FrameworkPropertyMetadata();
 			// Checks the radio button matching the new value. The callback only fires on a real
 			// change, so the initial default checks no button.

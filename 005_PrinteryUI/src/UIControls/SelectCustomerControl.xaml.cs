@@ -39,7 +39,6 @@ namespace Printery.UI.UIControls
             CustomerNameProperty = DependencyProperty.Register("CustomerName", typeof(string), typeof(SelectCustomerControl),
                                                                new FrameworkPropertyMetadata(new PropertyChangedCallback((d, e) =>
                                                                {
-                                                                   var sc = (SelectCustomerControl)d;
                                                                })));
 
         }

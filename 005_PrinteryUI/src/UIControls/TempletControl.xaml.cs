@@ -75,7 +75,7 @@ namespace Printery.UI.UIControls
                                                            tc.OnTempletsCollectionChanged();
                                                        }
 
-                                                 ) {  } );
+                                                 ));
 
             // Only a change callback is given, so the default value is 0.
             FactoryProperty = DependencyProperty.Register("Factory",
