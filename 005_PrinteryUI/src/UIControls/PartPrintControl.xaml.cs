@@ -59,10 +59,10 @@ namespace Printery.UI.UIControls
             lbOther.Content = sbOther.ToString();
 
             OpenSizeBll openSizeBll = BllFactory.GetBll<OpenSizeBll>();
-            OpenSize sizeSpecs = openSizeBll.GetOpenSize(part.OpenSize);
+            OpenSize openSize = openSizeBll.GetOpenSize(part.OpenSize);
 
             // An open size with no record shows as empty rather than failing.
-            this.lbOpenSize.Content = sizeSpecs == null ? "" : string.Format("{0}{1}开", EnumUtils.GetName(sizeSpecs.Spec), sizeSpecs.Papers);
+            this.lbOpenSize.Content = openSize == null ? "" : string.Format("{0}{1}开", EnumUtils.GetName(openSize.Spec), openSize.Papers);
 
             StringBuilder sbManuscrpt = new StringBuilder();
             var mBll = BllFactory.GetBll<ManuscriptBll>();
@@ -72,9 +72,9 @@ namespace Printery.UI.UIControls
             }
             lbManuscript.Text = sbManuscrpt.ToString().TrimEnd();
 
-            var mBlls = BllFactory.GetBll<PrintMachineBll>();
-            var printMachine1 = mBlls.GetPrintMachine(part.Machine);
-            lbMachine.Content = printMachine1 == null ? "" : printMachine1.Name;
+            var machineBll = BllFactory.GetBll<PrintMachineBll>();
+            var machine = machineBll.GetPrintMachine(part.Machine);
+            lbMachine.Content = machine == null ? "" : machine.Name;
             lbPrintMode.Content = EnumUtils.GetName(part.PrintMode);
 
             var artBll = BllFactory.GetBll<PrintArtsBll>();
@@ -213,17 +213,17 @@ namespace Printery.UI.UIControls
             lbRemark.Text = string.Format("{0} {1}", part.MaterialRemark, part.PrintRemark);
 
             StringBuilder sbTemplet = new StringBuilder();
-            var comarde = BllFactory.GetBll<ComradeBll>();
-            string processName = null;
+            var comradeBll = BllFactory.GetBll<ComradeBll>();
+            string factoryName = null;
             // The partner name comes from the first templet with Factory above 0 that has a
             // record. A Factory with no record keeps the search going, and later templets never
             // replace a found name.
             foreach (Templet t in part.Templets)
             {
-                if (string.IsNullOrEmpty(processName) && t.Factory > 0)
+                if (string.IsNullOrEmpty(factoryName) && t.Factory > 0)
                 {
-                    var c = comarde.GetComarde(t.Factory);
-                    if (c != null) processName = c.Name;
+                    var c = comradeBll.GetComarde(t.Factory);
+                    if (c != null) factoryName = c.Name;
                 }
 
                 sbTemplet.AppendFormat("{0}{1}{2}{3} ",
@@ -234,7 +234,7 @@ namespace Printery.UI.UIControls
             }
             // The partner is put in front only after the loop, because it is known only once all
             // templets are scanned.
-            if (!string.IsNullOrEmpty(processName)) sbTemplet.Insert(0, "外协单位：" + processName + "  ");
+            if (!string.IsNullOrEmpty(factoryName)) sbTemplet.Insert(0, "外协单位：" + factoryName + "  ");
             lbTemplet.Text = sbTemplet.ToString().TrimEnd();
         }
     }
