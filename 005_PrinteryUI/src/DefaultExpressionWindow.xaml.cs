@@ -61,9 +61,9 @@ namespace Printery.UI
             {
                 PrintArtsCalculate pCalculate = aCalculateBll.GetPrintArtsCalculateByTempletTypeMachine(pa.PrintArtsID, 0, 0);
                 if (pCalculate == null) pCalculate = new PrintArtsCalculate() { PrintArts = pa.PrintArtsID };
-                PrintArtsCalculatorConfigControl config2 = new PrintArtsCalculatorConfigControl(pa);
-                config2.Config = pCalculate;
-                config2.Delete += delegate(object s, PrintArtsCalculatorConfigControl.PrintArtsConfigEventArgs e) 
+                PrintArtsCalculatorConfigControl configControl = new PrintArtsCalculatorConfigControl(pa);
+                configControl.Config = pCalculate;
+                configControl.Delete += delegate(object s, PrintArtsCalculatorConfigControl.PrintArtsConfigEventArgs e) 
                 {
                     try
                     {
@@ -78,7 +78,7 @@ namespace Printery.UI
                         ShowException(ex, "删除印刷工艺费用计算设置失败");
                     }
                 };
-                config2.Save += delegate(object s, PrintArtsCalculatorConfigControl.PrintArtsConfigEventArgs e) 
+                configControl.Save += delegate(object s, PrintArtsCalculatorConfigControl.PrintArtsConfigEventArgs e) 
                 {
                     // Input rules on the control must all pass before anything is written.
                     if (ValidateRuleHelper.GetHasError((DependencyObject)s))
@@ -111,7 +111,7 @@ namespace Printery.UI
                     }
                 };
 
-                spPrintArts.Children.Add(config2);
+                spPrintArts.Children.Add(configControl);
             }
 
             PostProcessTypeBll ptBll = BllFactory.GetBll<PostProcessTypeBll>();
@@ -121,9 +121,9 @@ namespace Printery.UI
             {
                 PostProcessCalculate pCalculate = pCalculateBll.GetPostProcessCalculateByTempletTypeMachine(pt.PostProcessTypeID, 0, 0);
                 if (pCalculate == null) pCalculate = new PostProcessCalculate() { PostProcessType = pt.PostProcessTypeID };
-                PostProcessCalculatorConfigControl config2 = new PostProcessCalculatorConfigControl(pt);
-                config2.Config = pCalculate;
-                config2.Delete += delegate(object s, PostProcessCalculatorConfigControl.PostProcessConfigEventArgs e)
+                PostProcessCalculatorConfigControl configControl = new PostProcessCalculatorConfigControl(pt);
+                configControl.Config = pCalculate;
+                configControl.Delete += delegate(object s, PostProcessCalculatorConfigControl.PostProcessConfigEventArgs e)
                 {
                     try
                     {
@@ -138,7 +138,7 @@ namespace Printery.UI
                         ShowException(ex, "删除后加工费用计算设置失败");
                     }
                 };
-                config2.Save += delegate(object s, PostProcessCalculatorConfigControl.PostProcessConfigEventArgs e)
+                configControl.Save += delegate(object s, PostProcessCalculatorConfigControl.PostProcessConfigEventArgs e)
                 {
                     if (ValidateRuleHelper.GetHasError((DependencyObject)s))
                     {
@@ -166,7 +166,7 @@ namespace Printery.UI
                     }
                 };
 
-                spPostProcess.Children.Add(config2);
+                spPostProcess.Children.Add(configControl);
             }
 
             // Set last so the bindings first see a filled Templet list. Templet raises no change

@@ -317,8 +317,8 @@ namespace Printery.UI
         {
             if (CurrentMaterial == null)
                 return;
-            Label btn = (Label)sender;
-            CurrentMaterial.Unit = btn.Content as string;
+            Label label = (Label)sender;
+            CurrentMaterial.Unit = label.Content as string;
         }
 
         private void WindowClosing(object sender, CancelEventArgs e)

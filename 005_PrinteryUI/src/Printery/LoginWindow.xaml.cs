@@ -169,7 +169,7 @@ namespace Printery
                         }
                         
                         ////打开主窗口
-                        Action action2 = () =>
+                        Action openMainWindow = () =>
                             {
                                 ShowMessage("数据加载中...", false);
                                 try
@@ -191,7 +191,7 @@ namespace Printery
                                 mw.Show();
                                 this.Close();
                             };
-                        this.Dispatcher.BeginInvoke(action2);
+                        this.Dispatcher.BeginInvoke(openMainWindow);
 
 
                     }

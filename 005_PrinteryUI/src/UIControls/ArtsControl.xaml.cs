@@ -34,8 +34,8 @@ namespace Printery.UI.UIControls
                             ((ObservableCollection<PartArt>)e.OldValue).CollectionChanged -= uc.artsChanged;
                         uc.PartArtsChanged();
 
-                        ObservableCollection<PartArt> NewArts = (ObservableCollection<PartArt>)e.NewValue;
-                        if (NewArts != null)
+                        ObservableCollection<PartArt> newArts = (ObservableCollection<PartArt>)e.NewValue;
+                        if (newArts != null)
                         {
                             uc.artsChanged = (ss, ee) =>
                             {
@@ -51,7 +51,7 @@ namespace Printery.UI.UIControls
                                     Debug.WriteLine(ex);
                                 }
                             };
-                            NewArts.CollectionChanged += uc.artsChanged;
+                            newArts.CollectionChanged += uc.artsChanged;
                         }
                     })
                 )

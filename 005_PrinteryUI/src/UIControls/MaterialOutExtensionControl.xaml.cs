@@ -21,8 +21,8 @@ namespace Printery.UI.UIControls
         {
             PartProperty = DependencyProperty.Register("Part", typeof(int), typeof(MaterialOutExtensionControl), new FrameworkPropertyMetadata((d, e) =>
             {
-                MaterialOutExtensionControl button = (MaterialOutExtensionControl)d;
-                button.OnPartChanged();
+                MaterialOutExtensionControl control = (MaterialOutExtensionControl)d;
+                control.OnPartChanged();
             }));
         }
 

@@ -121,11 +121,11 @@ namespace Printery.UI.UIControls {
 		#endregion
 
 		/// <summary>
-		/// A null arts gives PostProcessType 0 and no input control.
+		/// A null postProcessType gives PostProcessType 0 and no input control.
 		/// </summary>
-		public PostProcessItemControl(Model.PostProcessType arts)
+		public PostProcessItemControl(Model.PostProcessType postProcessType)
 			: this() {
-			PostProcess = arts;
+			PostProcess = postProcessType;
 
 			Data.PostProcessType = PostProcess != null ? PostProcess.PostProcessTypeID : 0;
 

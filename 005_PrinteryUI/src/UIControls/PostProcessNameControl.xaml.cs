@@ -33,11 +33,11 @@ namespace Printery.UI.UIControls
                 new FrameworkPropertyMetadata(0, (d, e) =>
                 {
                     PostProcessNameControl control = (PostProcessNameControl)d;
-                    control.PrintArtChanged();
+                    control.PostProcessChanged();
                 }));
         }
 
-        private void PrintArtChanged()
+        private void PostProcessChanged()
         {
             // Ids of 0 or below show an empty label. Positive ids are looked up by name on each
             // change.

@@ -75,9 +75,9 @@ namespace Printery.UI.UIControls
                 {
                     if( CustomerName != SelectedCustomer.Name) 
                     {
-                        var temp = CustomerName;
+                        var typedName = CustomerName;
                         SelectCustomer(null);
-                        CustomerName = temp;
+                        CustomerName = typedName;
                         txtName.SelectionStart = txtName.Text.Length;
                     }
                     

@@ -23,18 +23,18 @@ namespace Printery.UI.UIControls
 			TempletsProperty = DependencyProperty.Register("Templets", typeof(ObservableCollection<Templet>), typeof(TempletShowControl),
 				new FrameworkPropertyMetadata((d, e) =>
 				{
-					TempletShowControl obj = (TempletShowControl)d;
+					TempletShowControl control = (TempletShowControl)d;
 					if (e.OldValue != null)
-						((ObservableCollection<Templet>)e.OldValue).CollectionChanged -= obj.templetsChanged;
+						((ObservableCollection<Templet>)e.OldValue).CollectionChanged -= control.templetsChanged;
 					var templetsCollection = (ObservableCollection<Templet>)e.NewValue;
 					if (templetsCollection != null)
 					{
-						obj.templetsChanged = (ss, ee) => { obj.OnTempletsCollectionChanged(); };
-						templetsCollection.CollectionChanged += obj.templetsChanged;
+						control.templetsChanged = (ss, ee) => { control.OnTempletsCollectionChanged(); };
+						templetsCollection.CollectionChanged += control.templetsChanged;
 					}
 					// Runs on every assignment; with null the refresh returns early and the rows
 					// keep their last values.
-					obj.OnTempletsChanged();
+					control.OnTempletsChanged();
 
 				}));
 
