@@ -58,7 +58,7 @@ namespace Bll
         public void DeleteComrade(int comradeID)
         {
             // Checked before the transaction so a missing comrade gives a clear error.
-            Printery.Model.Comrade comrade = this.GetComarde(comradeID);
+            Printery.Model.Comrade comrade = this.GetComrade(comradeID);
             if (comrade == null) throw new Printery.Common.Exceptions.BllException("没找到相应的往来单位");
 
             try
@@ -118,7 +118,7 @@ namespace Bll
         /// </summary>
         /// <param name="comradeID"></param>
         /// <returns></returns>
-        public Printery.Model.Comrade GetComarde(int comradeID)
+        public Printery.Model.Comrade GetComrade(int comradeID)
         {
             try
             {

@@ -72,7 +72,7 @@ namespace Printery.UI
             };
             topNode.DataContext = processing;
 
-            Comrade customer = BllFactory.GetBll<ComradeBll>().GetComarde(processing.Customer);
+            Comrade customer = BllFactory.GetBll<ComradeBll>().GetComrade(processing.Customer);
             ucCustomer.SelectedCustomer = customer;
             ucCustomer.CustomerName = customer == null ? "" : customer.Name;
             ucQuotation.Customer = processing.Customer;

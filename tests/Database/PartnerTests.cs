@@ -26,7 +26,7 @@ namespace Printery.Tests.Database
             Assert.Equal(95, BllFactory.GetBll<DiscountBll>().GetDiscountByCustomer(c.ComradeID).Materials);
             c.Tel = "123";
             bll.UpdateComrade(c);
-            Assert.Equal("123", bll.GetComarde(c.ComradeID).Tel);
+            Assert.Equal("123", bll.GetComrade(c.ComradeID).Tel);
             bll.UpdateComrade(c, new Discount { Materials = 85 });
             Assert.Equal(85, Assert.Single(BllFactory.GetBll<DiscountBll>().GetDiscountList(c.ComradeID)).Materials);
             Assert.Single(bll.GetComradeByName(name, ComradeType.Customer));
@@ -38,7 +38,7 @@ namespace Printery.Tests.Database
             Assert.Single(bll.GetComradeList(1, name, ComradeType.Customer));
             Assert.Contains(bll.GetComradeList(ComradeType.Customer), x => x.ComradeID == c.ComradeID);
             bll.DeleteComrade(c.ComradeID);
-            Assert.Null(bll.GetComarde(c.ComradeID));
+            Assert.Null(bll.GetComrade(c.ComradeID));
             Assert.Null(BllFactory.GetBll<DiscountBll>().GetDiscountByCustomer(c.ComradeID));
         }
 
@@ -70,7 +70,7 @@ namespace Printery.Tests.Database
             {
                 BllFactory.GetBll<ComradeBll>().DeleteComrade(c.ComradeID);
             }
-            Assert.NotNull(BllFactory.GetBll<ComradeBll>().GetComarde(c.ComradeID));
+            Assert.NotNull(BllFactory.GetBll<ComradeBll>().GetComrade(c.ComradeID));
             Assert.NotNull(BllFactory.GetBll<DiscountBll>().GetDiscountByCustomer(c.ComradeID));
         }
     }

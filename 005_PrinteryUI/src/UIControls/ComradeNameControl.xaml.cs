@@ -49,7 +49,7 @@ namespace Printery.UI.UIControls
         {
 
             ComradeBll comradebll = BllFactory.GetBll<ComradeBll>();
-            Comrade comrade = comradebll.GetComarde(Comrade);
+            Comrade comrade = comradebll.GetComrade(Comrade);
             // An unknown staff number clears the label rather than keeping the previous name.
             Content = comrade != null ? comrade.Name : "";
             

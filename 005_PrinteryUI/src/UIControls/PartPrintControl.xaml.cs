@@ -222,7 +222,7 @@ namespace Printery.UI.UIControls
             {
                 if (string.IsNullOrEmpty(factoryName) && t.Factory > 0)
                 {
-                    var c = comradeBll.GetComarde(t.Factory);
+                    var c = comradeBll.GetComrade(t.Factory);
                     if (c != null) factoryName = c.Name;
                 }
 

@@ -19,7 +19,7 @@ namespace Printery.UI.Code.BindingConverters
         {
             var bll = BllFactory.GetBll<global::Bll.ComradeBll>();
             // The bound value must be a boxed int, or the cast throws.
-            return bll.GetComarde((int)value);
+            return bll.GetComrade((int)value);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)

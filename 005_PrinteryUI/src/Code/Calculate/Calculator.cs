@@ -86,7 +86,7 @@ namespace Printery.UI.Code.Calculate
             if (customer > 0)
             {
                 global::Bll.ComradeBll comradeBll = BllFactory.GetBll<global::Bll.ComradeBll>();
-                Model.Comrade customerModel = comradeBll.GetComarde(customer);
+                Model.Comrade customerModel = comradeBll.GetComrade(customer);
 
                 customerDescribe = string.Format("客户({0})", customerModel != null ? customerModel.Name : "");
             }

@@ -99,7 +99,7 @@ namespace Printery.UI.Code.Calculate
         public static void CalculateTotal(this Processing p)
         {
             Discount d = p.Customer > 0 ? BllFactory.GetBll<global::Bll.DiscountBll>().GetDiscountByCustomer(p.Customer) : null;
-            Comrade c = d == null && p.Customer > 0 ? BllFactory.GetBll<global::Bll.ComradeBll>().GetComarde(p.Customer) : null;
+            Comrade c = d == null && p.Customer > 0 ? BllFactory.GetBll<global::Bll.ComradeBll>().GetComrade(p.Customer) : null;
             int materialRatio = c == null ? 100 : GetRatio(c.MaterialFeeRatio, EnvironmentKeys.DEFAULT_MATERIAL_RATIO);
             int feeRatio = c == null ? 100 : GetRatio(c.FeeRatio, EnvironmentKeys.DEFAULT_FEE_RATIO);
             p.MaterialsDiscount = d == null ? materialRatio : d.Materials ?? 100;
