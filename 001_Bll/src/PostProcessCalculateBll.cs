@@ -155,7 +155,7 @@ namespace Bll
         /// <param name="machineID"></param>
         /// <param name="customer"></param>
         /// <returns></returns>
-        public Printery.Model.PostProcessCalculate GetPostProcessCalculateByTempletTypeMachine(int postProcessType, int? machineID, int? customer)
+        public Printery.Model.PostProcessCalculate GetPostProcessCalculateByTypeMachine(int postProcessType, int? machineID, int? customer)
         {
             // Each null filter is skipped, so a null machine or customer matches any value.
             List<Printery.Model.PostProcessCalculate> list = GetPostProcessCalculateCache().FindAll(d => d.PostProcessType == postProcessType);

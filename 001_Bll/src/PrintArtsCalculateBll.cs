@@ -147,7 +147,7 @@ namespace Bll
         /// The machine and customer filters apply only when given. Among the matches, the lowest ID
         /// wins; returns null when nothing matches.
         /// </summary>
-        public PrintArtsCalculate GetPrintArtsCalculateByTempletTypeMachine(int printArts, int? machineID, int? customer)
+        public PrintArtsCalculate GetPrintArtsCalculateByPrintArtsMachine(int printArts, int? machineID, int? customer)
         {
             List<PrintArtsCalculate> list = GetPrintArtsCalculateCache().FindAll(d => d.PrintArts == printArts);
 

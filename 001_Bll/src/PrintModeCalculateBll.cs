@@ -97,11 +97,11 @@ namespace Bll
             }
         }
 
-        public PrintModeCalculate GetPrintModeCalculateByTempletTypeMachine(int printMode, int machineID)
+        public PrintModeCalculate GetPrintModeCalculateByPrintModeMachine(int printMode, int machineID)
         {
             try
             {
-                return mCalculateDal.GetPrintModeCalculateByTempletTypeMachine(printMode, machineID);
+                return mCalculateDal.GetPrintModeCalculateByPrintModeMachine(printMode, machineID);
             }
             catch (Exception ex)
             {

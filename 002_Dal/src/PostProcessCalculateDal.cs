@@ -157,7 +157,7 @@ namespace Dal
         /// Finds the formula for a finishing type, optionally narrowed by press and customer, and
         /// returns null if nothing matches.
         /// </summary>
-        public PostProcessCalculate GetPostProcessCalculateByTempletTypeMachine(int postProcessType,int? machineID,int? customer)
+        public PostProcessCalculate GetPostProcessCalculateByTypeMachine(int postProcessType,int? machineID,int? customer)
         {
             PostProcessCalculate pCalculate = null;
 

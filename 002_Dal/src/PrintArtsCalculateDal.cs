@@ -162,7 +162,7 @@ namespace Dal
         /// <param name="machineID">机台</param>
         /// <param name="customer">客户</param>
         /// <returns></returns>
-        public PrintArtsCalculate GetPrintArtsCalculateByTempletTypeMachine(int printArts ,int? machineID, int? customer)
+        public PrintArtsCalculate GetPrintArtsCalculateByPrintArtsMachine(int printArts ,int? machineID, int? customer)
         {
             // The process is always matched; machine and customer each narrow the search only when
             // given, so a null argument matches any value in that column rather than a null one.

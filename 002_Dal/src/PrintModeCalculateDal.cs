@@ -160,7 +160,7 @@ namespace Dal
         /// <param name="printMode">印刷方式</param>
         /// <param name="machineID">机台</param>
         /// <returns></returns>
-        public PrintModeCalculate GetPrintModeCalculateByTempletTypeMachine(int printMode,int machineID)
+        public PrintModeCalculate GetPrintModeCalculateByPrintModeMachine(int printMode,int machineID)
         {
             // Nothing here stops several rows sharing one machine and mode; if they do, whichever
             // row the database returns first is used, with no ordering applied.

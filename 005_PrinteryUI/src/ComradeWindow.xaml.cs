@@ -423,7 +423,7 @@ namespace Printery.UI
             List<PrintArts> listPrintArts = paBll.GetAllPrintArts();
             foreach (PrintArts pa in listPrintArts)
             {
-                PrintArtsCalculate cal = aCalculateBll.GetPrintArtsCalculateByTempletTypeMachine(pa.PrintArtsID, machine, comrade);
+                PrintArtsCalculate cal = aCalculateBll.GetPrintArtsCalculateByPrintArtsMachine(pa.PrintArtsID, machine, comrade);
                 if (cal == null)
                     cal = new PrintArtsCalculate() { PrintArts = pa.PrintArtsID, PrintMachine = machine, Customer = comrade };
 
@@ -480,7 +480,7 @@ namespace Printery.UI
             {
                 // Post-process settings are looked up with machine 0. They are per customer only
                 // and do not follow the selected machine.
-                PostProcessCalculate cal = pCalBll.GetPostProcessCalculateByTempletTypeMachine(pp.PostProcessTypeID, 0, comrade);
+                PostProcessCalculate cal = pCalBll.GetPostProcessCalculateByTypeMachine(pp.PostProcessTypeID, 0, comrade);
                 if (cal == null)
                     cal = new PostProcessCalculate() { PostProcessType = pp.PostProcessTypeID, PrintMachine = 0, Customer = comrade };
 

@@ -59,7 +59,7 @@ namespace Printery.UI
             List<PrintArts> allPrintArts = paBll.GetAllPrintArts();
             foreach (PrintArts pa in allPrintArts)
             {
-                PrintArtsCalculate pCalculate = aCalculateBll.GetPrintArtsCalculateByTempletTypeMachine(pa.PrintArtsID, 0, 0);
+                PrintArtsCalculate pCalculate = aCalculateBll.GetPrintArtsCalculateByPrintArtsMachine(pa.PrintArtsID, 0, 0);
                 if (pCalculate == null) pCalculate = new PrintArtsCalculate() { PrintArts = pa.PrintArtsID };
                 PrintArtsCalculatorConfigControl configControl = new PrintArtsCalculatorConfigControl(pa);
                 configControl.Config = pCalculate;
@@ -119,7 +119,7 @@ namespace Printery.UI
             List<PostProcessType> allType = ptBll.GetAllPostProcessType();
             foreach (PostProcessType pt in allType)
             {
-                PostProcessCalculate pCalculate = pCalculateBll.GetPostProcessCalculateByTempletTypeMachine(pt.PostProcessTypeID, 0, 0);
+                PostProcessCalculate pCalculate = pCalculateBll.GetPostProcessCalculateByTypeMachine(pt.PostProcessTypeID, 0, 0);
                 if (pCalculate == null) pCalculate = new PostProcessCalculate() { PostProcessType = pt.PostProcessTypeID };
                 PostProcessCalculatorConfigControl configControl = new PostProcessCalculatorConfigControl(pt);
                 configControl.Config = pCalculate;

@@ -62,8 +62,8 @@ namespace Printery.Tests.Database
             var a2 = new PrintArtsCalculate { PrintMachine = 9003, PrintArts = 1, Config = "<a2/>" };
             var b = new PrintArtsCalculate { PrintMachine = 9003, PrintArts = 2, Customer = 7, Config = "<b/>" };
             bll.UpdateMachineCalculate(9003, new List<PrintArtsCalculate> { a2, b });
-            Assert.Equal("<a2/>", bll.GetPrintArtsCalculateByTempletTypeMachine(1, 9003, 0).Config);
-            Assert.Equal("<b/>", bll.GetPrintArtsCalculateByTempletTypeMachine(2, 9003, 7).Config);
+            Assert.Equal("<a2/>", bll.GetPrintArtsCalculateByPrintArtsMachine(1, 9003, 0).Config);
+            Assert.Equal("<b/>", bll.GetPrintArtsCalculateByPrintArtsMachine(2, 9003, 7).Config);
             Assert.Equal("<a2/>", DalFactory.GetDal<PrintArtsCalculateDal>().GetPrintArtsCalculate(a.PrintArtsCalculateID).Config);
             bll.UpdateMachineCalculate(9003, new List<PrintArtsCalculate> { b });
             bll.DeletePrintArtsCalculate(b.PrintArtsCalculateID);
@@ -80,8 +80,8 @@ namespace Printery.Tests.Database
             var a2 = new PostProcessCalculate { PrintMachine = 9004, PostProcessType = 1, Config = "<a2/>" };
             var b = new PostProcessCalculate { PrintMachine = 9004, PostProcessType = 2, Customer = 7, Config = "<b/>" };
             bll.UpdateMachineCalculate(9004, new List<PostProcessCalculate> { a2, b });
-            Assert.Equal("<a2/>", bll.GetPostProcessCalculateByTempletTypeMachine(1, 9004, 0).Config);
-            Assert.Equal("<b/>", bll.GetPostProcessCalculateByTempletTypeMachine(2, 9004, 7).Config);
+            Assert.Equal("<a2/>", bll.GetPostProcessCalculateByTypeMachine(1, 9004, 0).Config);
+            Assert.Equal("<b/>", bll.GetPostProcessCalculateByTypeMachine(2, 9004, 7).Config);
             Assert.Equal("<a2/>", DalFactory.GetDal<PostProcessCalculateDal>().GetPostProcessCalculate(a.PostProcessCalculateID).Config);
             bll.UpdateMachineCalculate(9004, new List<PostProcessCalculate> { b });
             bll.DeletePostProcessCalculate(b.PostProcessCalculateID);
@@ -97,7 +97,7 @@ namespace Printery.Tests.Database
             var a2 = new PrintModeCalculate { PrintMachine = 9005, PrintMode = 1, Expression = "a2" };
             var b = new PrintModeCalculate { PrintMachine = 9005, PrintMode = 2, Expression = "b" };
             bll.UpdateMachineCalculate(9005, new List<PrintModeCalculate> { a2, b });
-            Assert.Equal("a2", bll.GetPrintModeCalculateByTempletTypeMachine(1, 9005).Expression);
+            Assert.Equal("a2", bll.GetPrintModeCalculateByPrintModeMachine(1, 9005).Expression);
             Assert.Equal("b", bll.GetPrintModeCalculate(b.PrintModeCalculateID).Expression);
             bll.UpdateMachineCalculate(9005, new List<PrintModeCalculate> { b });
             Assert.Null(bll.GetPrintModeCalculate(a.PrintModeCalculateID));

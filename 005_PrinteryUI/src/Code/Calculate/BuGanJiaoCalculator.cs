@@ -37,16 +37,16 @@ namespace Printery.UI.Code.Calculate
             // The rule lookup falls back in order: the given customer and machine, then customer
             // 0, then machine 0 as well.
             PrintArtsCalculateBll pacBll = BllFactory.GetBll<PrintArtsCalculateBll>();
-            PrintArtsCalculate pc = pacBll.GetPrintArtsCalculateByTempletTypeMachine(partArt.Art, machine, customer);
+            PrintArtsCalculate pc = pacBll.GetPrintArtsCalculateByPrintArtsMachine(partArt.Art, machine, customer);
             if (pc == null && customer > 0)
             {
                 customer = 0;
-                pc = pacBll.GetPrintArtsCalculateByTempletTypeMachine(partArt.Art, machine, customer);
+                pc = pacBll.GetPrintArtsCalculateByPrintArtsMachine(partArt.Art, machine, customer);
             }
             if (pc == null && machine > 0)
             {
                 machine = 0;
-                pc = pacBll.GetPrintArtsCalculateByTempletTypeMachine(partArt.Art, machine, customer);
+                pc = pacBll.GetPrintArtsCalculateByPrintArtsMachine(partArt.Art, machine, customer);
             }
             if (pc == null)
             {

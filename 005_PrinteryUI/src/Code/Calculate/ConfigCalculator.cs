@@ -25,7 +25,7 @@ namespace Printery.UI.Code.Calculate
             int machine = part.Machine;
             int customer = p.Customer;
             var bll = BllFactory.GetBll<global::Bll.PrintArtsCalculateBll>();
-            PrintArtsCalculate cal = FeeCalculateExtension.FindRule((m, c) => bll.GetPrintArtsCalculateByTempletTypeMachine(partArt.Art, m, c), ref machine, ref customer);
+            PrintArtsCalculate cal = FeeCalculateExtension.FindRule((m, c) => bll.GetPrintArtsCalculateByPrintArtsMachine(partArt.Art, m, c), ref machine, ref customer);
             if (cal == null)
             {
                 result.Errors.Add("没有配置" + pa.Name + "费用计算规则");
@@ -114,7 +114,7 @@ namespace Printery.UI.Code.Calculate
             int machine = 0;
             int customer = p.Customer;
             var bll = BllFactory.GetBll<global::Bll.PostProcessCalculateBll>();
-            PostProcessCalculate cal = FeeCalculateExtension.FindRule((m, c) => bll.GetPostProcessCalculateByTempletTypeMachine(postProcess.PostProcessType, m, c), ref machine, ref customer);
+            PostProcessCalculate cal = FeeCalculateExtension.FindRule((m, c) => bll.GetPostProcessCalculateByTypeMachine(postProcess.PostProcessType, m, c), ref machine, ref customer);
             if (cal == null)
             {
                 result.Errors.Add("没有配置" + type.Name + "费用计算规则");

@@ -36,7 +36,7 @@ namespace Printery.UI.Code.Calculate
 
             global::Bll.PrintArtsCalculateBll paCalculateBll = BllFactory.GetBll<global::Bll.PrintArtsCalculateBll>();
             Model.PrintArtsCalculate paCalculate =
-                paCalculateBll.GetPrintArtsCalculateByTempletTypeMachine(partArt.Art, machine, customer);
+                paCalculateBll.GetPrintArtsCalculateByPrintArtsMachine(partArt.Art, machine, customer);
 
             // Fallback order is customer and machine, then machine only, then the default rule
             // with both zero. A customer rule with no machine is never looked up when machine is
@@ -46,7 +46,7 @@ namespace Printery.UI.Code.Calculate
                 //尝试取出模板设置的价格
                 customer = 0;
                 paCalculate =
-                    paCalculateBll.GetPrintArtsCalculateByTempletTypeMachine(partArt.Art, machine, customer);
+                    paCalculateBll.GetPrintArtsCalculateByPrintArtsMachine(partArt.Art, machine, customer);
             }
 
             if (paCalculate == null && machine > 0)
@@ -54,7 +54,7 @@ namespace Printery.UI.Code.Calculate
                 //尝试取出模板设置的价格
                 machine = 0;
                 paCalculate =
-                    paCalculateBll.GetPrintArtsCalculateByTempletTypeMachine(partArt.Art, machine, customer);
+                    paCalculateBll.GetPrintArtsCalculateByPrintArtsMachine(partArt.Art, machine, customer);
             }
 
             if (paCalculate == null)

@@ -36,18 +36,18 @@ namespace Printery.UI.Code.Calculate
             PrintArtsCalculateBll calBll = BllFactory.GetBll<PrintArtsCalculateBll>();
             // Lookup order is customer with machine, then customer 0 with machine, then customer 0
             // with machine 0. A customer rule for machine 0 is never tried.
-            PrintArtsCalculate cal = calBll.GetPrintArtsCalculateByTempletTypeMachine(partArt.Art, machine, customer);
+            PrintArtsCalculate cal = calBll.GetPrintArtsCalculateByPrintArtsMachine(partArt.Art, machine, customer);
 
             if (cal == null && customer > 0)
             {
                 customer = 0;
-                cal = calBll.GetPrintArtsCalculateByTempletTypeMachine(partArt.Art, machine, customer);
+                cal = calBll.GetPrintArtsCalculateByPrintArtsMachine(partArt.Art, machine, customer);
             }
 
             if (cal == null && machine > 0)
             {
                 machine = 0;
-                cal = calBll.GetPrintArtsCalculateByTempletTypeMachine(partArt.Art, machine, customer);
+                cal = calBll.GetPrintArtsCalculateByPrintArtsMachine(partArt.Art, machine, customer);
             }
 
             if (cal == null) //如果还是没有找到，说明没有进行设置

@@ -33,18 +33,18 @@ namespace Printery.UI.Code.Calculate
             int customer = p.Customer;
             PostProcessCalculateBll calculateBll = BllFactory.GetBll<PostProcessCalculateBll>();
             PostProcessCalculate ppCalc = 
-                calculateBll.GetPostProcessCalculateByTempletTypeMachine(postProcess.PostProcessType, machine, customer);
+                calculateBll.GetPostProcessCalculateByTypeMachine(postProcess.PostProcessType, machine, customer);
             // No rule for this customer falls back to the general rule stored under customer 0.
             if (ppCalc == null && customer>0)
             {
                 customer = 0;
-                ppCalc = calculateBll.GetPostProcessCalculateByTempletTypeMachine(
+                ppCalc = calculateBll.GetPostProcessCalculateByTypeMachine(
                     postProcess.PostProcessType, machine, customer);
             }
             if (ppCalc == null && machine > 0)
             {
                 machine = 0;
-                ppCalc = calculateBll.GetPostProcessCalculateByTempletTypeMachine(
+                ppCalc = calculateBll.GetPostProcessCalculateByTypeMachine(
                     postProcess.PostProcessType, machine, customer);
             }
             if (ppCalc == null)
