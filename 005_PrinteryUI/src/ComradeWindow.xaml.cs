@@ -80,7 +80,7 @@ namespace Printery.UI
                     ComradeWindow f = (ComradeWindow)d;
                     if (e.OldValue != null)
                         ((Comrade)e.OldValue).PropertyChanged -= f.comradeChanged;
-                    f.CurrentComradeChnaged();
+                    f.CurrentComradeChanged();
                 })));
         }
 
@@ -107,7 +107,7 @@ namespace Printery.UI
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             CustomerStatistics.AddFunctionUsage(FunctionIDList.COMRADE_MANAGE);
-            // IsEnabled = false keeps the tab unusable even when CurrentComradeChnaged later makes
+            // IsEnabled = false keeps the tab unusable even when CurrentComradeChanged later makes
             // it visible for a customer.
             if (!AppContext.HasPermission(Permissions.FeeConfig))
             {
@@ -156,7 +156,7 @@ namespace Printery.UI
         /// Runs on every assignment of CurrentComrade: a new blank, a grid selection, or a reset
         /// after save, delete, cancel or reload.
         /// </summary>
-        private void CurrentComradeChnaged()
+        private void CurrentComradeChanged()
         {
             // ComradeID 0 marks an unsaved partner. Its type can be chosen only while adding.
             if (CurrentComrade.ComradeID == 0)

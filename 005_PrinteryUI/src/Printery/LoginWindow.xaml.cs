@@ -85,7 +85,7 @@ namespace Printery
                     {
                         SetCursor(Cursors.Wait);
                         ShowMessage("正在登录...", false);
-                        SetContrlEnable(false);
+                        SetControlEnable(false);
 
                         UserBll userBll = Printery.Bll.BllFactory.GetBll<UserBll>();
                         User dbUser = null;
@@ -204,7 +204,7 @@ namespace Printery
                     finally
                     {
                         SetCursor(Cursors.Arrow);
-                        SetContrlEnable(true);
+                        SetControlEnable(true);
 
                         if (showError)
                         {
@@ -239,7 +239,7 @@ namespace Printery
                     }
                 }));
         }
-        private void SetContrlEnable(bool enable)
+        private void SetControlEnable(bool enable)
         {
 
             this.Dispatcher.BeginInvoke(new Action(() =>

@@ -28,7 +28,7 @@ namespace Printery.UI.UIControls
         /// <summary>
         /// 广告切换的时间间隔
         /// </summary>
-        public int Interavl { get; set; }
+        public int Interval { get; set; }
 
         /// <summary>
         /// 显示当前图片的下表
@@ -147,10 +147,10 @@ namespace Printery.UI.UIControls
                     }
                     finally
                     {
-                        // Waits at least 5 seconds between changes: an Interavl of 0 or 3 gives
+                        // Waits at least 5 seconds between changes: an Interval of 0 or 3 gives
                         // 5000 ms, and 10 gives 10000 ms. The wait is in finally, so it happens
                         // even when ChangeImage throws.
-                        System.Threading.Thread.Sleep(Math.Max(this.Interavl, 5) * 1000);
+                        System.Threading.Thread.Sleep(Math.Max(this.Interval, 5) * 1000);
                     }
                 }
             }));

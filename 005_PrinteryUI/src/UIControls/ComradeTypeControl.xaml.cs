@@ -9,29 +9,29 @@ namespace Printery.UI.UIControls
 	/// </summary>
 	public partial class ComradeTypeControl : UserControl
 	{
-		private static DependencyProperty CormadeTypeProperty;
+		private static DependencyProperty ComradeTypeProperty;
 
 		static ComradeTypeControl()
 		{
-			// Registered without a change callback, so nothing reacts when CormadeType changes.
-			CormadeTypeProperty = DependencyProperty.Register("CormadeType", typeof(ComradeType),
+			// Registered without a change callback, so nothing reacts when ComradeType changes.
+			ComradeTypeProperty = DependencyProperty.Register("ComradeType", typeof(ComradeType),
 			                                                  typeof(ComradeTypeControl));
 		}
         public ComradeTypeControl()
         {
             this.InitializeComponent();
         }
-        public ComradeType CormadeType
+        public ComradeType ComradeType
         {
-            get { return (ComradeType)this.GetValue(ComradeTypeControl.CormadeTypeProperty); }
-            set { this.SetValue(ComradeTypeControl.CormadeTypeProperty, value); }
+            get { return (ComradeType)this.GetValue(ComradeTypeControl.ComradeTypeProperty); }
+            set { this.SetValue(ComradeTypeControl.ComradeTypeProperty, value); }
         }
 
         private void StackPanel_Loaded(object sender, RoutedEventArgs e)
         {
-            // The label reads CormadeType only once, on Loaded; setting it afterwards leaves the
+            // The label reads ComradeType only once, on Loaded; setting it afterwards leaves the
             // text unchanged.
-            lblType.Content = Torravio.Common.EnumUtils.GetName(CormadeType);
+            lblType.Content = Torravio.Common.EnumUtils.GetName(ComradeType);
         }
 	}
 }

@@ -44,7 +44,7 @@ namespace Printery.UI.UIControls
 
             // The total is Amount times Multiple, e.g. Amount 1050 with Multiple 2 shows 总数2100张.
             lbAmount.Content = string.Format("正数{0}张 放数{1}张 共{2}张 总数{3}张", part.JustAmount, part.WasteAmount, part.Amount,part.Amount * part.Multiple);
-            lbMulitple.Content = part.Multiple + "手";
+            lbMultiple.Content = part.Multiple + "手";
 
             StringBuilder sbOther = new StringBuilder();
             if (part.IsOverSize)
@@ -64,13 +64,13 @@ namespace Printery.UI.UIControls
             // An open size with no record shows as empty rather than failing.
             this.lbOpenSize.Content = openSize == null ? "" : string.Format("{0}{1}开", EnumUtils.GetName(openSize.Spec), openSize.Papers);
 
-            StringBuilder sbManuscrpt = new StringBuilder();
+            StringBuilder sbManuscript = new StringBuilder();
             var mBll = BllFactory.GetBll<ManuscriptBll>();
             foreach (var m in part.Manuscripts)
             {
-                sbManuscrpt.AppendFormat("{0} ", mBll.GetManuscriptName(m));
+                sbManuscript.AppendFormat("{0} ", mBll.GetManuscriptName(m));
             }
-            lbManuscript.Text = sbManuscrpt.ToString().TrimEnd();
+            lbManuscript.Text = sbManuscript.ToString().TrimEnd();
 
             var machineBll = BllFactory.GetBll<PrintMachineBll>();
             var machine = machineBll.GetPrintMachine(part.Machine);

@@ -15,7 +15,7 @@ using System.Windows.Media.Effects;
 
 namespace Printery.UI.UIControls {
 	public partial class PostProcessItemControl : StackPanel {
-		public class PostProcessDataChangedEventArgts : EventArgs {
+		public class PostProcessDataChangedEventArgs : EventArgs {
 			private PostProcessData mNewData;
 			public PostProcessData NewData { get { return mNewData; } set { mNewData = value; } }
 		}
@@ -25,7 +25,7 @@ namespace Printery.UI.UIControls {
 		/// </summary>
 		private Boolean dataSetting = false;
 
-		public event EventHandler<PostProcessDataChangedEventArgts> PostProcessDataChanged;
+		public event EventHandler<PostProcessDataChangedEventArgs> PostProcessDataChanged;
 		private List<IProcessingChangeVisitor> processingVisitors = new List<IProcessingChangeVisitor>();
 
 		public class PostProcessData : INotifyPropertyChanged {
@@ -97,7 +97,7 @@ namespace Printery.UI.UIControls {
 							InputControl.SerializeData();
 						}
 					}
-					PostProcessDataChanged(this, new PostProcessDataChangedEventArgts() { NewData = this.Data });
+					PostProcessDataChanged(this, new PostProcessDataChangedEventArgs() { NewData = this.Data });
 				}
 			};
 		}
@@ -174,7 +174,7 @@ namespace Printery.UI.UIControls {
 				dataSetting = false;
 			}
 			if (PostProcessDataChanged != null) {
-				PostProcessDataChanged(this, new PostProcessDataChangedEventArgts() { NewData = this.Data });
+				PostProcessDataChanged(this, new PostProcessDataChangedEventArgs() { NewData = this.Data });
 			}
 		}
 
@@ -193,7 +193,7 @@ namespace Printery.UI.UIControls {
 					dataSetting = false;
 				}
 				if (PostProcessDataChanged != null) {
-					PostProcessDataChanged(this, new PostProcessDataChangedEventArgts() { NewData = this.Data });
+					PostProcessDataChanged(this, new PostProcessDataChangedEventArgs() { NewData = this.Data });
 				}
 			}
 		}

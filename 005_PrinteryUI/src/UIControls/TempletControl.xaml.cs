@@ -109,18 +109,18 @@ namespace Printery.UI.UIControls
 
             public int TempletID { get; set; }
 
-            private bool isCusomer = false;
+            private bool isCustomer = false;
             public bool IsCustomer
             {
                 get
                 {
-                    return isCusomer;
+                    return isCustomer;
                 }
                 set
                 {
-                    if (isCusomer != value)
+                    if (isCustomer != value)
                     {
-                        isCusomer = value;
+                        isCustomer = value;
                         this.OnPropertyChanged("IsCustomer");
                     }
                 }
@@ -198,7 +198,7 @@ namespace Printery.UI.UIControls
                     // the same type are left untouched.
                     Templet templet = selects.FirstOrDefault();
 
-                    bool isExitst = (templet != null);
+                    bool isExist = (templet != null);
 
                     if (templet == null)
                     {
@@ -230,7 +230,7 @@ namespace Printery.UI.UIControls
 
                     // While the collection is being refilled, a newly built item is not added, so
                     // that object is dropped.
-                    if (!isExitst && !isCollectionChanging)
+                    if (!isExist && !isCollectionChanging)
                         Templets.Add(templet);
                 }
                 else
@@ -255,7 +255,7 @@ namespace Printery.UI.UIControls
 
                     Templet templet = selects.FirstOrDefault();
 
-                    bool isExitst = (templet != null);
+                    bool isExist = (templet != null);
 
                     if (templet == null)
                     {
@@ -281,7 +281,7 @@ namespace Printery.UI.UIControls
                             break;
                     }
 
-                    if (!isExitst && !isCollectionChanging)
+                    if (!isExist && !isCollectionChanging)
                         Templets.Add(templet);
                 }
                 else

@@ -61,15 +61,15 @@ namespace Printery.UI.UIControls
 				set { templetID = value; }
 			}
 
-			private bool isCusomer = false;
+			private bool isCustomer = false;
 			public bool IsCustomer
 			{
-				get { return isCusomer; }
+				get { return isCustomer; }
 				set
 				{
-					if (isCusomer != value)
+					if (isCustomer != value)
 					{
-						isCusomer = value;
+						isCustomer = value;
 						OnPropertyChanged("IsCustomer");
 					}
 				}
