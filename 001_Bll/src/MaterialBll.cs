@@ -145,11 +145,11 @@ namespace Bll
             }
         }
 
-        public List<Material> GetCustomerMatierialList(string keyword, int customer)
+        public List<Material> GetCustomerMaterialList(string keyword, int customer)
         {
             try
             {
-                return materialDal.GetCustomerMatierialList(keyword, customer);
+                return materialDal.GetCustomerMaterialList(keyword, customer);
             }
             catch (Exception ex)
             {

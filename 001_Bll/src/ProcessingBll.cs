@@ -437,11 +437,11 @@ namespace Bll
             return GetProcessingCount(ProcessingType.Processing, ProcessingStatus.Processed, null, null, false);
         }
 
-        public PageList<Processing> GetProcessingList(int pageIndex, int pageSize, ProcessingType? type, ProcessingStatus? status, int? customer, bool? isPrinted, bool? isAddin, string keyword, DateTime? beginOrderDate, DateTime? endOrderDate, DateTime? beginConsignDate, DateTime? endCosignDate)
+        public PageList<Processing> GetProcessingList(int pageIndex, int pageSize, ProcessingType? type, ProcessingStatus? status, int? customer, bool? isPrinted, bool? isAddin, string keyword, DateTime? beginOrderDate, DateTime? endOrderDate, DateTime? beginConsignDate, DateTime? endConsignDate)
         {
             try
             {
-                return processingDal.GetProcessingList(pageIndex, pageSize, type, status, customer, isPrinted, isAddin, keyword, beginOrderDate, endOrderDate, beginConsignDate, endCosignDate);
+                return processingDal.GetProcessingList(pageIndex, pageSize, type, status, customer, isPrinted, isAddin, keyword, beginOrderDate, endOrderDate, beginConsignDate, endConsignDate);
             }
             catch (Exception ex)
             {

@@ -1,6 +1,6 @@
 /* PRINTERY.FDB: tables, generators and the rows the program needs.
    Run by make-db.sh with Firebird's isql. Names are quoted in the exact case that
-   BaseDal.FormatSql quotes them; generators are unquoted (GetGenterateID does not quote them).
+   BaseDal.FormatSql quotes them; generators are unquoted (GetGenerateID does not quote them).
    Flags are SMALLINT 0/1, times are DateTime ticks (BIGINT). */
 SET SQL DIALECT 3;
 

@@ -26,9 +26,9 @@ namespace Dal
         /// <param name="comrade"></param>
         public void AddComrade(Comrade comrade)
         {
-            // The key comes from GetGenterateID before the insert, so the row and the object share
+            // The key comes from GetGenerateID before the insert, so the row and the object share
             // one ID; a failed insert can still use up that ID.
-            int comradeID = GetGenterateID("Comrade");
+            int comradeID = GetGenerateID("Comrade");
             // All thirteen columns, including Type, are written here; UpdateComrade leaves Type
             // unchanged, so Type is set only at creation.
             string sql = @"insert into Comrade(ComradeID,Name,Type,Address,Linkman,Tel,OtherLink,Email,PayMode,MaterialFeeRatio,FeeRatio,Expenditure,ConsignMode)

@@ -16,7 +16,7 @@ namespace Dal
         {
             // The ID is taken from the generator before the insert, so a failed insert still
             // consumes a value and leaves a gap in the sequence.
-            int generateID = GetGenterateID("Discount");
+            int generateID = GetGenerateID("Discount");
 
             string sql = @"insert into Discount(DiscountID,Customer,Materials,Templet,Workshop,PostProcess,Operator,OperateTime)
                             values(@DiscountID,@Customer,@Materials,@Templet,@Workshop,@PostProcess,@Operator,@OperateTime);

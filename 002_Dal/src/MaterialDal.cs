@@ -25,7 +25,7 @@ namespace Dal
         {
             // The ID is generated first and only assigned to the material after the insert
             // succeeds.
-            int materialID = GetGenterateID("Material");
+            int materialID = GetGenerateID("Material");
 
             // Type is quoted because it is a reserved word in Firebird; a quoted identifier must
             // match the stored column name's case exactly.
@@ -222,7 +222,7 @@ namespace Dal
         /// status 2, and LockedStock is outgoing ones with status 1. For example, in 500, out 200
         /// and locked 50 give Stock 300 and LockedStock 50.
         /// </summary>
-        public List<Model.Material> GetCustomerMatierialList(string keyword, int customer)
+        public List<Model.Material> GetCustomerMaterialList(string keyword, int customer)
         {
             List<Model.Material> list = new List<Model.Material>();
 

@@ -29,7 +29,7 @@ namespace Dal
         {
             // The ID is taken before the insert, and it is copied to openSize only after the
             // insert succeeds.
-            int openSizeID = GetGenterateID("OpenSize");
+            int openSizeID = GetGenerateID("OpenSize");
             string sql = @"insert into OpenSize(OpenSizeID,Papers,Spec,Width,Height)
                             values(@OpenSizeID,@Papers,@Spec,@Width,@Height);
                            ";

@@ -22,7 +22,7 @@ namespace Dal
         {
             // The ID is drawn from the generator before the insert rather than read back from it;
             // a failed insert leaves that number unused.
-            int id = GetGenterateID("PartArt");
+            int id = GetGenerateID("PartArt");
             string sql = @"insert into PartArt(PartArtID,Part,Art,IsBack,Data,Fee,FinalFee,FinalFeeRemark,CalculateLog,HasError)
                             values(@PartArtID,@Part,@Art,@IsBack,@Data,@Fee,@FinalFee,@FinalFeeRemark,@CalculateLog,@HasError);
                             ";

@@ -18,7 +18,7 @@ namespace Dal
         {
             // The ID is generated before the insert and assigned to the object only after the
             // insert succeeds.
-            int id = GetGenterateID("PartColor");
+            int id = GetGenerateID("PartColor");
             // One row holds the inks for one side of one part; IsBack tells front from back, and
             // GetColorByPart looks rows up by that pair.
             string sql = @"insert into PartColor(PartColorID,Part,IsBack,C,M,Y,K,HasSpecial,Special,Gold,Argent,HasGoldSpecial,GoldSpecial)

@@ -24,7 +24,7 @@ namespace Dal
         {
             // The key is taken from the "Part" generator before the insert and sent explicitly as
             // @PartID. A failed insert therefore still uses up one generator value.
-            int partID = GetGenterateID("Part");
+            int partID = GetGenerateID("Part");
             // "Name" is quoted because Firebird treats Name specially, and a quoted identifier is
             // case-sensitive. The column must exist with exactly this spelling.
             string sql = @"insert into Part(PartID,""Name"",Processing,Material,P,Width,Height,Amount,JustAmount,WasteAmount,IsBorrow,OpenSize,IsCustomerMaterial,MaterialRemark,MaterialFee, FinalMaterialFee,FinalMaterialFeeRemark,Manuscripts,PrintMode,PrintRemark,PrintFee,FinalPrintFee,FinalPrintFeeRemark,Multiple,IsOverSize,IsOtherColor,ArtFee,FinalArtFee,ArtFeeRemark,

@@ -25,7 +25,7 @@ namespace Dal
         /// </summary>
         public void AddPostProcessCalculate(PostProcessCalculate pCalculate)
         {
-            int pCalculateID = GetGenterateID("PostProcessCalculate");
+            int pCalculateID = GetGenerateID("PostProcessCalculate");
 
             string sqlString = @"insert into PostProcessCalculate(PostProcessCalculateID,PrintMachine,PostProcessType,Customer,Config)
                             values(@PostProcessCalculateID,@PrintMachine,@PostProcessType,@Customer,@Config);

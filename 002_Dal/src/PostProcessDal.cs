@@ -16,7 +16,7 @@ namespace Dal
         {
             // The generator value is consumed even if the insert fails, which leaves a gap in
             // PostProcessID.
-            int generateID = GetGenterateID("PostProcess");
+            int generateID = GetGenerateID("PostProcess");
 
             string sql = @"insert into PostProcess(PostProcessID,PostProcessType,Processing,Fee,Data,FinalFee,FinalFeeRemark,CalculateLog,HasError)
                             values(@PostProcessID,@PostProcessType,@Processing,@Fee,@Data,@FinalFee,@FinalFeeRemark,@CalculateLog,@HasError);

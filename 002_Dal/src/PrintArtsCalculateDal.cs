@@ -20,7 +20,7 @@ namespace Dal
         {
             // The ID is taken from this table's generator first and copied onto the object only
             // after the insert succeeds.
-            int id = GetGenterateID("PrintArtsCalculate");
+            int id = GetGenerateID("PrintArtsCalculate");
             string sql = @"insert into PrintArtsCalculate(PrintArtsCalculateID,PrintMachine,Customer,PrintArts,Config)
                             values(@PrintArtsCalculateID,@PrintMachine,@Customer,@PrintArts,@Config);
                             ";

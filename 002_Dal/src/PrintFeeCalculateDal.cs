@@ -15,7 +15,7 @@ namespace Dal
         public void AddPrintFeeCalculate(PrintFeeCalculate pCalculate)
         {
             // The generator value is consumed even if the insert later fails.
-            int generateID = GetGenterateID("PrintFeeCalculate");
+            int generateID = GetGenerateID("PrintFeeCalculate");
 
             string sql = @"insert into PrintFeeCalculate(PrintFeeCalculateID,Customer,PrintMachine,Config)
                             values(@PrintFeeCalculateID,@Customer,@PrintMachine,@Config);

@@ -23,7 +23,7 @@ namespace Dal
         {
             // The ID is taken from the generator named after the table before the insert, so the
             // row and the caller's object share the same key without a read-back.
-            int id = GetGenterateID("PrintMachine");
+            int id = GetGenerateID("PrintMachine");
             // Name is quoted because it is a reserved word in Firebird; the quotes make it case
             // sensitive, so the column must exist as Name in exactly that case.
             string sql = @"insert into PrintMachine(PrintMachineID,""Name"",BuyDate,Describe)

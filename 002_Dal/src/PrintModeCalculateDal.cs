@@ -20,7 +20,7 @@ namespace Dal
         {
             // The ID comes from the generator for this table before the insert and is set on the
             // object only once the insert has run.
-            int id = GetGenterateID("PrintModeCalculate");
+            int id = GetGenerateID("PrintModeCalculate");
             string sql = @"insert into PrintModeCalculate(PrintModeCalculateID,PrintMachine,PrintMode,Expression)
                             values(@PrintModeCalculateID,@PrintMachine,@PrintMode,@Expression);
                             ";

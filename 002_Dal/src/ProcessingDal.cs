@@ -23,7 +23,7 @@ namespace Dal
         {
             // The key is fetched before the insert, so a failed insert leaves that generator value
             // unused.
-            int id = GetGenterateID("Processing");
+            int id = GetGenerateID("Processing");
 
             // Sub-order counts in Addin are maintained by RefreshAddin.
             string sql =
@@ -746,7 +746,7 @@ namespace Dal
             Printery.Model.ProcessingStatus? status,
             int? customer,
             bool? isPrinted, bool? isAddin,
-            string keyword, DateTime? beginOrderDate, DateTime? endOrderDate, DateTime? beginConsignDate, DateTime? endCosignDate)
+            string keyword, DateTime? beginOrderDate, DateTime? endOrderDate, DateTime? beginConsignDate, DateTime? endConsignDate)
         {
             int total = 0;
             StringBuilder sb = new StringBuilder("from Processing p where 1=1");
@@ -815,10 +815,10 @@ namespace Dal
                 sb.Append(" and p.ConsignTime>=@BeginConsignTime");
                 pms.Add(CreateParameter("@BeginConsignTime", DbType.DateTime, beginConsignDate.Value.Date.Ticks));
             }
-            if (endCosignDate != null)
+            if (endConsignDate != null)
             {
                 sb.Append(" and p.ConsignTime<@EndConsignTime");
-                pms.Add(CreateParameter("@EndConsignTime", DbType.DateTime, endCosignDate.Value.Date.AddDays(1).Ticks));
+                pms.Add(CreateParameter("@EndConsignTime", DbType.DateTime, endConsignDate.Value.Date.AddDays(1).Ticks));
             }
             PageList<Printery.Model.Processing> list = new PageList<Printery.Model.Processing>(pageIndex, pageSize);
             try

@@ -15,7 +15,7 @@ namespace Dal
             // The id is taken before the insert and written back to the object only after the
             // insert succeeds, so a failed insert leaves TempletCalculateID unchanged on the
             // caller's object.
-            int tCalculateID = GetGenterateID("TempletCalculate");
+            int tCalculateID = GetGenerateID("TempletCalculate");
             string sql = @"insert into TempletCalculate(TempletCalculateID,PrintMachine,Customer,TempletType,Price,CustomerPrice)
                             values(@TempletCalculateID,@PrintMachine,@Customer,@TempletType,@Price,@CustomerPrice);
                             ";

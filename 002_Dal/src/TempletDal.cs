@@ -20,7 +20,7 @@ namespace Dal
         {
             // The ID is taken from the generator before the insert and sent explicitly as
             // TempletID.
-            int id = GetGenterateID("Templet");
+            int id = GetGenerateID("Templet");
             string sql = @"insert into Templet(TempletID,Processing,TempletType,IsCustomer,ObverseAmount,ReverseAmount,Factory,Remark,Fee,FinalFee,FinalFeeRemark,Part,CalculateLog,HasError)
                             values(@TempletID,@Processing,@TempletType,@IsCustomer,@ObverseAmount,@ReverseAmount,@Factory,@Remark,@Fee,@FinalFee,@FinalFeeRemark,@Part,@CalculateLog,@HasError);
                             ";

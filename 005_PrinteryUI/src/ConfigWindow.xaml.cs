@@ -26,8 +26,8 @@ namespace Printery.UI {
 
 			EnvironmentBll envBll = BllFactory.GetBll<EnvironmentBll>();
 
-			txtDefaultMaterialRatio.Text = envBll.GetEnviromentInt(EnvironmentKeys.DEFAULT_MATERIAL_RATIO).ToString();
-			txtDefaultFeeRatio.Text = envBll.GetEnviromentInt(EnvironmentKeys.DEFAULT_FEE_RATIO).ToString();
+			txtDefaultMaterialRatio.Text = envBll.GetEnvironmentInt(EnvironmentKeys.DEFAULT_MATERIAL_RATIO).ToString();
+			txtDefaultFeeRatio.Text = envBll.GetEnvironmentInt(EnvironmentKeys.DEFAULT_FEE_RATIO).ToString();
 
 			if (hasConfigPermission) {
 				txtDefaultMaterialRatio.IsEnabled = true;
@@ -114,14 +114,14 @@ namespace Printery.UI {
 			if (hasConfigPermission) {
 				EnvironmentBll envBll = BllFactory.GetBll<EnvironmentBll>();
 				try {
-					envBll.SetEnviromentValue(EnvironmentKeys.DEFAULT_MATERIAL_RATIO, defaultMaterialRatio);
+					envBll.SetEnvironmentValue(EnvironmentKeys.DEFAULT_MATERIAL_RATIO, defaultMaterialRatio);
 				} catch (Exception ex) {
 					ShowException(ex, "保存默认材料费用系数失败", "保存失败");
 					return;
 				}
 
 				try {
-					envBll.SetEnviromentValue(EnvironmentKeys.DEFAULT_FEE_RATIO, defaultFeeRatio);
+					envBll.SetEnvironmentValue(EnvironmentKeys.DEFAULT_FEE_RATIO, defaultFeeRatio);
 				} catch (Exception ex) {
 					ShowException(ex, "保存默认费用系数失败", "保存失败");
 					return;

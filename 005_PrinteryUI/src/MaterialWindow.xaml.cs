@@ -71,7 +71,7 @@ namespace Printery.UI
             MaterialBll mb = Printery.Bll.BllFactory.GetBll<MaterialBll>();
             List<Material> lstMaterial = mb.GetMaterialList(search, null, type);
             dgMaterial.DataContext = lstMaterial;
-            isFixedPrice = eb.GetEnviromentBool(EnvironmentKeys.FIXED_MATERIAL_PRICE);
+            isFixedPrice = eb.GetEnvironmentBool(EnvironmentKeys.FIXED_MATERIAL_PRICE);
             txtPrice.IsEnabled = isFixedPrice || (CurrentMaterial != null && CurrentMaterial.MaterialID == 0);
         }
 

@@ -14,10 +14,10 @@ namespace Printery.Tests.Database
         public void AdminLogsInWithTheFirstPasswordAsLoginWindowDoes()
         {
             var env = BllFactory.GetBll<EnvironmentBll>();
-            string key = env.GetEnviromentValue(EnvironmentKeys.PASSWORD_MD5KEY);
-            Assert.NotEmpty(env.GetEnviromentValue(EnvironmentKeys.COMPANY_NAME));
-            Assert.NotEmpty(env.GetEnviromentValue(EnvironmentKeys.COMPANY_FULLNAME));
-            Assert.NotEmpty(env.GetEnviromentValue(EnvironmentKeys.SYSTEM_NAME));
+            string key = env.GetEnvironmentValue(EnvironmentKeys.PASSWORD_MD5KEY);
+            Assert.NotEmpty(env.GetEnvironmentValue(EnvironmentKeys.COMPANY_NAME));
+            Assert.NotEmpty(env.GetEnvironmentValue(EnvironmentKeys.COMPANY_FULLNAME));
+            Assert.NotEmpty(env.GetEnvironmentValue(EnvironmentKeys.SYSTEM_NAME));
             User admin = BllFactory.GetBll<UserBll>().GetUserByLoginName("admin", false);
             Assert.Equal(MD5.ComputeHash("admin" + key), admin.Password);
             Assert.NotEqual(MD5.ComputeHash("Admin" + key), admin.Password);

@@ -26,7 +26,7 @@ namespace Printery.Tests.Database
             Assert.Single(bll.GetMaterialList(name, false, MaterialType.Paper));
             Assert.Empty(bll.GetMaterialList(name, true, null));
             Assert.Empty(bll.GetMaterialList(name, null, MaterialType.PS));
-            Assert.Empty(bll.GetCustomerMatierialList(name, 1));
+            Assert.Empty(bll.GetCustomerMaterialList(name, 1));
             bll.DeleteMaterial(m.MaterialID);
             Assert.Null(bll.GetMaterial(m.MaterialID));
         }
@@ -60,10 +60,10 @@ namespace Printery.Tests.Database
             foreach (var r in new[] { new[] { 0, 0, 500 }, new[] { 1, 2, 200 }, new[] { 1, 1, 50 } })
                 db.ExecuteNonQuery("insert into \"MaterialInOut\" values (@ID, @M, 77, @T, @S, @A)", new FbParameter("@ID", ++id),
                     new FbParameter("@M", m.MaterialID), new FbParameter("@T", r[0]), new FbParameter("@S", r[1]), new FbParameter("@A", r[2]));
-            Material got = bll.GetCustomerMatierialList(name, 77)[0];
+            Material got = bll.GetCustomerMaterialList(name, 77)[0];
             Assert.Equal(new object[] { m.MaterialID, 300L, 50L }, new object[] { got.MaterialID, got.Stock, got.LockedStock });
-            Assert.Empty(bll.GetCustomerMatierialList(name + "x", 77));
-            Assert.Empty(bll.GetCustomerMatierialList(name, 78));
+            Assert.Empty(bll.GetCustomerMaterialList(name + "x", 77));
+            Assert.Empty(bll.GetCustomerMaterialList(name, 78));
         }
     }
 }

@@ -14,16 +14,16 @@ namespace Printery.Tests.Database
         public void EnvironmentValuesAreAddedThenUpdatedAndReadTyped()
         {
             var env = BllFactory.GetBll<EnvironmentBll>();
-            env.SetEnviromentValue("TEST_INT", 42);
-            env.SetEnviromentValue("TEST_INT", 43);
-            env.SetEnviromentValue("TEST_BOOL", true);
-            env.SetEnviromentValue("TEST_TEXT", "印");
-            Assert.Equal(43, env.GetEnviromentInt("TEST_INT"));
-            Assert.True(env.GetEnviromentBool("TEST_BOOL"));
-            Assert.Equal("印", env.GetEnviromentValue("TEST_TEXT"));
-            Assert.Equal(100, env.GetEnviromentInt(EnvironmentKeys.DEFAULT_MATERIAL_RATIO));
-            Assert.False(env.GetEnviromentBool(EnvironmentKeys.FIXED_MATERIAL_PRICE));
-            Assert.Throws<BllException>(() => env.GetEnviromentInt("NO_SUCH_KEY"));
+            env.SetEnvironmentValue("TEST_INT", 42);
+            env.SetEnvironmentValue("TEST_INT", 43);
+            env.SetEnvironmentValue("TEST_BOOL", true);
+            env.SetEnvironmentValue("TEST_TEXT", "印");
+            Assert.Equal(43, env.GetEnvironmentInt("TEST_INT"));
+            Assert.True(env.GetEnvironmentBool("TEST_BOOL"));
+            Assert.Equal("印", env.GetEnvironmentValue("TEST_TEXT"));
+            Assert.Equal(100, env.GetEnvironmentInt(EnvironmentKeys.DEFAULT_MATERIAL_RATIO));
+            Assert.False(env.GetEnvironmentBool(EnvironmentKeys.FIXED_MATERIAL_PRICE));
+            Assert.Throws<BllException>(() => env.GetEnvironmentInt("NO_SUCH_KEY"));
         }
 
         [Fact]

@@ -82,9 +82,9 @@ namespace Printery.Tests.QuoteJobs
             // No Discount row: its own material ratio 80%, and for the rest its unset (0) ratio falls to the default setting
             var c = new Comrade { Name = "客户" + Guid.NewGuid().ToString("N").Substring(0, 8), Type = ComradeType.Customer, MaterialFeeRatio = 80 };
             Bll<ComradeBll>().AddComrade(c);
-            Bll<EnvironmentBll>().SetEnviromentValue(EnvironmentKeys.DEFAULT_FEE_RATIO, 90);
+            Bll<EnvironmentBll>().SetEnvironmentValue(EnvironmentKeys.DEFAULT_FEE_RATIO, 90);
             p = Quote(c.ComradeID);
-            Bll<EnvironmentBll>().SetEnviromentValue(EnvironmentKeys.DEFAULT_FEE_RATIO, 100);
+            Bll<EnvironmentBll>().SetEnvironmentValue(EnvironmentKeys.DEFAULT_FEE_RATIO, 100);
             Assert.Equal((80d, 90d, 90d, 90d), (p.MaterialsDiscount, p.TempletDiscount, p.PrintDiscount, p.PostProcessDiscount));
             Assert.Equal(new[] { 290m, 144m, 441m, 875m }, new[] { p.FinalMaterialsFee, p.FinalTempletFee, p.FinalPrintFee, p.FinalFee });
         }

@@ -26,7 +26,7 @@ namespace Bll.System
         /// </summary>
         /// <param name="key"></param>
         /// <param name="value"></param>
-        public void SetEnviromentValue(string key, string value)
+        public void SetEnvironmentValue(string key, string value)
         {
             // Looked up outside the try, so a lookup failure is reported with the read message
             // rather than the set message.
@@ -55,9 +55,9 @@ namespace Bll.System
         /// </summary>
         /// <param name="key"></param>
         /// <param name="value"></param>
-        public void SetEnviromentValue(string key, int value)
+        public void SetEnvironmentValue(string key, int value)
         {
-            SetEnviromentValue(key, value.ToString());
+            SetEnvironmentValue(key, value.ToString());
         }
 
         /// <summary>
@@ -65,10 +65,10 @@ namespace Bll.System
         /// </summary>
         /// <param name="key"></param>
         /// <param name="value"></param>
-        public void SetEnviromentValue(string key, bool value)
+        public void SetEnvironmentValue(string key, bool value)
         {
             // Stored as "True" or "False", which bool.Parse reads back.
-            SetEnviromentValue(key, value.ToString());
+            SetEnvironmentValue(key, value.ToString());
         }
 
         /// <summary>
@@ -76,11 +76,11 @@ namespace Bll.System
         /// </summary>
         /// <param name="key"></param>
         /// <param name="value"></param>
-        public void SetEnviromentValue(string key, DateTime value)
+        public void SetEnvironmentValue(string key, DateTime value)
         {
             // Stored with a fixed 24-hour format, with no time zone kept. Example: 2:05:09 PM is
             // stored as HH 14, mm 05, ss 09.
-            SetEnviromentValue(key, value.ToString("yyyy-MM-dd HH:mm:ss"));
+            SetEnvironmentValue(key, value.ToString("yyyy-MM-dd HH:mm:ss"));
         }
 
         /// <summary>
@@ -88,12 +88,12 @@ namespace Bll.System
         /// </summary>
         /// <param name="key"></param>
         /// <param name="value"></param>
-        public void SetEnviromentValue(string key, DateTime? value)
+        public void SetEnvironmentValue(string key, DateTime? value)
         {
-            // A null value is stored as an empty string, which GetEnviromentNullableDateTime reads
+            // A null value is stored as an empty string, which GetEnvironmentNullableDateTime reads
             // back as null.
             string text = value.HasValue ? value.Value.ToString("yyyy-MM-dd HH:mm:ss") : "";
-            SetEnviromentValue(key, text);
+            SetEnvironmentValue(key, text);
         }
 
         /// <summary>
@@ -101,7 +101,7 @@ namespace Bll.System
         /// </summary>
         /// <param name="key"></param>
         /// <returns></returns>
-        public string GetEnviromentValue(string key)
+        public string GetEnvironmentValue(string key)
         {
             Printery.Model.System.Environment env = GetEnvironment(key);
             // A missing key and a stored empty value both give "".
@@ -113,9 +113,9 @@ namespace Bll.System
         /// </summary>
         /// <param name="key"></param>
         /// <returns></returns>
-        public int GetEnviromentInt(string key)
+        public int GetEnvironmentInt(string key)
         {
-            string value = GetEnviromentValue(key);
+            string value = GetEnvironmentValue(key);
             // Missing or empty values throw, and a non-numeric value makes int.Parse throw
             // FormatException.
             if (string.IsNullOrEmpty(value)) throw new Printery.Common.Exceptions.BllException("不包含环境变量" + key);
@@ -127,9 +127,9 @@ namespace Bll.System
         /// </summary>
         /// <param name="key"></param>
         /// <returns></returns>
-        public bool GetEnviromentBool(string key)
+        public bool GetEnvironmentBool(string key)
         {
-            string value = GetEnviromentValue(key);
+            string value = GetEnvironmentValue(key);
             if (string.IsNullOrEmpty(value)) throw new Printery.Common.Exceptions.BllException("不包含环境变量" + key);
             return bool.Parse(value);
         }
@@ -139,9 +139,9 @@ namespace Bll.System
         /// </summary>
         /// <param name="key"></param>
         /// <returns></returns>
-        public DateTime GetEnviromentDateTime(string key)
+        public DateTime GetEnvironmentDateTime(string key)
         {
-            string value = GetEnviromentValue(key);
+            string value = GetEnvironmentValue(key);
             if (string.IsNullOrEmpty(value)) throw new Printery.Common.Exceptions.BllException("不包含环境变量" + key);
             // DateTime.Parse uses the current culture, so a format that culture cannot read will
             // throw.
@@ -153,9 +153,9 @@ namespace Bll.System
         /// </summary>
         /// <param name="key"></param>
         /// <returns></returns>
-        public DateTime? GetEnviromentNullableDateTime(string key)
+        public DateTime? GetEnvironmentNullableDateTime(string key)
         {
-            string value = GetEnviromentValue(key);
+            string value = GetEnvironmentValue(key);
             // Empty means null here, unlike the non-nullable getter, which throws.
             if (string.IsNullOrEmpty(value)) return null;
             return DateTime.Parse(value);

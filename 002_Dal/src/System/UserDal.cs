@@ -23,7 +23,7 @@ namespace Dal.System
         {
             // The ID is taken from a generator before the insert, so the row key is known without
             // reading it back; if the insert fails the generated number is simply skipped.
-            int userID = GetGenterateID("Users");
+            int userID = GetGenerateID("Users");
             // Quoted names such as "Name" and "Type" must match the table's case exactly in
             // Firebird, while unquoted ones are folded to upper case.
             string sql = @"insert into ""Users""(UserID,""Name"",""LoginName"",""Password"",""Permission"",""Type"",""IsStop"",""Operator"",""OperateTime"")

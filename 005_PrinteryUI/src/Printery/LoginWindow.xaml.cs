@@ -93,10 +93,10 @@ namespace Printery
                         try
                         {
                             EnvironmentBll environmentBll = Printery.Bll.BllFactory.GetBll<EnvironmentBll>();
-                            systemKey = environmentBll.GetEnviromentValue(EnvironmentKeys.PASSWORD_MD5KEY);
-                            string companyName = environmentBll.GetEnviromentValue(EnvironmentKeys.COMPANY_NAME);
-                            string companyFullName = environmentBll.GetEnviromentValue(EnvironmentKeys.COMPANY_FULLNAME);
-                            string sysName = environmentBll.GetEnviromentValue(EnvironmentKeys.SYSTEM_NAME);
+                            systemKey = environmentBll.GetEnvironmentValue(EnvironmentKeys.PASSWORD_MD5KEY);
+                            string companyName = environmentBll.GetEnvironmentValue(EnvironmentKeys.COMPANY_NAME);
+                            string companyFullName = environmentBll.GetEnvironmentValue(EnvironmentKeys.COMPANY_FULLNAME);
+                            string sysName = environmentBll.GetEnvironmentValue(EnvironmentKeys.SYSTEM_NAME);
                             bool save = false;
                             if (Config.CompanyName != companyName)
                             {

@@ -46,19 +46,19 @@ namespace Printery.Dal
         /// Replaces the Firebird template. After this, CreateParameter builds SqlParameter objects
         /// because the template is no longer a FirebirdDalTemplate.
         /// </summary>
-        public void InitSQLTemplate(string connecion)
+        public void InitSQLTemplate(string connection)
         {
 
-            _dalTemplate = new SqlDalTemplate(connecion);
+            _dalTemplate = new SqlDalTemplate(connection);
         }
 
         /// <summary>
         /// Replaces the Firebird template. After this, CreateParameter builds SqlParameter objects
         /// because the template is no longer a FirebirdDalTemplate.
         /// </summary>
-        public void InitSQLiteTemplate(string connecion)
+        public void InitSQLiteTemplate(string connection)
         {
-            _dalTemplate = new SqliteDalTemplate(connecion);
+            _dalTemplate = new SqliteDalTemplate(connection);
         }
 
         /// <summary>
@@ -147,7 +147,7 @@ namespace Printery.Dal
         /// </summary>
         /// <param name="tableName"></param>
         /// <returns></returns>
-        protected int GetGenterateID(string tableName)
+        protected int GetGenerateID(string tableName)
         {
             string sqlString = "";
             int n = 0;

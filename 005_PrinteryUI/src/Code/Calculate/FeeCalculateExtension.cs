@@ -125,7 +125,7 @@ namespace Printery.UI.Code.Calculate
 
         static int GetRatio(int ratio, string defaultKey)
         {
-            return ratio > 0 ? ratio : BllFactory.GetBll<global::Bll.System.EnvironmentBll>().GetEnviromentInt(defaultKey);
+            return ratio > 0 ? ratio : BllFactory.GetBll<global::Bll.System.EnvironmentBll>().GetEnvironmentInt(defaultKey);
         }
 
         /// <summary>
